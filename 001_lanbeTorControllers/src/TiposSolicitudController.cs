@@ -1,0 +1,84 @@
+using Microsoft.AspNetCore.Mvc;
+using System;
+using System.Collections.Generic;
+using Microsoft.Extensions.Configuration;
+using lanbeTor.Entidades;
+using lanbeTor.DataAccess;
+
+namespace lanbeTor.Controllers
+{
+    public class TiposSolicitudController : ControllerBase
+    {
+        #region Constructores
+        private readonly IConfiguration _configuration;
+
+        public TiposSolicitudController(IConfiguration configuration)
+        {
+            _configuration = configuration;
+        }
+
+        #endregion
+
+        #region JSON
+
+        #region TipoSolicitudJSON
+
+        [HttpGet]
+        public IActionResult LeerTiposSolicitud()
+        {
+            try
+            {
+                TipoSolicitudDA dA = new TipoSolicitudDA(_configuration);
+
+                List<TipoSolicitud> res = dA.LeerTiposSolicitud();
+
+                return new ObjectResult(res) { StatusCode = 200 };
+            }
+            catch (Exception ex)
+            {
+                return new ObjectResult(ex.Message) { StatusCode = 409 };
+            }
+
+        }
+
+        [HttpGet]
+        public IActionResult LeerTipoSolicitudXId(int idTipoSolicitud)
+        {
+            try
+            {
+                TipoSolicitudDA dA = new TipoSolicitudDA(_configuration);
+
+                TipoSolicitud res = dA.LeerTipoSolicitudXId(idTipoSolicitud);
+
+                return new ObjectResult(res) { StatusCode = 200 };
+            }
+            catch (Exception ex)
+            {
+                return new ObjectResult(ex.Message) { StatusCode = 409 };
+            }
+
+        }
+
+        [HttpPost]
+        public IActionResult ProcesarTipoSolicitud([FromBody] TipoSolicitud tipo)
+        {
+            try
+            {
+                TipoSolicitudDA dA = new TipoSolicitudDA(_configuration);
+
+                TipoSolicitud res = dA.ProcesarTipoSolicitud(tipo);
+
+                return new ObjectResult(res) { StatusCode = 200 };
+            }
+            catch (Exception ex)
+            {
+                return new ObjectResult(ex.Message) { StatusCode = 409 };
+            }
+
+        }
+
+        #endregion
+
+        #endregion
+    }
+}

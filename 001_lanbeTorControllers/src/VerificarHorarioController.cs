@@ -1,0 +1,53 @@
+using Microsoft.AspNetCore.Mvc;
+using Microsoft.Extensions.Configuration;
+using System;
+using System.Net.Http;
+using System.Threading.Tasks;
+using lanbeTor.Entidades;
+using lanbeTor.DataAccess;
+
+namespace lanbeTor.Controllers
+{
+    public class VerificarHorarioController : ControllerBase
+    {
+        private readonly IConfiguration _configuration;
+        private readonly HttpClient _httpClient;
+
+        public VerificarHorarioController(IConfiguration configuration, HttpClient httpClient)
+        {
+            _configuration = configuration;
+            _httpClient = httpClient;
+        }
+
+        [HttpPost]
+        public async Task<IActionResult> VerificarHorario([FromBody] Empleado empleado)
+        {
+            try
+            {
+                // Validar paámetros
+                if (empleado == null)
+                {
+                    return StatusCode(409, "Error, faltan parámetros");
+                }
+
+                Empleado emp = empleado;
+
+                emp.NominaSemanal = "Nómina Mensual\r\n";
+                emp.IdEmpleado = 18100;
+                emp.Nif = "00000000T";
+
+                TurnoDA dA = new TurnoDA(_configuration);
+
+                DatosHorario datos = dA.VerificarHorario(emp);
+
+                return StatusCode(200, datos);
+            }
+            catch (Exception ex)
+            {
+                return StatusCode(409, ex.Message);
+            }
+
+        }
+
+    }
+}

@@ -1,0 +1,12 @@
+using System;
+
+namespace lanbeTor.Entidades
+{
+    /// <summary>
+    /// Kinds of data value: text, integer, Guid, boolean, decimal and date.
+    /// </summary>
+    public enum TTipoDato
+    {
+        String, Int, Guid, Boolean, Decimal, Fecha
+    }
+}

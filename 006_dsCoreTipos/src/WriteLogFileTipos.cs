@@ -1,0 +1,45 @@
+using System;
+using System.Linq;
+
+namespace dsCore.Tipos
+{
+    using System;
+    using System.IO;
+
+
+    using System.Security.Permissions;
+
+
+    internal sealed class WriteLogFileTipos
+    {
+     
+        /// <summary>
+        /// Appends one timestamped line to strFileName in the temp folder, creating the file if
+        /// needed. Any error gives false instead of an exception, so a logging failure never
+        /// reaches the caller.
+        /// </summary>
+        public static bool WriteLog(string strFileName, string strMessage)
+        {
+            try
+            {
+
+                // DateTime.Now is formatted with the current culture, so the timestamp layout
+                // depends on machine settings.
+                strMessage = String.Format("{0} - {1}", DateTime.Now, strMessage);
+                FileStream fs = new FileStream(
+                String.Format("{0}\\{1}", System.IO.Path.GetTempPath(), strFileName),
+                FileMode.Append, FileAccess.Write);
+
+                StreamWriter m_streamWriter = new StreamWriter(fs);
+                m_streamWriter.WriteLine(strMessage);
+                m_streamWriter.Close();
+                fs.Close();
+                return true;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+        }
+    }
+}
