@@ -394,10 +394,10 @@ namespace lanbeTor.Controllers
                 string cuerpo = "";
                 Cuenta cuenta = null;
                 bool notificar = false;
-                var respuesta = ausenciaDA.CrearAusencia(ausencia, idDia, dias, ref empleado, ref tipoAusencia, ref datosemail, ref cuerpo, ref cuenta, ref notificar, out string idmensaje, out string tel);
+                var respuesta = ausenciaDA.CrearAusencia(ausencia, idDia, dias, out empleado, out tipoAusencia, out datosemail, out cuerpo, out cuenta, out notificar, out string idmensaje, out string tel);
                 if (tipoAusencia.Comunicable)
                 {
-                    if (ausencia.TipoTrans == TTipoTransaccion.TRANS_Guardar)
+                    if (ausencia.TipoTrans == TTipoTransaccion.Insercion)
                     {
                         if (cuenta == null)
                         {
@@ -431,7 +431,7 @@ namespace lanbeTor.Controllers
                             dsCore.Comun.dsMail.EnviarEmail(email);
                         }
                     }
-                    else if (ausencia.TipoTrans == TTipoTransaccion.TRANS_Eliminar)
+                    else if (ausencia.TipoTrans == TTipoTransaccion.Borrado)
                     {
                         if (cuenta == null)
                         {
@@ -472,7 +472,7 @@ namespace lanbeTor.Controllers
                     string dias2;
                     string ev;
                     string nombre = empleado.Nombre+" "+empleado.Apellido1+" "+empleado.Apellido2;
-                    if (ausencia.TipoTrans == TTipoTransaccion.TRANS_Guardar)
+                    if (ausencia.TipoTrans == TTipoTransaccion.Insercion)
                     {
                         dias2 = respuesta.FechaIni.ToShortDateString() + " a " + respuesta.FechaFin.ToShortDateString();
                         ev = "ASIGNADO";
@@ -511,10 +511,10 @@ namespace lanbeTor.Controllers
                 string cuerpo = "";
                 Cuenta cuenta = null;
                 bool notificar = false;
-                var respuesta = ausenciaDA.CrearAusencia2(ausencia, idDia, dias, idDia2, dias2, ref empleado, ref tipoAusencia, ref datosemail, ref cuerpo, ref cuenta, ref notificar, out string idmensaje, out string tel);
+                var respuesta = ausenciaDA.CrearAusencia2(ausencia, idDia, dias, idDia2, dias2, out empleado, out tipoAusencia, out datosemail, out cuerpo, out cuenta, out notificar, out string idmensaje, out string tel);
                 if (tipoAusencia.Comunicable)
                 {
-                    if (ausencia.TipoTrans == TTipoTransaccion.TRANS_Guardar)
+                    if (ausencia.TipoTrans == TTipoTransaccion.Insercion)
                     {
                         if (cuenta == null)
                         {
@@ -548,7 +548,7 @@ namespace lanbeTor.Controllers
                             dsCore.Comun.dsMail.EnviarEmail(email);
                         }
                     }
-                    else if (ausencia.TipoTrans == TTipoTransaccion.TRANS_Eliminar)
+                    else if (ausencia.TipoTrans == TTipoTransaccion.Borrado)
                     {
                         if (cuenta == null)
                         {
@@ -589,7 +589,7 @@ namespace lanbeTor.Controllers
                     string dias3 = "";
                     string ev = "";
                     string nombre = empleado.Nombre + " " + empleado.Apellido1 + " " + empleado.Apellido2;
-                    if (ausencia.TipoTrans == TTipoTransaccion.TRANS_Guardar)
+                    if (ausencia.TipoTrans == TTipoTransaccion.Insercion)
                     {
                         dias3 = respuesta.FechaIni.ToShortDateString() + " a " + respuesta.FechaFin.ToShortDateString();
                         ev = "ASIGNADO";
@@ -733,7 +733,7 @@ namespace lanbeTor.Controllers
                 Cuenta cuenta = null;
                 bool notificar = false;
                 string idmensaje="", tel="";
-                var respuesta = ausenciaDA.CorregirDias(ausencia, idDia, dias, idDia2, dias2, idDiaEdit, diasEdit, idDia2Edit, dias2Edit, ref empleado, ref tipoAusencia, ref datosemail, ref cuerpo, ref cuenta, ref notificar, out idmensaje, out tel);
+                var respuesta = ausenciaDA.CorregirDias(ausencia, idDia, dias, idDia2, dias2, idDiaEdit, diasEdit, idDia2Edit, dias2Edit, out empleado, out tipoAusencia, out datosemail, out cuerpo, out cuenta, out notificar, out idmensaje, out tel);
 
                 if (tipoAusencia.Comunicable)
                 {                    
@@ -820,7 +820,7 @@ namespace lanbeTor.Controllers
         }
         private async Task<string> EnviarTemplateAusencia(string nombre, string accion, string ausencia, string fecha, string numtel, string AccessToken, string idtelwat)
         {
-            var url = "https://graph.facebook.com/v22.0/"+idtelwat+"/messages";
+            var url = (_configuration["WhatsApp:Url"] ?? "https://graph.facebook.com/v22.0/")+idtelwat+"/messages";
             var numtelefono = "";
             if (numtel.Contains("+"))
             {

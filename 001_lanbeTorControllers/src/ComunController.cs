@@ -494,7 +494,7 @@ namespace lanbeTor.Controllers
                         return objetoRetorno;
                     }
 
-                    if (doc.TipoTrans == TTipoTransaccion.consultar || (doc.ArcSus && doc.TipoTrans == TTipoTransaccion.insertar))
+                    if (doc.TipoTrans == TTipoTransaccion.consultar || (doc.ArcSus && doc.TipoTrans == TTipoTransaccion.Insercion))
                     {
                         var fileGrid = Request.Form.Files[1];
                         var stream = new MemoryStream();

@@ -51,7 +51,7 @@ namespace lanbeTor.Controllers
             string impreso = "T";
             DataAccess.ImpresionDA impresionDA = new DataAccess.ImpresionDA(_configuration, impreso);
             string respuesta = null;
-            string path = impresionDA.ImprimirConsultaTiemposEmpleado(tiempos, ref respuesta);
+            string path = impresionDA.ImprimirConsultaTiemposEmpleado(tiempos, out respuesta);
 
             return await GetInforme(path);
         }

@@ -293,7 +293,7 @@ namespace lanbeTor.Controllers
                 SolicitudDA da = new(_configuration);
                 Entidades.Solicitud res;
 
-                if (soli.TipoTrans != TTipoTransaccion.Baja)
+                if (soli.TipoTrans != TTipoTransaccion.Borrado)
                 {
                     //Create
                     res = da.ProcesarSolicitud(soli);
@@ -753,7 +753,7 @@ namespace lanbeTor.Controllers
 
         async Task<String> EnviarTemplateSolicitud(string nombre, string nombreemp,string solicitud, string fecha, string numtel, string enlace, string AccessToken, string idtelwat)
         {
-            string URL = "https://graph.facebook.com/v22.0/" + idtelwat + "/messages";
+            string URL = (_configuration["WhatsApp:Url"] ?? "https://graph.facebook.com/v22.0/") + idtelwat + "/messages";
             string numtelf = "";
             if (numtel.Contains("+"))
             {
@@ -784,7 +784,7 @@ namespace lanbeTor.Controllers
         }
         async Task<String> EnviarTemplateRespuesta(string nombre, string solicitud, string fecha, string estado, string numtel, string AccessToken, string idtelwat)
         {
-            string URL = "https://graph.facebook.com/v22.0/" + idtelwat + "/messages";
+            string URL = (_configuration["WhatsApp:Url"] ?? "https://graph.facebook.com/v22.0/") + idtelwat + "/messages";
             string numtelf = "";
             if (numtel.Contains("+"))
             {
@@ -815,7 +815,7 @@ namespace lanbeTor.Controllers
 
         async Task<String> EnviarTemplateEliminarSoli(string nombre, string solicitud, string fecha, string numtel, string AccessToken, string idtelwat)
         {
-            string URL = "https://graph.facebook.com/v22.0/" + idtelwat + "/messages";
+            string URL = (_configuration["WhatsApp:Url"] ?? "https://graph.facebook.com/v22.0/") + idtelwat + "/messages";
             string numtelf = "";
             if (numtel.Contains("+"))
             {

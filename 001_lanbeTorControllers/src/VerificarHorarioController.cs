@@ -33,8 +33,8 @@ namespace lanbeTor.Controllers
                 Empleado emp = empleado;
 
                 emp.NominaSemanal = "Nómina Mensual\r\n";
-                emp.IdEmpleado = 18100;
-                emp.Nif = "00000000T";
+                emp.IDEmpleado = 18100;
+                emp.NIF = "00000000T";
 
                 TurnoDA dA = new TurnoDA(_configuration);
 

@@ -7,7 +7,6 @@ using System.Data.SqlClient;
 using static lanbeTor.Entidades.CalendarioFestivo;
 using dsCore2.DataAccess;
 using System.Data.Common;
-using static lanbeTor.Entidades.Enums;
 
 namespace lanbeTor.DataAccess
 {

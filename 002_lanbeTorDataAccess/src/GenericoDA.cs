@@ -992,7 +992,7 @@ namespace lanbeTor.DataAccess
                 {
                     new ParametroProc()
                     {
-                        NombreParametro = "@idDoc",TipoParametro = TTipoParametro.Input,TipoDato = typeof(int),Valor = idDocu
+                        NombreParametro = "@idDoc",TipoParametro = TTipoParametro.Entrada,TipoDato = typeof(int),Valor = idDocu
                     }
                 }
             };

@@ -32,8 +32,8 @@ namespace lanbeTor.DataAccess
                 NombreProcedimiento = "dbo.sp_Usuarios_VerificarUsuarioyPassword",
                 ListaParametros = new List<ParametroProc>
                 {
-                    new ParametroProc{NombreParametro = "@usuario", TipoDato = typeof(string), TipoParametro = TTipoParametro.ptEntrada, Valor = nombreUsuario },
-                    new ParametroProc{NombreParametro = "@password", TipoDato = typeof(string), TipoParametro = TTipoParametro.ptEntrada, Valor = password }
+                    new ParametroProc{NombreParametro = "@usuario", TipoDato = typeof(string), TipoParametro = TTipoParametro.Entrada, Valor = nombreUsuario },
+                    new ParametroProc{NombreParametro = "@password", TipoDato = typeof(string), TipoParametro = TTipoParametro.Entrada, Valor = password }
                 }
             };
 

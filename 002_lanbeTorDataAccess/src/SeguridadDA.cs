@@ -51,7 +51,7 @@ namespace lanbeTor.DataAccess
                 NombreProcedimiento = "sp_TokenGenerar",
                 ListaParametros = new List<ParametroProc>
                 {
-                    new ParametroProc{NombreParametro = "@token", TipoDato = typeof(object), TipoParametro = TTipoParametro.ptSalidaObjeto, Valor = tok }
+                    new ParametroProc{NombreParametro = "@token", TipoDato = typeof(object), TipoParametro = TTipoParametro.Xml, Valor = tok }
                 }
             };
 
@@ -155,7 +155,7 @@ namespace lanbeTor.DataAccess
                 NombreProcedimiento = "sp_TokenActualizar",
                 ListaParametros = new List<ParametroProc>
                 {
-                    new ParametroProc{NombreParametro = "@token", TipoDato = typeof(object), TipoParametro = TTipoParametro.ptSalidaObjeto, Valor = token }
+                    new ParametroProc{NombreParametro = "@token", TipoDato = typeof(object), TipoParametro = TTipoParametro.Xml, Valor = token }
                 }
             };
 
@@ -183,8 +183,8 @@ namespace lanbeTor.DataAccess
                 NombreProcedimiento = "Project.VerificarUsuarioyPassword",
                 ListaParametros = new List<ParametroProc>
                 {
-                    new ParametroProc { NombreParametro = "@usuario", TipoDato = typeof(string), TipoParametro = TTipoParametro.ptEntrada, Valor = nombreUsuario },
-                    new ParametroProc { NombreParametro = "@password", TipoDato = typeof(string), TipoParametro = TTipoParametro.ptEntrada, Valor = password }
+                    new ParametroProc { NombreParametro = "@usuario", TipoDato = typeof(string), TipoParametro = TTipoParametro.Entrada, Valor = nombreUsuario },
+                    new ParametroProc { NombreParametro = "@password", TipoDato = typeof(string), TipoParametro = TTipoParametro.Entrada, Valor = password }
                 }
             };
 

@@ -1044,5 +1044,32 @@ namespace lanbeTor.DataAccess
                 res.IdJornadaDomingo = AsignaEnteroNull("IdJornadaDomingo");
             }
         }
+
+        /// <summary>
+        /// Comprueba al empleado, ahora, contra la jornada y el turno que tiene definidos.
+        /// </summary>
+        public DatosHorario VerificarHorario(Empleado empleado)
+        {
+            var res = new DatosHorario { IdEmpleado = empleado.IDEmpleado, NIF = empleado.NIF, NominaSemanal = empleado.NominaSemanal, Fecha = DateTime.Now };
+            try
+            {
+                SqlParameter[] pram = { new SqlParameter("@idEmpleado", empleado.IDEmpleado), new SqlParameter("@fecha", res.Fecha) };
+                _cmd = SQLHelper.PrepareCommand(_conexion, null, CommandType.StoredProcedure, "RRHH.VerificarHorario", pram);
+                _reader = _cmd.ExecuteReader(CommandBehavior.CloseConnection);
+                if (_reader.Read())
+                {
+                    res.Jornada = AsignaCadena("Jornada");
+                    res.Turno = AsignaCadena("Turno");
+                    res.HI = AsignaFechaNull("HI");
+                    res.HF = AsignaFechaNull("HF");
+                    res.EnHorario = AsignaBool("EnHorario");
+                }
+            }
+            finally
+            {
+                this.CerrarObjetosDeBaseDatos();
+            }
+            return res;
+        }
     }
 }

@@ -120,6 +120,9 @@ namespace lanbeTor.Entidades
         [DataMember]
         public bool LoginGlobal { get; set; }
 
+        [DataMember]
+        public string NominaSemanal { get; set; }
+
         /// <summary>
         /// DataContractSerializer does not run field initializers. If the payload omits this list,
         /// it arrives null despite the default here.

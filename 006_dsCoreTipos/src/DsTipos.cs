@@ -32,7 +32,7 @@ namespace dsCore.Tipos
 		/// changes any value stored as an integer.
 		/// </summary>
 		Modificacion, Insercion, Borrado, ModificacionH, Confirmacion,
-		Ninguna
+		Ninguna, ModificarSinCheckConcurrencia, consultar
 	}
 	public enum TSentido
 	{

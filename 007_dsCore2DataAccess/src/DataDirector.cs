@@ -35,7 +35,7 @@ namespace dsCore2.DataAccess
 
         public virtual T LeerUno()
         {
-            if (TransaccionRecibida == TTipoTransaccion.Insertar)
+            if (TransaccionRecibida == TTipoTransaccion.Insercion)
                 return default;
             
             try
@@ -59,11 +59,11 @@ namespace dsCore2.DataAccess
 
         public virtual void Salvar()
         {
-            if (TransaccionRecibida == TTipoTransaccion.Insertar)
+            if (TransaccionRecibida == TTipoTransaccion.Insercion)
             {
                 Insertar();
             }
-            else if (TransaccionRecibida == TTipoTransaccion.ModificarConCheckConcurrencia)
+            else if (TransaccionRecibida == TTipoTransaccion.Modificacion)
             {
                 Modificar();
             }
@@ -71,7 +71,7 @@ namespace dsCore2.DataAccess
             {
                 Modificar();
             }
-            else if (TransaccionRecibida == TTipoTransaccion.Borrar)
+            else if (TransaccionRecibida == TTipoTransaccion.Borrado)
             {
                 Borrar();
             }

@@ -71,17 +71,17 @@ namespace dsCore2.DataAccess
         /// <param name="conn">Parámetros connection</param>
         /// <param name="trans">Parámetros transaction</param>
         /// <param name="cmdType">Parámetros tipo de comando</param>
-        /// <param name="cmdText">Texto del comando</param>
+        /// <param name="storedProc">Texto del comando</param>
         /// <param name="commandParameters">Parámetros</param>
         /// <returns></returns>
-        public static DbCommand PrepareCommand(SqlConnection conn, SqlTransaction trans, CommandType cmdType, string cmdText, SqlParameter[] commandParameters, int timeOut)
+        public static DbCommand PrepareCommand(SqlConnection conn, SqlTransaction trans, CommandType cmdType, string storedProc, SqlParameter[] commandParameters = null, int timeOut = 0)
         {
             if (conn.State != ConnectionState.Open)
                 conn.Open();
 
             SqlCommand cmd = conn.CreateCommand();
             cmd.Connection = conn;
-            cmd.CommandText = cmdText;
+            cmd.CommandText = storedProc;
 
             if (trans != null)
                 cmd.Transaction = trans;

@@ -1,0 +1,17 @@
+DROP DATABASE IF EXISTS RRHH;
+DROP DATABASE IF EXISTS Aplicacion;
+DROP DATABASE IF EXISTS WebB;
+DROP DATABASE IF EXISTS WebC;
+DROP DATABASE IF EXISTS Expedientes;
+CREATE DATABASE RRHH CHARACTER SET utf8mb4;
+CREATE DATABASE Aplicacion CHARACTER SET utf8mb4;
+CREATE DATABASE WebB CHARACTER SET utf8mb4;
+CREATE DATABASE WebC CHARACTER SET utf8mb4;
+CREATE DATABASE Expedientes CHARACTER SET utf8mb4;
+CREATE USER IF NOT EXISTS 'lanbetor'@'127.0.0.1' IDENTIFIED BY 'lanbetor';
+CREATE USER IF NOT EXISTS 'lanbetor'@'localhost' IDENTIFIED BY 'lanbetor';
+GRANT ALL ON RRHH.* TO 'lanbetor'@'127.0.0.1', 'lanbetor'@'localhost';
+GRANT ALL ON Aplicacion.* TO 'lanbetor'@'127.0.0.1', 'lanbetor'@'localhost';
+GRANT ALL ON WebB.* TO 'lanbetor'@'127.0.0.1', 'lanbetor'@'localhost';
+GRANT ALL ON WebC.* TO 'lanbetor'@'127.0.0.1', 'lanbetor'@'localhost';
+GRANT ALL ON Expedientes.* TO 'lanbetor'@'127.0.0.1', 'lanbetor'@'localhost';
