@@ -8,6 +8,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
+using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading.Tasks;
 using Xunit;
@@ -27,13 +28,7 @@ namespace lanbeTor.Tests
             builder.UseSetting("Impresion:origenInformes", Path.Combine(Raiz, "lanbeTor", "Informes") + "/");
         }
 
-        private static string BuscarRaiz()
-        {
-            string dir = AppContext.BaseDirectory;
-            while (!Directory.Exists(Path.Combine(dir, "database")))
-                dir = Path.GetDirectoryName(dir);
-            return dir;
-        }
+        private static string BuscarRaiz([CallerFilePath] string fichero = "") => Path.GetDirectoryName(Path.GetDirectoryName(fichero));
 
         public async Task<(HttpStatusCode Estado, string Texto)> Get(string url)
         {
