@@ -325,7 +325,7 @@ namespace lanbeTor.Controllers
             try
             {
                 AusenciaDA ausenciaDA = new AusenciaDA(_configuration);
-                var respuesta = ausenciaDA.LeerAusenciaXId(idTipoAusencia);
+                var respuesta = ausenciaDA.LeerTipoAusenciaXId(idTipoAusencia);
                 return new ObjectResult(respuesta)
                 {
                     StatusCode = StatusCodes.Status200OK

@@ -1,0 +1,175 @@
+-- Empleados, acceso (usuario, PIN, credenciales), usuarios y receptores de notificaciones.
+SET NAMES utf8mb4;
+DELIMITER //
+CREATE OR REPLACE PROCEDURE RRHH.LeerEmpleados()
+BEGIN
+  SELECT * FROM RRHH.Empleado;
+END //
+
+CREATE OR REPLACE PROCEDURE RRHH.LeerEmpleadoXId(p_idEmpleado INT)
+BEGIN
+  SELECT * FROM RRHH.Empleado WHERE IDEmpleado = p_idEmpleado;
+END //
+
+CREATE OR REPLACE PROCEDURE RRHH.CambiarIdUsuarioXIdEmp(p_idEmpleado INT, p_idUsuario VARCHAR(50))
+BEGIN
+  UPDATE RRHH.Empleado SET IdUsuario = NULLIF(p_idUsuario, '') WHERE IDEmpleado = p_idEmpleado;
+  SELECT * FROM RRHH.Empleado WHERE IDEmpleado = p_idEmpleado;
+END //
+
+-- El PIN es el del usuario del empleado; el anterior debe coincidir (ninguno = ninguno).
+CREATE OR REPLACE PROCEDURE RRHH.CambiarPIN(p_idEmpleado INT, p_pinAnterior VARCHAR(20), p_pinNuevo VARCHAR(20))
+BEGIN
+  IF NOT EXISTS (SELECT 1 FROM RRHH.Empleado e JOIN Aplicacion.Usuario u ON u.IdUsuario = e.IdUsuario
+                 WHERE e.IDEmpleado = p_idEmpleado AND u.PIN <=> p_pinAnterior) THEN
+    SIGNAL SQLSTATE '45000' SET MESSAGE_TEXT = 'El PIN anterior no es correcto';
+  END IF;
+  UPDATE Aplicacion.Usuario u JOIN RRHH.Empleado e ON u.IdUsuario = e.IdUsuario
+  SET u.PIN = p_pinNuevo WHERE e.IDEmpleado = p_idEmpleado;
+  SELECT 'PIN cambiado';
+END //
+
+-- Nada en el código dice qué recarga: aquí sólo lo confirma.
+CREATE OR REPLACE PROCEDURE RRHH.RecargarPswdConfigGreetings()
+BEGIN
+  SELECT 'OK';
+END //
+
+-- Cada <Empleado>: IDEmpleado > 0 guarda esa fila, si no da una nueva; devuelve las filas guardadas.
+CREATE OR REPLACE PROCEDURE RRHH.EmpleadoList_Procesar(p_EmpleadoListXML LONGTEXT)
+BEGIN
+  DECLARE i INT DEFAULT 1;
+  DECLARE x LONGTEXT DEFAULT p_EmpleadoListXML;
+  DECLARE v_id INT;
+  DECLARE v_ids TEXT DEFAULT '';
+  WHILE i <= ExtractValue(x, 'count(//Empleado)') DO
+    SET v_id = ExtractValue(x, '//Empleado[$i]/IDEmpleado');
+    REPLACE INTO RRHH.Empleado SET IDEmpleado = IF(v_id > 0, v_id, NULL),
+      IdUsuario = NULLIF(ExtractValue(x, '//Empleado[$i]/IdUsuario'), ''),
+      IdDepartamento = ExtractValue(x, '//Empleado[$i]/IdDepartamento'),
+      IdCentro = ExtractValue(x, '//Empleado[$i]/IdCentro'),
+      IdEquipo = ExtractValue(x, '//Empleado[$i]/IdEquipo'),
+      Nombre = ExtractValue(x, '//Empleado[$i]/Nombre'),
+      Apellido1 = ExtractValue(x, '//Empleado[$i]/Apellido1'),
+      Apellido2 = ExtractValue(x, '//Empleado[$i]/Apellido2'),
+      Email = ExtractValue(x, '//Empleado[$i]/Email'),
+      Telefono = ExtractValue(x, '//Empleado[$i]/Telefono'),
+      Roles = ExtractValue(x, '//Empleado[$i]/Roles'),
+      Imagen = FROM_BASE64(NULLIF(ExtractValue(x, '//Empleado[$i]/Imagen'), '')),
+      Puesto = ExtractValue(x, '//Empleado[$i]/Puesto'),
+      Estado = ExtractValue(x, '//Empleado[$i]/Estado'),
+      TipoEmpleo = ExtractValue(x, '//Empleado[$i]/TipoEmpleo'),
+      FechaContratacion = NULLIF(LEFT(ExtractValue(x, '//Empleado[$i]/FechaContratacion'), 19), ''),
+      FechaFinalizacion = NULLIF(LEFT(ExtractValue(x, '//Empleado[$i]/FechaFinalizacion'), 19), ''),
+      Supervisor = IFNULL(NULLIF(ExtractValue(x, '//Empleado[$i]/Supervisor'), ''), 0),
+      DireccionPostal = ExtractValue(x, '//Empleado[$i]/DireccionPostal'),
+      CodigoPostal = ExtractValue(x, '//Empleado[$i]/CodigoPostal'),
+      Ciudad = ExtractValue(x, '//Empleado[$i]/Ciudad'),
+      EmailPersonal = ExtractValue(x, '//Empleado[$i]/EmailPersonal'),
+      MovilPersonal = ExtractValue(x, '//Empleado[$i]/MovilPersonal'),
+      NIF = ExtractValue(x, '//Empleado[$i]/NIF'),
+      NSeguridadSocial = ExtractValue(x, '//Empleado[$i]/NSeguridadSocial'),
+      SituacionIRPF = ExtractValue(x, '//Empleado[$i]/SituacionIRPF'),
+      EstadoCivil = ExtractValue(x, '//Empleado[$i]/EstadoCivil'),
+      TipoSeleccion = ExtractValue(x, '//Empleado[$i]/TipoSalario'),
+      ConvenioColectivo = ExtractValue(x, '//Empleado[$i]/ConvenioColectivo'),
+      IRPF = ExtractValue(x, '//Empleado[$i]/IRPF'),
+      TitularCuenta = ExtractValue(x, '//Empleado[$i]/TitularCuenta'),
+      IBAN = ExtractValue(x, '//Empleado[$i]/IBAN'),
+      BIC = ExtractValue(x, '//Empleado[$i]/BIC'),
+      NombreBanco = ExtractValue(x, '//Empleado[$i]/NombreBanco'),
+      Localizar = ExtractValue(x, '//Empleado[$i]/Localizar') = 'true',
+      VerRemitente = ExtractValue(x, '//Empleado[$i]/VerRemitente') = 'true',
+      LoginGlobal = ExtractValue(x, '//Empleado[$i]/LoginGlobal') = 'true';
+    SET v_ids = CONCAT(v_ids, IF(v_id > 0, v_id, LAST_INSERT_ID()), ','), i = i + 1;
+  END WHILE;
+  SELECT * FROM RRHH.Empleado WHERE FIND_IN_SET(IDEmpleado, v_ids) ORDER BY FIND_IN_SET(IDEmpleado, v_ids);
+END //
+
+-- Uno solo: el mismo proceso (//Empleado vale para <Empleado> y <ArrayOfEmpleado>).
+CREATE OR REPLACE PROCEDURE RRHH.Empleado_Procesar(p_EmpleadoXML LONGTEXT)
+BEGIN
+  CALL RRHH.EmpleadoList_Procesar(p_EmpleadoXML);
+END //
+
+CREATE OR REPLACE PROCEDURE RRHH.BorrarEmpleado(p_idEmpleado INT)
+BEGIN
+  SELECT * FROM RRHH.Empleado WHERE IDEmpleado = p_idEmpleado;
+  DELETE FROM RRHH.Empleado WHERE IDEmpleado = p_idEmpleado;
+END //
+
+-- Cuenta de correo y plantilla de credenciales, luego usuario, contraseña y PIN.
+CREATE OR REPLACE PROCEDURE RRHH.LeerEnviarEmailCredenciales(p_idUsuario VARCHAR(50))
+BEGIN
+  SELECT c.*, f.EmailCredencial FROM RRHH.Cuenta c JOIN RRHH.Configuracion f WHERE c.Defecto = 1;
+  SELECT NombreUsuario, Password, PIN FROM Aplicacion.Usuario WHERE IdUsuario = p_idUsuario;
+END //
+
+CREATE OR REPLACE PROCEDURE RRHH.LeerEnviarEmailCredencialesList(p_EmpleadoListXML LONGTEXT)
+BEGIN
+  SELECT c.*, f.EmailCredencial FROM RRHH.Cuenta c JOIN RRHH.Configuracion f WHERE c.Defecto = 1;
+  SELECT IdUsuario, NombreUsuario, Password, PIN FROM Aplicacion.Usuario
+  WHERE FIND_IN_SET(IdUsuario, REPLACE(ExtractValue(p_EmpleadoListXML, '/ArrayOfEmpleado/Empleado/IdUsuario'), ' ', ','));
+END //
+
+-- La aplicación siempre pide todos (Guid vacío).
+CREATE OR REPLACE PROCEDURE Aplicacion.Usuarios_Leer(p_idUsuario CHAR(36))
+BEGIN
+  SELECT * FROM Aplicacion.Usuario;
+END //
+
+-- IdUsuario vacío (Guid.Empty) da un usuario nuevo; si no, lo modifica.
+CREATE OR REPLACE PROCEDURE Aplicacion.Usuario_ProcesarRRHH(p_UsuarioXML LONGTEXT)
+BEGIN
+  DECLARE v CHAR(36) DEFAULT ExtractValue(p_UsuarioXML, '/UsuarioDSW/IdUsuario');
+  DECLARE n VARCHAR(200) DEFAULT ExtractValue(p_UsuarioXML, '/UsuarioDSW/NombreUsuario');
+  DECLARE c VARCHAR(200) DEFAULT NULLIF(ExtractValue(p_UsuarioXML, '/UsuarioDSW/Password'), '');
+  DECLARE p VARCHAR(20) DEFAULT NULLIF(ExtractValue(p_UsuarioXML, '/UsuarioDSW/PIN'), '');
+  DECLARE a BOOL DEFAULT ExtractValue(p_UsuarioXML, '/UsuarioDSW/EstaActivo') = 'true';
+  IF v = '00000000-0000-0000-0000-000000000000' THEN
+    SET v = UUID();
+    INSERT INTO Aplicacion.Usuario VALUES (v, n, c, p, a);
+  ELSE
+    UPDATE Aplicacion.Usuario SET NombreUsuario = n, Password = c, PIN = p, EstaActivo = a WHERE IdUsuario = v;
+  END IF;
+  SELECT * FROM Aplicacion.Usuario WHERE IdUsuario = v;
+END //
+
+-- p_admin (quien borra) no se usa. El empleado del usuario queda sin usuario.
+CREATE OR REPLACE PROCEDURE Aplicacion.Usuario_Eliminar(p_idUsuario CHAR(36), p_admin CHAR(36))
+BEGIN
+  UPDATE RRHH.Empleado SET IdUsuario = NULL WHERE IdUsuario = p_idUsuario;
+  DELETE FROM Aplicacion.Usuario WHERE IdUsuario = p_idUsuario;
+END //
+
+-- Departamentos de alguno de los roles (CSV) con los receptores que el usuario tiene en cada uno.
+CREATE OR REPLACE PROCEDURE Aplicacion.Usuarios_LeerRelProcsUsuarioN(p_idUsuario CHAR(36), p_roles VARCHAR(500))
+BEGIN
+  SELECT c.IDCanalDepar, d.Descripcion AS Departamento, d.IDDepartamento, e.IDEmpleado AS IdEmpleado,
+    c.IdsReceptores, p_idUsuario AS IdUsuario, CONCAT_WS(' ', e.Nombre, e.Apellido1, e.Apellido2) AS NombreCompleto
+  FROM RRHH.Departamento d
+  LEFT JOIN Aplicacion.CanalDepar c ON c.IdDepartamento = d.IDDepartamento AND c.IdUsuario = p_idUsuario
+  LEFT JOIN RRHH.Empleado e ON e.IdUsuario = p_idUsuario
+  WHERE d.Roles REGEXP CONCAT('(^|,)(', REPLACE(p_roles, ',', '|'), ')(,|$)');
+END //
+
+CREATE OR REPLACE PROCEDURE Aplicacion.Usuarios_LeerRelProcsUsuario(p_idUsuario CHAR(36), p_IdRol INT)
+BEGIN
+  CALL Aplicacion.Usuarios_LeerRelProcsUsuarioN(p_idUsuario, p_IdRol);
+END //
+
+-- Cada notificación del proceso, una fila por receptor del usuario y departamento (o una sin receptor).
+CREATE OR REPLACE PROCEDURE WebB.Procesos_LeerReceptoresUsuProc(p_proceso VARCHAR(100), p_idUsuario CHAR(36), p_idDepartamento INT)
+BEGIN
+  SELECT n.IdReceProc, n.Notificacion, r.IdReceptor, CONCAT_WS(' ', e.Nombre, e.Apellido1, e.Apellido2) AS NombreReceptor
+  FROM WebB.NotiRecProc n
+  LEFT JOIN WebB.ReceptorProc r ON r.IdReceProc = n.IdReceProc AND r.IdUsuario = p_idUsuario AND r.IdDepartamento = p_idDepartamento
+  LEFT JOIN RRHH.Empleado e ON e.IdUsuario = r.IdReceptor
+  WHERE n.Proceso = p_proceso;
+END //
+
+CREATE OR REPLACE PROCEDURE WebC.UsuarioWeb_LeerXIdEmpleado(p_idEmpleado INT)
+BEGIN
+  SELECT IdUsuarioWeb, Usuario, Identi FROM WebC.UsuarioWeb WHERE IdEmpleado = p_idEmpleado;
+END //
+DELIMITER ;
