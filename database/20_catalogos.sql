@@ -23,13 +23,13 @@ END //
 CREATE OR REPLACE PROCEDURE RRHH.Departamento_Procesar(p_DepartamentoXML LONGTEXT)
 BEGIN
   DECLARE x LONGTEXT DEFAULT p_DepartamentoXML;
-  DECLARE i INT DEFAULT ExtractValue(x, '/*/IDDepartamento');
-  IF ExtractValue(x, '/*/TipoTrans') = 'Borrado' THEN
+  DECLARE i INT DEFAULT Aplicacion.ValorXml(x, '/*/IDDepartamento');
+  IF Aplicacion.ValorXml(x, '/*/TipoTrans') = 'Borrado' THEN
     DELETE FROM RRHH.Departamento WHERE IDDepartamento = i;
   ELSE
-    REPLACE INTO RRHH.Departamento SET IDDepartamento = NULLIF(i, 0), Descripcion = ExtractValue(x, '/*/Descripcion'),
-      IdResponsable = ExtractValue(x, '/*/IdResponsable'), Roles = ExtractValue(x, '/*/Roles'),
-      RecibeNotificacion = ExtractValue(x, '/*/RecibeNotificacion') = 'true', Activo = ExtractValue(x, '/*/Activo') = 'true';
+    REPLACE INTO RRHH.Departamento SET IDDepartamento = NULLIF(i, 0), Descripcion = Aplicacion.ValorXml(x, '/*/Descripcion'),
+      IdResponsable = Aplicacion.ValorXml(x, '/*/IdResponsable'), Roles = Aplicacion.ValorXml(x, '/*/Roles'),
+      RecibeNotificacion = Aplicacion.ValorXml(x, '/*/RecibeNotificacion') = 'true', Activo = Aplicacion.ValorXml(x, '/*/Activo') = 'true';
     SET i = IF(i > 0, i, LAST_INSERT_ID());
   END IF;
   CALL RRHH.LeerDepartamentoXId(i);
@@ -48,11 +48,11 @@ END //
 CREATE OR REPLACE PROCEDURE RRHH.Equipo_Procesar(p_EquipoXML LONGTEXT)
 BEGIN
   DECLARE x LONGTEXT DEFAULT p_EquipoXML;
-  DECLARE i INT DEFAULT ExtractValue(x, '/*/IDEquipo');
-  IF ExtractValue(x, '/*/TipoTrans') = 'Borrado' THEN
+  DECLARE i INT DEFAULT Aplicacion.ValorXml(x, '/*/IDEquipo');
+  IF Aplicacion.ValorXml(x, '/*/TipoTrans') = 'Borrado' THEN
     DELETE FROM RRHH.Equipo WHERE IDEquipo = i;
   ELSE
-    REPLACE INTO RRHH.Equipo SET IDEquipo = NULLIF(i, 0), Nombre = ExtractValue(x, '/*/Nombre');
+    REPLACE INTO RRHH.Equipo SET IDEquipo = NULLIF(i, 0), Nombre = Aplicacion.ValorXml(x, '/*/Nombre');
     SET i = IF(i > 0, i, LAST_INSERT_ID());
   END IF;
   CALL RRHH.LeerEquipoXId(i);
@@ -71,21 +71,21 @@ END //
 CREATE OR REPLACE PROCEDURE RRHH.TipoSolicitud_Procesar(p_TipoSolicitudXML LONGTEXT)
 BEGIN
   DECLARE x LONGTEXT DEFAULT p_TipoSolicitudXML;
-  DECLARE i INT DEFAULT ExtractValue(x, '/*/IDTipoSolicitud');
-  IF ExtractValue(x, '/*/TipoTrans') = 'Borrado' THEN
+  DECLARE i INT DEFAULT Aplicacion.ValorXml(x, '/*/IDTipoSolicitud');
+  IF Aplicacion.ValorXml(x, '/*/TipoTrans') = 'Borrado' THEN
     DELETE FROM RRHH.TipoSolicitud WHERE IDTipoSolicitud = i;
   ELSE
     REPLACE INTO RRHH.TipoSolicitud SET IDTipoSolicitud = NULLIF(i, 0),
-      IdTipoAusencia = NULLIF(ExtractValue(x, '/*/IdTipoAusencia'), ''), Descripcion = ExtractValue(x, '/*/Descripcion'),
-      DiasMinimos = ExtractValue(x, '/*/DiasMinimos'), DiasMaximos = ExtractValue(x, '/*/DiasMaximos'),
-      ColorSoli = ExtractValue(x, '/*/ColorSoli'), Pre = ExtractValue(x, '/*/Pre') = 'true',
-      IdDepartamento = ExtractValue(x, '/*/IdDepartamento'), IdRol = ExtractValue(x, '/*/IdRol'),
-      NVerificaciones = ExtractValue(x, '/*/NVerificaciones'), Supervisor = ExtractValue(x, '/*/Supervisor') = 'true',
-      ReqAprobacionSupervisor = ExtractValue(x, '/*/ReqAprobacionSupervisor') = 'true',
-      ReqAprobacion = ExtractValue(x, '/*/ReqAprobacion') = 'true',
-      EmailInformativo = ExtractValue(x, '/*/EmailInformativo') = 'true',
-      DocumentoAdjunto = ExtractValue(x, '/*/DocumentoAdjunto') = 'true', Activo = ExtractValue(x, '/*/Activo') = 'true',
-      Libre = ExtractValue(x, '/*/Libre') = 'true', DiasEmple = ExtractValue(x, '/*/DiasEmple') = 'true';
+      IdTipoAusencia = NULLIF(Aplicacion.ValorXml(x, '/*/IdTipoAusencia'), ''), Descripcion = Aplicacion.ValorXml(x, '/*/Descripcion'),
+      DiasMinimos = Aplicacion.ValorXml(x, '/*/DiasMinimos'), DiasMaximos = Aplicacion.ValorXml(x, '/*/DiasMaximos'),
+      ColorSoli = Aplicacion.ValorXml(x, '/*/ColorSoli'), Pre = Aplicacion.ValorXml(x, '/*/Pre') = 'true',
+      IdDepartamento = Aplicacion.ValorXml(x, '/*/IdDepartamento'), IdRol = Aplicacion.ValorXml(x, '/*/IdRol'),
+      NVerificaciones = Aplicacion.ValorXml(x, '/*/NVerificaciones'), Supervisor = Aplicacion.ValorXml(x, '/*/Supervisor') = 'true',
+      ReqAprobacionSupervisor = Aplicacion.ValorXml(x, '/*/ReqAprobacionSupervisor') = 'true',
+      ReqAprobacion = Aplicacion.ValorXml(x, '/*/ReqAprobacion') = 'true',
+      EmailInformativo = Aplicacion.ValorXml(x, '/*/EmailInformativo') = 'true',
+      DocumentoAdjunto = Aplicacion.ValorXml(x, '/*/DocumentoAdjunto') = 'true', Activo = Aplicacion.ValorXml(x, '/*/Activo') = 'true',
+      Libre = Aplicacion.ValorXml(x, '/*/Libre') = 'true', DiasEmple = Aplicacion.ValorXml(x, '/*/DiasEmple') = 'true';
     SET i = IF(i > 0, i, LAST_INSERT_ID());
   END IF;
   CALL RRHH.LeerTipoSolicitudXId(i);
@@ -104,16 +104,16 @@ END //
 CREATE OR REPLACE PROCEDURE RRHH.TipoAusencia_Procesar(p_TipoAusenciaXML LONGTEXT)
 BEGIN
   DECLARE x LONGTEXT DEFAULT p_TipoAusenciaXML;
-  DECLARE i INT DEFAULT ExtractValue(x, '/*/IDTipoAusencia');
-  IF ExtractValue(x, '/*/TipoTrans') = 'Borrado' THEN
+  DECLARE i INT DEFAULT Aplicacion.ValorXml(x, '/*/IDTipoAusencia');
+  IF Aplicacion.ValorXml(x, '/*/TipoTrans') = 'Borrado' THEN
     DELETE FROM RRHH.TipoAusencia WHERE IDTipoAusencia = i;
   ELSE
-    REPLACE INTO RRHH.TipoAusencia SET IDTipoAusencia = NULLIF(i, 0), Descripcion = ExtractValue(x, '/*/Descripcion'),
-      Activo = ExtractValue(x, '/*/Activo') = 'true', Solicitable = ExtractValue(x, '/*/Solicitable') = 'true',
-      PorHoras = ExtractValue(x, '/*/PorHoras') = 'true', Comunicable = ExtractValue(x, '/*/Comunicable') = 'true',
-      Whatsapp = ExtractValue(x, '/*/Whatsapp') = 'true', Color = ExtractValue(x, '/*/Color'),
-      DiasMin = ExtractValue(x, '/*/DiasMin'), DiasMax = ExtractValue(x, '/*/DiasMax'),
-      SinMax = ExtractValue(x, '/*/SinMax') = 'true', VerEnGreetings = ExtractValue(x, '/*/VerEnGreetings') = 'true';
+    REPLACE INTO RRHH.TipoAusencia SET IDTipoAusencia = NULLIF(i, 0), Descripcion = Aplicacion.ValorXml(x, '/*/Descripcion'),
+      Activo = Aplicacion.ValorXml(x, '/*/Activo') = 'true', Solicitable = Aplicacion.ValorXml(x, '/*/Solicitable') = 'true',
+      PorHoras = Aplicacion.ValorXml(x, '/*/PorHoras') = 'true', Comunicable = Aplicacion.ValorXml(x, '/*/Comunicable') = 'true',
+      Whatsapp = Aplicacion.ValorXml(x, '/*/Whatsapp') = 'true', Color = Aplicacion.ValorXml(x, '/*/Color'),
+      DiasMin = Aplicacion.ValorXml(x, '/*/DiasMin'), DiasMax = Aplicacion.ValorXml(x, '/*/DiasMax'),
+      SinMax = Aplicacion.ValorXml(x, '/*/SinMax') = 'true', VerEnGreetings = Aplicacion.ValorXml(x, '/*/VerEnGreetings') = 'true';
     SET i = IF(i > 0, i, LAST_INSERT_ID());
   END IF;
   CALL RRHH.LeerTipoAusenciaXId(i);
@@ -128,15 +128,15 @@ END //
 CREATE OR REPLACE PROCEDURE RRHH.DiasEmpleado_Procesar(p_DiaEmpleadoXML LONGTEXT)
 BEGIN
   DECLARE x LONGTEXT DEFAULT p_DiaEmpleadoXML;
-  DECLARE i INT DEFAULT ExtractValue(x, '/*/IDDiaEmpleado');
-  IF ExtractValue(x, '/*/TipoTrans') = 'Borrado' THEN
+  DECLARE i INT DEFAULT Aplicacion.ValorXml(x, '/*/IDDiaEmpleado');
+  IF Aplicacion.ValorXml(x, '/*/TipoTrans') = 'Borrado' THEN
     DELETE FROM RRHH.DiaEmpleado WHERE IDDiaEmpleado = i;
   ELSE
-    REPLACE INTO RRHH.DiaEmpleado SET IDDiaEmpleado = NULLIF(i, 0), IdTipo = ExtractValue(x, '/*/IdTipo'),
-      IdPeriodo = ExtractValue(x, '/*/IdPeriodo'), IdEmpleado = ExtractValue(x, '/*/IdEmpleado'),
-      DiasMin = ExtractValue(x, '/*/DiasMin'), DiasMax = ExtractValue(x, '/*/DiasMax'),
-      DiasUsados = ExtractValue(x, '/*/DiasUsados'), DiasPend = DiasMax - DiasUsados,
-      Informativa = ExtractValue(x, '/*/Informativa') = 'true';
+    REPLACE INTO RRHH.DiaEmpleado SET IDDiaEmpleado = NULLIF(i, 0), IdTipo = Aplicacion.ValorXml(x, '/*/IdTipo'),
+      IdPeriodo = Aplicacion.ValorXml(x, '/*/IdPeriodo'), IdEmpleado = Aplicacion.ValorXml(x, '/*/IdEmpleado'),
+      DiasMin = Aplicacion.ValorXml(x, '/*/DiasMin'), DiasMax = Aplicacion.ValorXml(x, '/*/DiasMax'),
+      DiasUsados = Aplicacion.ValorXml(x, '/*/DiasUsados'), DiasPend = DiasMax - DiasUsados,
+      Informativa = Aplicacion.ValorXml(x, '/*/Informativa') = 'true';
     SET i = IF(i > 0, i, LAST_INSERT_ID());
   END IF;
   CALL RRHH.LeerDiaEmpleadoXId(i);
@@ -177,10 +177,10 @@ END //
 -- p_Valores: <ArrayOfAtributoInicio><AtributoInicio><Nombre/><Valor/></AtributoInicio>...; no Valor clears it.
 CREATE OR REPLACE PROCEDURE WebB.ValoresInicio_Procesar(p_Valores LONGTEXT)
 BEGIN
-  DECLARE k INT DEFAULT ExtractValue(p_Valores, 'count(/*/AtributoInicio)');
+  DECLARE k INT DEFAULT Aplicacion.ValorXml(p_Valores, 'count(/*/AtributoInicio)');
   WHILE k > 0 DO
-    REPLACE INTO WebB.ValoresInicio VALUES (ExtractValue(p_Valores, '/*/AtributoInicio[$k]/Nombre'),
-      NULLIF(ExtractValue(p_Valores, '/*/AtributoInicio[$k]/Valor'), ''));
+    REPLACE INTO WebB.ValoresInicio VALUES (Aplicacion.ValorXml(p_Valores, CONCAT('/*/AtributoInicio[', k, ']/Nombre')),
+      NULLIF(Aplicacion.ValorXml(p_Valores, CONCAT('/*/AtributoInicio[', k, ']/Valor')), ''));
     SET k = k - 1;
   END WHILE;
   CALL WebB.ValoresInicio_Leer();

@@ -42,45 +42,45 @@ BEGIN
   DECLARE x LONGTEXT DEFAULT p_EmpleadoListXML;
   DECLARE v_id INT;
   DECLARE v_ids TEXT DEFAULT '';
-  WHILE i <= ExtractValue(x, 'count(//Empleado)') DO
-    SET v_id = ExtractValue(x, '//Empleado[$i]/IDEmpleado');
+  WHILE i <= Aplicacion.ValorXml(x, 'count(//Empleado)') DO
+    SET v_id = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/IDEmpleado'));
     REPLACE INTO RRHH.Empleado SET IDEmpleado = IF(v_id > 0, v_id, NULL),
-      IdUsuario = NULLIF(ExtractValue(x, '//Empleado[$i]/IdUsuario'), ''),
-      IdDepartamento = ExtractValue(x, '//Empleado[$i]/IdDepartamento'),
-      IdCentro = ExtractValue(x, '//Empleado[$i]/IdCentro'),
-      IdEquipo = ExtractValue(x, '//Empleado[$i]/IdEquipo'),
-      Nombre = ExtractValue(x, '//Empleado[$i]/Nombre'),
-      Apellido1 = ExtractValue(x, '//Empleado[$i]/Apellido1'),
-      Apellido2 = ExtractValue(x, '//Empleado[$i]/Apellido2'),
-      Email = ExtractValue(x, '//Empleado[$i]/Email'),
-      Telefono = ExtractValue(x, '//Empleado[$i]/Telefono'),
-      Roles = ExtractValue(x, '//Empleado[$i]/Roles'),
-      Imagen = FROM_BASE64(NULLIF(ExtractValue(x, '//Empleado[$i]/Imagen'), '')),
-      Puesto = ExtractValue(x, '//Empleado[$i]/Puesto'),
-      Estado = ExtractValue(x, '//Empleado[$i]/Estado'),
-      TipoEmpleo = ExtractValue(x, '//Empleado[$i]/TipoEmpleo'),
-      FechaContratacion = NULLIF(LEFT(ExtractValue(x, '//Empleado[$i]/FechaContratacion'), 19), ''),
-      FechaFinalizacion = NULLIF(LEFT(ExtractValue(x, '//Empleado[$i]/FechaFinalizacion'), 19), ''),
-      Supervisor = IFNULL(NULLIF(ExtractValue(x, '//Empleado[$i]/Supervisor'), ''), 0),
-      DireccionPostal = ExtractValue(x, '//Empleado[$i]/DireccionPostal'),
-      CodigoPostal = ExtractValue(x, '//Empleado[$i]/CodigoPostal'),
-      Ciudad = ExtractValue(x, '//Empleado[$i]/Ciudad'),
-      EmailPersonal = ExtractValue(x, '//Empleado[$i]/EmailPersonal'),
-      MovilPersonal = ExtractValue(x, '//Empleado[$i]/MovilPersonal'),
-      NIF = ExtractValue(x, '//Empleado[$i]/NIF'),
-      NSeguridadSocial = ExtractValue(x, '//Empleado[$i]/NSeguridadSocial'),
-      SituacionIRPF = ExtractValue(x, '//Empleado[$i]/SituacionIRPF'),
-      EstadoCivil = ExtractValue(x, '//Empleado[$i]/EstadoCivil'),
-      TipoSeleccion = ExtractValue(x, '//Empleado[$i]/TipoSalario'),
-      ConvenioColectivo = ExtractValue(x, '//Empleado[$i]/ConvenioColectivo'),
-      IRPF = ExtractValue(x, '//Empleado[$i]/IRPF'),
-      TitularCuenta = ExtractValue(x, '//Empleado[$i]/TitularCuenta'),
-      IBAN = ExtractValue(x, '//Empleado[$i]/IBAN'),
-      BIC = ExtractValue(x, '//Empleado[$i]/BIC'),
-      NombreBanco = ExtractValue(x, '//Empleado[$i]/NombreBanco'),
-      Localizar = ExtractValue(x, '//Empleado[$i]/Localizar') = 'true',
-      VerRemitente = ExtractValue(x, '//Empleado[$i]/VerRemitente') = 'true',
-      LoginGlobal = ExtractValue(x, '//Empleado[$i]/LoginGlobal') = 'true';
+      IdUsuario = NULLIF(Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/IdUsuario')), ''),
+      IdDepartamento = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/IdDepartamento')),
+      IdCentro = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/IdCentro')),
+      IdEquipo = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/IdEquipo')),
+      Nombre = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/Nombre')),
+      Apellido1 = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/Apellido1')),
+      Apellido2 = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/Apellido2')),
+      Email = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/Email')),
+      Telefono = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/Telefono')),
+      Roles = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/Roles')),
+      Imagen = FROM_BASE64(NULLIF(Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/Imagen')), '')),
+      Puesto = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/Puesto')),
+      Estado = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/Estado')),
+      TipoEmpleo = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/TipoEmpleo')),
+      FechaContratacion = NULLIF(LEFT(Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/FechaContratacion')), 19), ''),
+      FechaFinalizacion = NULLIF(LEFT(Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/FechaFinalizacion')), 19), ''),
+      Supervisor = IFNULL(NULLIF(Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/Supervisor')), ''), 0),
+      DireccionPostal = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/DireccionPostal')),
+      CodigoPostal = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/CodigoPostal')),
+      Ciudad = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/Ciudad')),
+      EmailPersonal = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/EmailPersonal')),
+      MovilPersonal = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/MovilPersonal')),
+      NIF = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/NIF')),
+      NSeguridadSocial = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/NSeguridadSocial')),
+      SituacionIRPF = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/SituacionIRPF')),
+      EstadoCivil = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/EstadoCivil')),
+      TipoSeleccion = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/TipoSalario')),
+      ConvenioColectivo = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/ConvenioColectivo')),
+      IRPF = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/IRPF')),
+      TitularCuenta = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/TitularCuenta')),
+      IBAN = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/IBAN')),
+      BIC = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/BIC')),
+      NombreBanco = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/NombreBanco')),
+      Localizar = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/Localizar')) = 'true',
+      VerRemitente = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/VerRemitente')) = 'true',
+      LoginGlobal = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/LoginGlobal')) = 'true';
     SET v_ids = CONCAT(v_ids, IF(v_id > 0, v_id, LAST_INSERT_ID()), ','), i = i + 1;
   END WHILE;
   SELECT * FROM RRHH.Empleado WHERE FIND_IN_SET(IDEmpleado, v_ids) ORDER BY FIND_IN_SET(IDEmpleado, v_ids);
@@ -109,7 +109,7 @@ CREATE OR REPLACE PROCEDURE RRHH.LeerEnviarEmailCredencialesList(p_EmpleadoListX
 BEGIN
   SELECT c.*, f.EmailCredencial FROM RRHH.Cuenta c JOIN RRHH.Configuracion f WHERE c.Defecto = 1;
   SELECT IdUsuario, NombreUsuario, Password, PIN FROM Aplicacion.Usuario
-  WHERE FIND_IN_SET(IdUsuario, REPLACE(ExtractValue(p_EmpleadoListXML, '/ArrayOfEmpleado/Empleado/IdUsuario'), ' ', ','));
+  WHERE FIND_IN_SET(IdUsuario, REPLACE(Aplicacion.ValorXml(p_EmpleadoListXML, '/ArrayOfEmpleado/Empleado/IdUsuario'), ' ', ','));
 END //
 
 -- La aplicación siempre pide todos (Guid vacío).
@@ -121,11 +121,11 @@ END //
 -- IdUsuario vacío (Guid.Empty) da un usuario nuevo; si no, lo modifica.
 CREATE OR REPLACE PROCEDURE Aplicacion.Usuario_ProcesarRRHH(p_UsuarioXML LONGTEXT)
 BEGIN
-  DECLARE v CHAR(36) DEFAULT ExtractValue(p_UsuarioXML, '/UsuarioDSW/IdUsuario');
-  DECLARE n VARCHAR(200) DEFAULT ExtractValue(p_UsuarioXML, '/UsuarioDSW/NombreUsuario');
-  DECLARE c VARCHAR(200) DEFAULT NULLIF(ExtractValue(p_UsuarioXML, '/UsuarioDSW/Password'), '');
-  DECLARE p VARCHAR(20) DEFAULT NULLIF(ExtractValue(p_UsuarioXML, '/UsuarioDSW/PIN'), '');
-  DECLARE a BOOL DEFAULT ExtractValue(p_UsuarioXML, '/UsuarioDSW/EstaActivo') = 'true';
+  DECLARE v CHAR(36) DEFAULT Aplicacion.ValorXml(p_UsuarioXML, '/UsuarioDSW/IdUsuario');
+  DECLARE n VARCHAR(200) DEFAULT Aplicacion.ValorXml(p_UsuarioXML, '/UsuarioDSW/NombreUsuario');
+  DECLARE c VARCHAR(200) DEFAULT NULLIF(Aplicacion.ValorXml(p_UsuarioXML, '/UsuarioDSW/Password'), '');
+  DECLARE p VARCHAR(20) DEFAULT NULLIF(Aplicacion.ValorXml(p_UsuarioXML, '/UsuarioDSW/PIN'), '');
+  DECLARE a BOOL DEFAULT Aplicacion.ValorXml(p_UsuarioXML, '/UsuarioDSW/EstaActivo') = 'true';
   IF v = '00000000-0000-0000-0000-000000000000' THEN
     SET v = UUID();
     INSERT INTO Aplicacion.Usuario VALUES (v, n, c, p, a);

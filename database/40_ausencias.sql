@@ -10,16 +10,16 @@ CREATE OR REPLACE FUNCTION RRHH.AusSolapa(i DATETIME, f DATETIME, d1 DATETIME, d
 CREATE OR REPLACE PROCEDURE RRHH.AusGuardar(x LONGTEXT, n INT, b INT, OUT r INT)
 BEGIN
   DECLARE fc DATETIME;
-  SET r = ExtractValue(x, '//Ausencia[$n]/IDAusencia');
-  IF ExtractValue(x, '//Ausencia[$n]/TipoTrans') = 'Borrado' THEN
+  SET r = Aplicacion.ValorXml(x, CONCAT('//Ausencia[', n, ']/IDAusencia'));
+  IF Aplicacion.ValorXml(x, CONCAT('//Ausencia[', n, ']/TipoTrans')) = 'Borrado' THEN
     DELETE FROM RRHH.Ausencia WHERE IDAusencia = r;
     SET r = 0;
   ELSE
     SELECT FechaCreacion INTO fc FROM RRHH.Ausencia WHERE IDAusencia = r;
-    REPLACE INTO RRHH.Ausencia SET IDAusencia = NULLIF(r, 0), IdTipoAusencia = ExtractValue(x, '//Ausencia[$n]/IdTipoAusencia'),
-      IdEmpleado = ExtractValue(x, '//Ausencia[$n]/IdEmpleado'), IdBloque = IFNULL(b, ExtractValue(x, '//Ausencia[$n]/IdBloque')),
-      Estado = ExtractValue(x, '//Ausencia[$n]/Estado'), RazonDenegado = ExtractValue(x, '//Ausencia[$n]/RazonDenegado'),
-      FechaIni = LEFT(ExtractValue(x, '//Ausencia[$n]/FechaIni'), 19), FechaFin = LEFT(ExtractValue(x, '//Ausencia[$n]/FechaFin'), 19),
+    REPLACE INTO RRHH.Ausencia SET IDAusencia = NULLIF(r, 0), IdTipoAusencia = Aplicacion.ValorXml(x, CONCAT('//Ausencia[', n, ']/IdTipoAusencia')),
+      IdEmpleado = Aplicacion.ValorXml(x, CONCAT('//Ausencia[', n, ']/IdEmpleado')), IdBloque = IFNULL(b, Aplicacion.ValorXml(x, CONCAT('//Ausencia[', n, ']/IdBloque'))),
+      Estado = Aplicacion.ValorXml(x, CONCAT('//Ausencia[', n, ']/Estado')), RazonDenegado = Aplicacion.ValorXml(x, CONCAT('//Ausencia[', n, ']/RazonDenegado')),
+      FechaIni = LEFT(Aplicacion.ValorXml(x, CONCAT('//Ausencia[', n, ']/FechaIni')), 19), FechaFin = LEFT(Aplicacion.ValorXml(x, CONCAT('//Ausencia[', n, ']/FechaFin')), 19),
       FechaCreacion = IFNULL(fc, NOW());
     SET r = IF(r > 0, r, LAST_INSERT_ID());
   END IF;
@@ -37,7 +37,7 @@ BEGIN
   DECLARE i INT DEFAULT 1;
   DECLARE r INT;
   DECLARE ids TEXT DEFAULT '';
-  WHILE i <= ExtractValue(p_AusenciaListXML, 'count(/ArrayOfAusencia/Ausencia)') DO
+  WHILE i <= Aplicacion.ValorXml(p_AusenciaListXML, 'count(/ArrayOfAusencia/Ausencia)') DO
     CALL RRHH.AusGuardar(p_AusenciaListXML, i, NULL, r);
     SET ids = CONCAT(ids, ',', r), i = i + 1;
   END WHILE;
@@ -164,20 +164,20 @@ END //
 CREATE OR REPLACE PROCEDURE RRHH.BloqueAusencia_Procesar(p_BloqueAusenciaXML LONGTEXT)
 BEGIN
   DECLARE x LONGTEXT DEFAULT p_BloqueAusenciaXML;
-  DECLARE b INT DEFAULT ExtractValue(x, '/BloqueAusencia/IDBloque');
+  DECLARE b INT DEFAULT Aplicacion.ValorXml(x, '/BloqueAusencia/IDBloque');
   DECLARE n INT DEFAULT 1;
   DECLARE r INT;
   DECLARE fc DATETIME;
-  IF ExtractValue(x, '/BloqueAusencia/TipoTrans') = 'Borrado' THEN
+  IF Aplicacion.ValorXml(x, '/BloqueAusencia/TipoTrans') = 'Borrado' THEN
     DELETE FROM RRHH.Ausencia WHERE IdBloque = b AND b > 0;
     DELETE FROM RRHH.BloqueAusencia WHERE IDBloque = b;
   ELSE
     SELECT FechaCreacion INTO fc FROM RRHH.BloqueAusencia WHERE IDBloque = b;
-    REPLACE INTO RRHH.BloqueAusencia SET IDBloque = NULLIF(b, 0), IdTipoAusencia = ExtractValue(x, '/BloqueAusencia/IdTipoAusencia'),
-      Nombre = ExtractValue(x, '/BloqueAusencia/Nombre'), FechaIni = LEFT(ExtractValue(x, '/BloqueAusencia/FechaIni'), 19),
-      FechaFin = LEFT(ExtractValue(x, '/BloqueAusencia/FechaFin'), 19), FechaCreacion = IFNULL(fc, NOW());
+    REPLACE INTO RRHH.BloqueAusencia SET IDBloque = NULLIF(b, 0), IdTipoAusencia = Aplicacion.ValorXml(x, '/BloqueAusencia/IdTipoAusencia'),
+      Nombre = Aplicacion.ValorXml(x, '/BloqueAusencia/Nombre'), FechaIni = LEFT(Aplicacion.ValorXml(x, '/BloqueAusencia/FechaIni'), 19),
+      FechaFin = LEFT(Aplicacion.ValorXml(x, '/BloqueAusencia/FechaFin'), 19), FechaCreacion = IFNULL(fc, NOW());
     SET b = IF(b > 0, b, LAST_INSERT_ID());
-    WHILE n <= ExtractValue(x, 'count(/BloqueAusencia/Ausencias/Ausencia)') DO
+    WHILE n <= Aplicacion.ValorXml(x, 'count(/BloqueAusencia/Ausencias/Ausencia)') DO
       CALL RRHH.AusGuardar(x, n, b, r);
       SET n = n + 1;
     END WHILE;

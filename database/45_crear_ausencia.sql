@@ -28,19 +28,19 @@ END //
 CREATE OR REPLACE PROCEDURE RRHH.CrearAusencia2(p_AusenciaXML LONGTEXT, p_idDia INT, p_dia INT, p_idDia2 INT, p_dia2 INT)
 BEGIN
   DECLARE x LONGTEXT DEFAULT p_AusenciaXML;
-  DECLARE v_id INT DEFAULT NULLIF(ExtractValue(x, '/Ausencia/IDAusencia'), '');
-  DECLARE v_emp INT DEFAULT NULLIF(ExtractValue(x, '/Ausencia/IdEmpleado'), '');
-  DECLARE v_tipo INT DEFAULT NULLIF(ExtractValue(x, '/Ausencia/IdTipoAusencia'), '');
+  DECLARE v_id INT DEFAULT NULLIF(Aplicacion.ValorXml(x, '/Ausencia/IDAusencia'), '');
+  DECLARE v_emp INT DEFAULT NULLIF(Aplicacion.ValorXml(x, '/Ausencia/IdEmpleado'), '');
+  DECLARE v_tipo INT DEFAULT NULLIF(Aplicacion.ValorXml(x, '/Ausencia/IdTipoAusencia'), '');
   DECLARE s INT DEFAULT 1;
-  IF ExtractValue(x, '/Ausencia/TipoTrans') = 'Borrado' THEN
+  IF Aplicacion.ValorXml(x, '/Ausencia/TipoTrans') = 'Borrado' THEN
     SELECT IdEmpleado, IdTipoAusencia INTO v_emp, v_tipo FROM RRHH.Ausencia WHERE IDAusencia = v_id;
     DELETE FROM RRHH.Ausencia WHERE IDAusencia = v_id;
     SET s = -1;
   ELSE
     INSERT INTO RRHH.Ausencia (IdTipoAusencia, IdEmpleado, IdBloque, Estado, RazonDenegado, FechaIni, FechaFin)
-    VALUES (v_tipo, v_emp, IFNULL(NULLIF(ExtractValue(x, '/Ausencia/IdBloque'), ''), 0),
-      NULLIF(ExtractValue(x, '/Ausencia/Estado'), ''), NULLIF(ExtractValue(x, '/Ausencia/RazonDenegado'), ''),
-      ExtractValue(x, '/Ausencia/FechaIni'), ExtractValue(x, '/Ausencia/FechaFin'));
+    VALUES (v_tipo, v_emp, IFNULL(NULLIF(Aplicacion.ValorXml(x, '/Ausencia/IdBloque'), ''), 0),
+      NULLIF(Aplicacion.ValorXml(x, '/Ausencia/Estado'), ''), NULLIF(Aplicacion.ValorXml(x, '/Ausencia/RazonDenegado'), ''),
+      Aplicacion.ValorXml(x, '/Ausencia/FechaIni'), Aplicacion.ValorXml(x, '/Ausencia/FechaFin'));
     SET v_id = LAST_INSERT_ID();
   END IF;
   CALL RRHH.AusenciaMoverDias(p_idDia, s * p_dia);
@@ -59,11 +59,11 @@ CREATE OR REPLACE PROCEDURE RRHH.CorregirDias(p_AusenciaXML LONGTEXT, p_idDia IN
   p_dia2 INT, p_idDiaEdit INT, p_diaEdit INT, p_idDia2Edit INT, p_dia2Edit INT)
 BEGIN
   DECLARE x LONGTEXT DEFAULT p_AusenciaXML;
-  DECLARE v_id INT DEFAULT NULLIF(ExtractValue(x, '/Ausencia/IDAusencia'), '');
+  DECLARE v_id INT DEFAULT NULLIF(Aplicacion.ValorXml(x, '/Ausencia/IDAusencia'), '');
   DECLARE v_emp INT;
-  DECLARE v_tipo INT DEFAULT NULLIF(ExtractValue(x, '/Ausencia/IdTipoAusencia'), '');
-  UPDATE RRHH.Ausencia SET IdTipoAusencia = v_tipo, FechaIni = ExtractValue(x, '/Ausencia/FechaIni'),
-    FechaFin = ExtractValue(x, '/Ausencia/FechaFin') WHERE IDAusencia = v_id;
+  DECLARE v_tipo INT DEFAULT NULLIF(Aplicacion.ValorXml(x, '/Ausencia/IdTipoAusencia'), '');
+  UPDATE RRHH.Ausencia SET IdTipoAusencia = v_tipo, FechaIni = Aplicacion.ValorXml(x, '/Ausencia/FechaIni'),
+    FechaFin = Aplicacion.ValorXml(x, '/Ausencia/FechaFin') WHERE IDAusencia = v_id;
   SELECT IdEmpleado INTO v_emp FROM RRHH.Ausencia WHERE IDAusencia = v_id;
   CALL RRHH.AusenciaMoverDias(p_idDiaEdit, -p_diaEdit);
   CALL RRHH.AusenciaMoverDias(p_idDia2Edit, -p_dia2Edit);

@@ -5,7 +5,7 @@ SET NAMES utf8mb4;
 DELIMITER //
 -- Texto de un elemento del XML de XmlSerializer ('/raíz/p'); '' (vacío u omitido) es NULL. ExtractValue no deshace &amp; &lt; &gt;.
 CREATE OR REPLACE FUNCTION RRHH.Xv(x LONGTEXT, p VARCHAR(100)) RETURNS TEXT DETERMINISTIC
-  RETURN NULLIF(REPLACE(REPLACE(REPLACE(ExtractValue(x, CONCAT('/*/', p)), '&lt;', '<'), '&gt;', '>'), '&amp;', '&'), '') //
+  RETURN NULLIF(Aplicacion.ValorXml(x, CONCAT('/*/', p)), '') //
 -- Fecha del XML; DateTime.MinValue es NULL.
 CREATE OR REPLACE FUNCTION RRHH.Xf(x LONGTEXT, p VARCHAR(100)) RETURNS DATETIME DETERMINISTIC
   RETURN NULLIF(CAST(LEFT(RRHH.Xv(x, p), 19) AS DATETIME), '0001-01-01') //

@@ -2,23 +2,23 @@
 DELIMITER //
 CREATE OR REPLACE PROCEDURE RRHH.Email_Procesar(p_EmailXML LONGTEXT)
 BEGIN
-  DECLARE v_id INT DEFAULT IFNULL(NULLIF(ExtractValue(p_EmailXML, '/EmailRRHH/IDEmail'), ''), 0);
-  DECLARE v_destino TEXT DEFAULT NULLIF(ExtractValue(p_EmailXML, '/EmailRRHH/IdsEmpleadosDestino'), '');
-  DECLARE v_emails TEXT DEFAULT NULLIF(ExtractValue(p_EmailXML, '/EmailRRHH/EmailsDestino'), '');
-  SET v_destino = IFNULL(v_destino, NULLIF(REPLACE(ExtractValue(p_EmailXML, '/EmailRRHH/Empleados/Empleado/IDEmpleado'), ' ', ','), ''));
-  SET v_emails = IFNULL(v_emails, NULLIF(REPLACE(ExtractValue(p_EmailXML, '/EmailRRHH/Empleados/Empleado/Email'), ' ', ','), ''));
+  DECLARE v_id INT DEFAULT IFNULL(NULLIF(Aplicacion.ValorXml(p_EmailXML, '/EmailRRHH/IDEmail'), ''), 0);
+  DECLARE v_destino TEXT DEFAULT NULLIF(Aplicacion.ValorXml(p_EmailXML, '/EmailRRHH/IdsEmpleadosDestino'), '');
+  DECLARE v_emails TEXT DEFAULT NULLIF(Aplicacion.ValorXml(p_EmailXML, '/EmailRRHH/EmailsDestino'), '');
+  SET v_destino = IFNULL(v_destino, NULLIF(REPLACE(Aplicacion.ValorXml(p_EmailXML, '/EmailRRHH/Empleados/Empleado/IDEmpleado'), ' ', ','), ''));
+  SET v_emails = IFNULL(v_emails, NULLIF(REPLACE(Aplicacion.ValorXml(p_EmailXML, '/EmailRRHH/Empleados/Empleado/Email'), ' ', ','), ''));
   IF v_id <= 0 THEN
     INSERT INTO RRHH.EmailRRHH (IdEmpleado, IdsEmpleadosDestino, IdsVerificados, EmailsDestino, Asunto, Mensaje)
-    VALUES (IFNULL(NULLIF(ExtractValue(p_EmailXML, '/EmailRRHH/IdEmpleado'), ''), 0), v_destino,
-            NULLIF(ExtractValue(p_EmailXML, '/EmailRRHH/IdsVerificados'), ''), v_emails,
-            ExtractValue(p_EmailXML, '/EmailRRHH/Asunto'), ExtractValue(p_EmailXML, '/EmailRRHH/Mensaje'));
+    VALUES (IFNULL(NULLIF(Aplicacion.ValorXml(p_EmailXML, '/EmailRRHH/IdEmpleado'), ''), 0), v_destino,
+            NULLIF(Aplicacion.ValorXml(p_EmailXML, '/EmailRRHH/IdsVerificados'), ''), v_emails,
+            Aplicacion.ValorXml(p_EmailXML, '/EmailRRHH/Asunto'), Aplicacion.ValorXml(p_EmailXML, '/EmailRRHH/Mensaje'));
     SET v_id = LAST_INSERT_ID();
   ELSE
     UPDATE RRHH.EmailRRHH SET IdsEmpleadosDestino = IFNULL(v_destino, IdsEmpleadosDestino),
       EmailsDestino = IFNULL(v_emails, EmailsDestino),
-      IdsVerificados = NULLIF(ExtractValue(p_EmailXML, '/EmailRRHH/IdsVerificados'), ''),
-      Asunto = IFNULL(NULLIF(ExtractValue(p_EmailXML, '/EmailRRHH/Asunto'), ''), Asunto),
-      Mensaje = IFNULL(NULLIF(ExtractValue(p_EmailXML, '/EmailRRHH/Mensaje'), ''), Mensaje)
+      IdsVerificados = NULLIF(Aplicacion.ValorXml(p_EmailXML, '/EmailRRHH/IdsVerificados'), ''),
+      Asunto = IFNULL(NULLIF(Aplicacion.ValorXml(p_EmailXML, '/EmailRRHH/Asunto'), ''), Asunto),
+      Mensaje = IFNULL(NULLIF(Aplicacion.ValorXml(p_EmailXML, '/EmailRRHH/Mensaje'), ''), Mensaje)
     WHERE IDEmail = v_id;
   END IF;
   SELECT * FROM RRHH.EmailRRHH WHERE IDEmail = v_id;

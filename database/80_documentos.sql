@@ -2,22 +2,22 @@
 DELIMITER //
 CREATE OR REPLACE PROCEDURE Aplicacion.DocumentoExt_Procesar(p_DocXML LONGTEXT)
 BEGIN
-  DECLARE v_id INT DEFAULT IFNULL(NULLIF(ExtractValue(p_DocXML, '/DocumentoExt/IDDocumentoExt'), ''), 0);
-  DECLARE v_fecha VARCHAR(30) DEFAULT ExtractValue(p_DocXML, '/DocumentoExt/Fecha');
-  IF ExtractValue(p_DocXML, '/DocumentoExt/TipoTrans') = 'Borrado' THEN
+  DECLARE v_id INT DEFAULT IFNULL(NULLIF(Aplicacion.ValorXml(p_DocXML, '/DocumentoExt/IDDocumentoExt'), ''), 0);
+  DECLARE v_fecha VARCHAR(30) DEFAULT Aplicacion.ValorXml(p_DocXML, '/DocumentoExt/Fecha');
+  IF Aplicacion.ValorXml(p_DocXML, '/DocumentoExt/TipoTrans') = 'Borrado' THEN
     DELETE FROM Aplicacion.DocumentoExt WHERE IDDocumentoExt = v_id;
   ELSEIF v_id <= 0 THEN
     INSERT INTO Aplicacion.DocumentoExt (IdTipoDocumento, Descripcion, Documento, DocSave, Fecha, Origen, IdOrigen)
-    VALUES (IFNULL(NULLIF(ExtractValue(p_DocXML, '/DocumentoExt/IdTipoDocumento'), ''), 0),
-            ExtractValue(p_DocXML, '/DocumentoExt/Descripcion'), ExtractValue(p_DocXML, '/DocumentoExt/Documento'),
-            ExtractValue(p_DocXML, '/DocumentoExt/DocSave'), IF(v_fecha LIKE '0001%' OR v_fecha = '', NOW(), v_fecha),
-            ExtractValue(p_DocXML, '/DocumentoExt/Origen'), IFNULL(NULLIF(ExtractValue(p_DocXML, '/DocumentoExt/IdOrigen'), ''), 0));
+    VALUES (IFNULL(NULLIF(Aplicacion.ValorXml(p_DocXML, '/DocumentoExt/IdTipoDocumento'), ''), 0),
+            Aplicacion.ValorXml(p_DocXML, '/DocumentoExt/Descripcion'), Aplicacion.ValorXml(p_DocXML, '/DocumentoExt/Documento'),
+            Aplicacion.ValorXml(p_DocXML, '/DocumentoExt/DocSave'), IF(v_fecha LIKE '0001%' OR v_fecha = '', NOW(), v_fecha),
+            Aplicacion.ValorXml(p_DocXML, '/DocumentoExt/Origen'), IFNULL(NULLIF(Aplicacion.ValorXml(p_DocXML, '/DocumentoExt/IdOrigen'), ''), 0));
     SET v_id = LAST_INSERT_ID();
   ELSE
-    UPDATE Aplicacion.DocumentoExt SET Descripcion = ExtractValue(p_DocXML, '/DocumentoExt/Descripcion'),
-      IdTipoDocumento = IFNULL(NULLIF(ExtractValue(p_DocXML, '/DocumentoExt/IdTipoDocumento'), ''), 0),
-      Documento = IFNULL(NULLIF(ExtractValue(p_DocXML, '/DocumentoExt/Documento'), ''), Documento),
-      DocSave = IFNULL(NULLIF(ExtractValue(p_DocXML, '/DocumentoExt/DocSave'), ''), DocSave)
+    UPDATE Aplicacion.DocumentoExt SET Descripcion = Aplicacion.ValorXml(p_DocXML, '/DocumentoExt/Descripcion'),
+      IdTipoDocumento = IFNULL(NULLIF(Aplicacion.ValorXml(p_DocXML, '/DocumentoExt/IdTipoDocumento'), ''), 0),
+      Documento = IFNULL(NULLIF(Aplicacion.ValorXml(p_DocXML, '/DocumentoExt/Documento'), ''), Documento),
+      DocSave = IFNULL(NULLIF(Aplicacion.ValorXml(p_DocXML, '/DocumentoExt/DocSave'), ''), DocSave)
     WHERE IDDocumentoExt = v_id;
   END IF;
   SELECT v_id AS IdDocumentoExt;
