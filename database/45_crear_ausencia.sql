@@ -72,11 +72,4 @@ BEGIN
   CALL RRHH.AusenciaAviso(v_id, v_emp, v_tipo);
 END //
 
--- Only for the tests: WhatsApp settings, which no endpoint writes.
-CREATE OR REPLACE PROCEDURE RRHH.AusenciaPruebaWhatsapp(p_Enviar BOOL, p_Token VARCHAR(500), p_IdTel VARCHAR(50))
-BEGIN
-  UPDATE RRHH.Configuracion SET EnviarWhatsapp = p_Enviar, TokenWhatsapp = IFNULL(p_Token, ''),
-    IdTelWhatsapp = IFNULL(p_IdTel, '') WHERE IDConfiguracion = 1;
-END //
-
 DELIMITER ;

@@ -43,6 +43,11 @@ namespace lanbeTor.Tests
             var r = await _p.Post("/Comun/EjecutarProcedimientoObj", new { NombreProcedimiento = "RRHH.NoExiste" });
             Assert.Equal(HttpStatusCode.Conflict, r.Estado);
             Assert.Contains("Could not find stored procedure 'RRHH.NoExiste'", r.Texto);
+
+            r = await _p.Post("/Comun/EjecutarProcedimientoObj", new { NombreProcedimiento = "RRHH.CambiarPIN", ListaParametros = new[] {
+                new { NombreParametro = "@idEmpleado", TipoDato = "System.Int32", Valor = (object)"-1" }, new { NombreParametro = "@pinAnterior", TipoDato = "System.String", Valor = (object)"0" } } });
+            Assert.Equal(HttpStatusCode.Conflict, r.Estado);
+            Assert.Equal("\"El PIN anterior no es correcto\"", r.Texto);
         }
     }
 }

@@ -93,10 +93,7 @@ namespace lanbeTor.Tests
             var (e, viejo, d) = await Datos(true, 0);
             var t = await Tipo(true);
             var a = Programa.Ok<Ausencia>(await _p.Post($"/Ausencias/CrearAusencia?idDia={d[0]}&dias=3", Aus(e, viejo, TTipoTransaccion.Insercion)));
-            var wa = new { NombreProcedimiento = "RRHH.AusenciaPruebaWhatsapp", ListaParametros = new object[] {
-                new { NombreParametro = "@Enviar", Valor = true }, new { NombreParametro = "@Token", Valor = "tokH8" },
-                new { NombreParametro = "@IdTel", Valor = "555h8" } } };
-            Programa.Ok<JToken>(await _p.Post("/Comun/EjecutarProcedimientoObj", wa));
+            _p.Sql("UPDATE RRHH.Configuracion SET EnviarWhatsapp = 1, TokenWhatsapp = 'tokH8', IdTelWhatsapp = '555h8'");
             try
             {
                 var c = Programa.Ok<Ausencia>(await _p.Post($"/Ausencias/CorregirDias?idDia={d[0]}&dias=4&idDiaEdit={d[0]}&diasEdit=3" +
@@ -106,8 +103,7 @@ namespace lanbeTor.Tests
             }
             finally
             {
-                Programa.Ok<JToken>(await _p.Post("/Comun/EjecutarProcedimientoObj", new { wa.NombreProcedimiento, ListaParametros = new object[] {
-                    new { NombreParametro = "@Enviar", Valor = false } } }));
+                _p.Sql("UPDATE RRHH.Configuracion SET EnviarWhatsapp = 0, TokenWhatsapp = '', IdTelWhatsapp = ''");
             }
             Assert.Equal((18, 4), await Saldo(d[0]));
 

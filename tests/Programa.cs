@@ -1,5 +1,7 @@
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Mvc.Testing;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -48,6 +50,17 @@ namespace lanbeTor.Tests
         {
             Assert.True(r.Estado == HttpStatusCode.OK, r.Estado + ": " + r.Texto);
             return JsonConvert.DeserializeObject<T>(r.Texto);
+        }
+
+        /// <summary>
+        /// Ejecuta texto SQL en la base a través del sustituto de SQL Server: prepara datos que ninguna
+        /// acción escribe (la configuración).
+        /// </summary>
+        public void Sql(string texto)
+        {
+            using var conexion = new System.Data.SqlClient.SqlConnection(Services.GetRequiredService<IConfiguration>().GetConnectionString("DefaultConnection"));
+            conexion.Open();
+            new System.Data.SqlClient.SqlCommand(texto, conexion).ExecuteNonQuery();
         }
 
         /// <summary>Los registros que el sustituto de servicios guardó en carpeta (mail, whatsapp, push).</summary>
