@@ -653,7 +653,7 @@ namespace lanbeTor.Controllers
                             textoMail = template2;
 
                             textoMail = textoMail.Replace("#%Empleado%#", emp.Nombre);
-                            textoMail = textoMail.Replace("#%Empleado2%#", empSol.Nombre + empSol.Apellido1 + empSol.Apellido2);
+                            textoMail = textoMail.Replace("#%Empleado2%#", empSol.Nombre + " " + empSol.Apellido1 + " " + empSol.Apellido2);
                             textoMail = textoMail.Replace("#%Fecha%#", soli.FechaCreacion.ToShortDateString());
                             string tipostr = "";
                             tipostr = tipoSol.Descripcion;

@@ -539,6 +539,7 @@ namespace lanbeTor.DataAccess
                     { 
                         cu = new Cuenta()
                         {
+                            IDCuenta = AsignaEntero("IDCuenta"),
                             NombreCuenta = AsignaCadena("NombreCuenta"),
                             Usuario = AsignaCadena("Usuario"),
                             Clave = AsignaCadena("Clave"),
@@ -559,6 +560,7 @@ namespace lanbeTor.DataAccess
                     }
 
                     _reader.NextResult();
+                    _reader.NextResult(); // skips the approvers set
                     List<Rol> ListaRoles = new List<Rol>();
                     while (_reader.Read())
                     {
