@@ -19,7 +19,7 @@ BEGIN
     REPLACE INTO RRHH.Ausencia SET IDAusencia = NULLIF(r, 0), IdTipoAusencia = Aplicacion.ValorXml(x, CONCAT('//Ausencia[', n, ']/IdTipoAusencia')),
       IdEmpleado = Aplicacion.ValorXml(x, CONCAT('//Ausencia[', n, ']/IdEmpleado')), IdBloque = IFNULL(b, Aplicacion.ValorXml(x, CONCAT('//Ausencia[', n, ']/IdBloque'))),
       Estado = Aplicacion.ValorXml(x, CONCAT('//Ausencia[', n, ']/Estado')), RazonDenegado = Aplicacion.ValorXml(x, CONCAT('//Ausencia[', n, ']/RazonDenegado')),
-      FechaIni = LEFT(Aplicacion.ValorXml(x, CONCAT('//Ausencia[', n, ']/FechaIni')), 19), FechaFin = LEFT(Aplicacion.ValorXml(x, CONCAT('//Ausencia[', n, ']/FechaFin')), 19),
+      FechaIni = Aplicacion.FechaXml(x, CONCAT('//Ausencia[', n, ']/FechaIni')), FechaFin = Aplicacion.FechaXml(x, CONCAT('//Ausencia[', n, ']/FechaFin')),
       FechaCreacion = IFNULL(fc, NOW());
     SET r = IF(r > 0, r, LAST_INSERT_ID());
   END IF;
@@ -174,8 +174,8 @@ BEGIN
   ELSE
     SELECT FechaCreacion INTO fc FROM RRHH.BloqueAusencia WHERE IDBloque = b;
     REPLACE INTO RRHH.BloqueAusencia SET IDBloque = NULLIF(b, 0), IdTipoAusencia = Aplicacion.ValorXml(x, '/BloqueAusencia/IdTipoAusencia'),
-      Nombre = Aplicacion.ValorXml(x, '/BloqueAusencia/Nombre'), FechaIni = LEFT(Aplicacion.ValorXml(x, '/BloqueAusencia/FechaIni'), 19),
-      FechaFin = LEFT(Aplicacion.ValorXml(x, '/BloqueAusencia/FechaFin'), 19), FechaCreacion = IFNULL(fc, NOW());
+      Nombre = Aplicacion.ValorXml(x, '/BloqueAusencia/Nombre'), FechaIni = Aplicacion.FechaXml(x, '/BloqueAusencia/FechaIni'),
+      FechaFin = Aplicacion.FechaXml(x, '/BloqueAusencia/FechaFin'), FechaCreacion = IFNULL(fc, NOW());
     SET b = IF(b > 0, b, LAST_INSERT_ID());
     WHILE n <= Aplicacion.ValorXml(x, 'count(/BloqueAusencia/Ausencias/Ausencia)') DO
       CALL RRHH.AusGuardar(x, n, b, r);

@@ -40,7 +40,7 @@ BEGIN
     INSERT INTO RRHH.Ausencia (IdTipoAusencia, IdEmpleado, IdBloque, Estado, RazonDenegado, FechaIni, FechaFin)
     VALUES (v_tipo, v_emp, IFNULL(NULLIF(Aplicacion.ValorXml(x, '/Ausencia/IdBloque'), ''), 0),
       NULLIF(Aplicacion.ValorXml(x, '/Ausencia/Estado'), ''), NULLIF(Aplicacion.ValorXml(x, '/Ausencia/RazonDenegado'), ''),
-      Aplicacion.ValorXml(x, '/Ausencia/FechaIni'), Aplicacion.ValorXml(x, '/Ausencia/FechaFin'));
+      Aplicacion.FechaXml(x, '/Ausencia/FechaIni'), Aplicacion.FechaXml(x, '/Ausencia/FechaFin'));
     SET v_id = LAST_INSERT_ID();
   END IF;
   CALL RRHH.AusenciaMoverDias(p_idDia, s * p_dia);
@@ -62,8 +62,8 @@ BEGIN
   DECLARE v_id INT DEFAULT NULLIF(Aplicacion.ValorXml(x, '/Ausencia/IDAusencia'), '');
   DECLARE v_emp INT;
   DECLARE v_tipo INT DEFAULT NULLIF(Aplicacion.ValorXml(x, '/Ausencia/IdTipoAusencia'), '');
-  UPDATE RRHH.Ausencia SET IdTipoAusencia = v_tipo, FechaIni = Aplicacion.ValorXml(x, '/Ausencia/FechaIni'),
-    FechaFin = Aplicacion.ValorXml(x, '/Ausencia/FechaFin') WHERE IDAusencia = v_id;
+  UPDATE RRHH.Ausencia SET IdTipoAusencia = v_tipo, FechaIni = Aplicacion.FechaXml(x, '/Ausencia/FechaIni'),
+    FechaFin = Aplicacion.FechaXml(x, '/Ausencia/FechaFin') WHERE IDAusencia = v_id;
   SELECT IdEmpleado INTO v_emp FROM RRHH.Ausencia WHERE IDAusencia = v_id;
   CALL RRHH.AusenciaMoverDias(p_idDiaEdit, -p_diaEdit);
   CALL RRHH.AusenciaMoverDias(p_idDia2Edit, -p_dia2Edit);

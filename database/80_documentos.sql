@@ -3,7 +3,7 @@ DELIMITER //
 CREATE OR REPLACE PROCEDURE Aplicacion.DocumentoExt_Procesar(p_DocXML LONGTEXT)
 BEGIN
   DECLARE v_id INT DEFAULT IFNULL(NULLIF(Aplicacion.ValorXml(p_DocXML, '/DocumentoExt/IDDocumentoExt'), ''), 0);
-  DECLARE v_fecha VARCHAR(30) DEFAULT Aplicacion.ValorXml(p_DocXML, '/DocumentoExt/Fecha');
+  DECLARE v_fecha VARCHAR(19) DEFAULT Aplicacion.FechaXml(p_DocXML, '/DocumentoExt/Fecha');
   IF Aplicacion.ValorXml(p_DocXML, '/DocumentoExt/TipoTrans') = 'Borrado' THEN
     DELETE FROM Aplicacion.DocumentoExt WHERE IDDocumentoExt = v_id;
   ELSEIF v_id <= 0 THEN
