@@ -1,7 +1,6 @@
 using lanbeTor.Entidades;
 using Newtonsoft.Json;
 using System;
-using System.Linq;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Text;

@@ -31,14 +31,14 @@ namespace dsCore2.DataAccess
         protected string AsignaCadenaNull(string columna) => Valor(columna)?.ToString();
         protected bool AsignaBool(string columna) => Convert.ToBoolean(Valor(columna));
         protected int AsignaEntero(string columna) => Convert.ToInt32(Valor(columna));
-        protected int? AsignaEnteroNull(string columna) => Valor(columna) == null ? null : Convert.ToInt32(Valor(columna));
+        protected int? AsignaEnteroNull(string columna) => Valor(columna) is object v ? Convert.ToInt32(v) : null;
         protected short AsignaShort(string columna) => Convert.ToInt16(Valor(columna));
         protected short AsignaSmallint(string columna) => AsignaShort(columna);
         protected byte AsignaByte(string columna) => Convert.ToByte(Valor(columna));
         protected decimal AsignaDecimal(string columna) => Convert.ToDecimal(Valor(columna));
-        protected decimal? AsignaDecimalNull(string columna) => Valor(columna) == null ? null : Convert.ToDecimal(Valor(columna));
+        protected decimal? AsignaDecimalNull(string columna) => Valor(columna) is object v ? Convert.ToDecimal(v) : null;
         protected DateTime AsignaFecha(string columna) => Convert.ToDateTime(Valor(columna));
-        protected DateTime? AsignaFechaNull(string columna) => Valor(columna) == null ? null : Convert.ToDateTime(Valor(columna));
+        protected DateTime? AsignaFechaNull(string columna) => Valor(columna) is object v ? Convert.ToDateTime(v) : null;
         protected Guid AsignaGuid(string columna) => AsignaGuidNull(columna) ?? Guid.Empty;
         protected Guid? AsignaGuidNull(string columna)
         {
