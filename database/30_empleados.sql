@@ -9,6 +9,7 @@ END //
 CREATE OR REPLACE PROCEDURE RRHH.LeerEmpleadoXId(p_idEmpleado INT)
 BEGIN
   SELECT * FROM RRHH.Empleado WHERE IDEmpleado = p_idEmpleado;
+  SELECT * FROM RRHH.DepartamentoExterno WHERE IdEmpleado = p_idEmpleado ORDER BY IDDepartamentoExterno;
 END //
 
 CREATE OR REPLACE PROCEDURE RRHH.CambiarIdUsuarioXIdEmp(p_idEmpleado INT, p_idUsuario VARCHAR(50))
@@ -35,55 +36,76 @@ BEGIN
   SELECT 'OK';
 END //
 
--- Cada <Empleado>: IDEmpleado > 0 guarda esa fila, si no da una nueva; devuelve las filas guardadas.
+-- Cada <Empleado>: TipoTrans Borrado lo borra; si no, IDEmpleado > 0 guarda esa fila o da una nueva, y
+-- se guardan sus <DepartamentoExterno> (Borrado lo quita; IDDepartamentoExterno > 0 lo cambia, si no lo
+-- añade). Devuelve las filas guardadas y sus departamentos externos.
 CREATE OR REPLACE PROCEDURE RRHH.EmpleadoList_Procesar(p_EmpleadoListXML LONGTEXT)
 BEGIN
   DECLARE i INT DEFAULT 1;
+  DECLARE n INT;
   DECLARE x LONGTEXT DEFAULT p_EmpleadoListXML;
   DECLARE v_id INT;
+  DECLARE d VARCHAR(100);
   DECLARE v_ids TEXT DEFAULT '';
   WHILE i <= Aplicacion.ValorXml(x, 'count(//Empleado)') DO
     SET v_id = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/IDEmpleado'));
-    REPLACE INTO RRHH.Empleado SET IDEmpleado = IF(v_id > 0, v_id, NULL),
-      IdUsuario = NULLIF(Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/IdUsuario')), ''),
-      IdDepartamento = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/IdDepartamento')),
-      IdCentro = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/IdCentro')),
-      IdEquipo = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/IdEquipo')),
-      Nombre = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/Nombre')),
-      Apellido1 = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/Apellido1')),
-      Apellido2 = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/Apellido2')),
-      Email = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/Email')),
-      Telefono = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/Telefono')),
-      Roles = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/Roles')),
-      Imagen = FROM_BASE64(NULLIF(Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/Imagen')), '')),
-      Puesto = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/Puesto')),
-      Estado = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/Estado')),
-      TipoEmpleo = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/TipoEmpleo')),
-      FechaContratacion = NULLIF(Aplicacion.FechaXml(x, CONCAT('//Empleado[', i, ']/FechaContratacion')), ''),
-      FechaFinalizacion = NULLIF(Aplicacion.FechaXml(x, CONCAT('//Empleado[', i, ']/FechaFinalizacion')), ''),
-      Supervisor = IFNULL(NULLIF(Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/Supervisor')), ''), 0),
-      DireccionPostal = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/DireccionPostal')),
-      CodigoPostal = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/CodigoPostal')),
-      Ciudad = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/Ciudad')),
-      EmailPersonal = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/EmailPersonal')),
-      MovilPersonal = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/MovilPersonal')),
-      NIF = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/NIF')),
-      NSeguridadSocial = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/NSeguridadSocial')),
-      SituacionIRPF = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/SituacionIRPF')),
-      EstadoCivil = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/EstadoCivil')),
-      TipoSeleccion = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/TipoSalario')),
-      ConvenioColectivo = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/ConvenioColectivo')),
-      IRPF = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/IRPF')),
-      TitularCuenta = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/TitularCuenta')),
-      IBAN = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/IBAN')),
-      BIC = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/BIC')),
-      NombreBanco = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/NombreBanco')),
-      Localizar = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/Localizar')) = 'true',
-      VerRemitente = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/VerRemitente')) = 'true',
-      LoginGlobal = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/LoginGlobal')) = 'true';
-    SET v_ids = CONCAT(v_ids, IF(v_id > 0, v_id, LAST_INSERT_ID()), ','), i = i + 1;
+    IF Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/TipoTrans')) = 'Borrado' THEN
+      DELETE FROM RRHH.Empleado WHERE IDEmpleado = v_id;
+    ELSE
+      REPLACE INTO RRHH.Empleado SET IDEmpleado = IF(v_id > 0, v_id, NULL),
+        IdUsuario = NULLIF(Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/IdUsuario')), ''),
+        IdDepartamento = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/IdDepartamento')),
+        IdCentro = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/IdCentro')),
+        IdEquipo = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/IdEquipo')),
+        Nombre = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/Nombre')),
+        Apellido1 = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/Apellido1')),
+        Apellido2 = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/Apellido2')),
+        Email = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/Email')),
+        Telefono = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/Telefono')),
+        Roles = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/Roles')),
+        Imagen = FROM_BASE64(NULLIF(Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/Imagen')), '')),
+        Puesto = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/Puesto')),
+        Estado = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/Estado')),
+        TipoEmpleo = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/TipoEmpleo')),
+        FechaContratacion = NULLIF(Aplicacion.FechaXml(x, CONCAT('//Empleado[', i, ']/FechaContratacion')), ''),
+        FechaFinalizacion = NULLIF(Aplicacion.FechaXml(x, CONCAT('//Empleado[', i, ']/FechaFinalizacion')), ''),
+        Supervisor = IFNULL(NULLIF(Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/Supervisor')), ''), 0),
+        DireccionPostal = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/DireccionPostal')),
+        CodigoPostal = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/CodigoPostal')),
+        Ciudad = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/Ciudad')),
+        EmailPersonal = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/EmailPersonal')),
+        MovilPersonal = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/MovilPersonal')),
+        NIF = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/NIF')),
+        NSeguridadSocial = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/NSeguridadSocial')),
+        SituacionIRPF = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/SituacionIRPF')),
+        EstadoCivil = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/EstadoCivil')),
+        TipoSeleccion = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/TipoSalario')),
+        ConvenioColectivo = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/ConvenioColectivo')),
+        IRPF = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/IRPF')),
+        TitularCuenta = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/TitularCuenta')),
+        IBAN = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/IBAN')),
+        BIC = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/BIC')),
+        NombreBanco = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/NombreBanco')),
+        Localizar = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/Localizar')) = 'true',
+        VerRemitente = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/VerRemitente')) = 'true',
+        LoginGlobal = Aplicacion.ValorXml(x, CONCAT('//Empleado[', i, ']/LoginGlobal')) = 'true';
+      SET v_id = IF(v_id > 0, v_id, LAST_INSERT_ID()), v_ids = CONCAT(v_ids, v_id, ','), n = 1;
+      WHILE n <= Aplicacion.ValorXml(x, CONCAT('count(//Empleado[', i, ']/DepartamentosExternos/DepartamentoExterno)')) DO
+        SET d = CONCAT('//Empleado[', i, ']/DepartamentosExternos/DepartamentoExterno[', n, ']/'), n = n + 1;
+        IF Aplicacion.ValorXml(x, CONCAT(d, 'TipoTrans')) = 'Borrado' THEN
+          DELETE FROM RRHH.DepartamentoExterno WHERE IDDepartamentoExterno = Aplicacion.ValorXml(x, CONCAT(d, 'IDDepartamentoExterno'));
+        ELSE
+          REPLACE INTO RRHH.DepartamentoExterno SET IDDepartamentoExterno = NULLIF(Aplicacion.ValorXml(x, CONCAT(d, 'IDDepartamentoExterno')), 0),
+            IdDepartamento = Aplicacion.ValorXml(x, CONCAT(d, 'IdDepartamento')), IdEmpleado = v_id,
+            Notificacion = Aplicacion.ValorXml(x, CONCAT(d, 'Notificacion')) = 'true',
+            Verificacion = Aplicacion.ValorXml(x, CONCAT(d, 'Verificacion')) = 'true';
+        END IF;
+      END WHILE;
+    END IF;
+    SET i = i + 1;
   END WHILE;
   SELECT * FROM RRHH.Empleado WHERE FIND_IN_SET(IDEmpleado, v_ids) ORDER BY FIND_IN_SET(IDEmpleado, v_ids);
+  SELECT * FROM RRHH.DepartamentoExterno WHERE FIND_IN_SET(IdEmpleado, v_ids) ORDER BY IDDepartamentoExterno;
 END //
 
 -- Uno solo: el mismo proceso (//Empleado vale para <Empleado> y <ArrayOfEmpleado>).

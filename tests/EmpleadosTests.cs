@@ -1,3 +1,4 @@
+using dsCore.Tipos;
 using lanbeTor.Entidades;
 using System;
 using System.Collections.Generic;
@@ -51,6 +52,37 @@ namespace lanbeTor.Tests
 
             Assert.Equal("B" + n, Programa.Ok<Empleado>(await _p.Get("/Empleados/BorrarEmpleado?idEmpleado=" + b.IDEmpleado)).Nombre);
             Assert.Equal(0, Programa.Ok<Empleado>(await _p.Get("/Empleados/LeerEmpleadoXId?idEmpleado=" + b.IDEmpleado)).IDEmpleado);
+        }
+
+        [Fact]
+        public async Task Guardar_con_TipoTrans_Borrado_borra_el_empleado()
+        {
+            string n = Unico();
+            Empleado a = await Guardar(new Empleado { Nombre = "A" + n }), b = await Guardar(new Empleado { Nombre = "B" + n });
+            Assert.Equal(0, (await Guardar(new Empleado { IDEmpleado = a.IDEmpleado, TipoTrans = TTipoTransaccion.Borrado })).IDEmpleado);
+            Assert.Equal(0, Programa.Ok<Empleado>(await _p.Get("/Empleados/LeerEmpleadoXId?idEmpleado=" + a.IDEmpleado)).IDEmpleado);
+
+            b.Apellido1 = "Editado";
+            var lista = Programa.Ok<List<Empleado>>(await _p.Post("/Empleados/ProcesarEmpleadoList", new[] {
+                new Empleado { Nombre = "C" + n }, new Empleado { IDEmpleado = b.IDEmpleado, TipoTrans = TTipoTransaccion.Borrado } }));
+            Assert.Equal(new[] { "C" + n }, lista.Select(e => e.Nombre));
+            Assert.Equal(new[] { "C" + n }, Programa.Ok<List<Empleado>>(await _p.Get("/Empleados/LeerEmpleados")).Select(e => e.Nombre).Where(x => x.EndsWith(n)));
+        }
+
+        [Fact]
+        public async Task Departamentos_externos_se_guardan_con_el_empleado_por_su_TipoTrans()
+        {
+            Empleado e = await Guardar(new Empleado { Nombre = "Eva", DepartamentosExternos = new List<DepartamentoExterno> {
+                new DepartamentoExterno { IdDepartamento = 4, Notificacion = true, TipoTrans = TTipoTransaccion.Insercion },
+                new DepartamentoExterno { IdDepartamento = 5, TipoTrans = TTipoTransaccion.Insercion } } });
+            e = Programa.Ok<Empleado>(await _p.Get("/Empleados/LeerEmpleadoXId?idEmpleado=" + e.IDEmpleado));
+            Assert.Equal(new[] { (4, e.IDEmpleado, true), (5, e.IDEmpleado, false) }, e.DepartamentosExternos.Select(d => (d.IdDepartamento, d.IdEmpleado, d.Notificacion)));
+
+            e.DepartamentosExternos[0].TipoTrans = TTipoTransaccion.Borrado;
+            e.DepartamentosExternos[1].Verificacion = true;
+            await Guardar(e);
+            var quedan = Programa.Ok<Empleado>(await _p.Get("/Empleados/LeerEmpleadoXId?idEmpleado=" + e.IDEmpleado)).DepartamentosExternos;
+            Assert.Equal((5, true), quedan.Single() is var d ? (d.IdDepartamento, d.Verificacion) : default);
         }
 
         [Fact]

@@ -54,6 +54,9 @@ namespace lanbeTor.DataAccess
             }
         }
 
+        /// <summary>
+        /// Un segundo conjunto, si el procedimiento lo da, son los departamentos externos de esos empleados.
+        /// </summary>
         private List<Empleado> LeerLista(string procedimiento, params SqlParameter[] prm)
         {
             List<Empleado> lista = new List<Empleado>();
@@ -103,6 +106,21 @@ namespace lanbeTor.DataAccess
                         VerRemitente = AsignaBool("VerRemitente"),
                         LoginGlobal = AsignaBool("LoginGlobal")
                     });
+                }
+                if (_reader.NextResult())
+                {
+                    lista.ForEach(e => e.DepartamentosExternos = new List<DepartamentoExterno>());
+                    while (_reader.Read())
+                    {
+                        lista.Find(e => e.IDEmpleado == AsignaEntero("IdEmpleado"))?.DepartamentosExternos.Add(new DepartamentoExterno
+                        {
+                            IDDepartamentoExterno = AsignaEntero("IDDepartamentoExterno"),
+                            IdDepartamento = AsignaEntero("IdDepartamento"),
+                            IdEmpleado = AsignaEntero("IdEmpleado"),
+                            Notificacion = AsignaBool("Notificacion"),
+                            Verificacion = AsignaBool("Verificacion")
+                        });
+                    }
                 }
             }
             finally
