@@ -24,7 +24,8 @@ BEGIN
   FROM RRHH.Cuenta c JOIN RRHH.Configuracion f WHERE c.Defecto = 1;
 END //
 
--- TipoTrans Borrado deletes the absence IDAusencia and gives its days back; anything else inserts it.
+-- TipoTrans Borrado deletes the absence IDAusencia and gives its days back (none when it was not there);
+-- anything else inserts it.
 CREATE OR REPLACE PROCEDURE RRHH.CrearAusencia2(p_AusenciaXML LONGTEXT, p_idDia INT, p_dia INT, p_idDia2 INT, p_dia2 INT)
 BEGIN
   DECLARE x LONGTEXT DEFAULT p_AusenciaXML;
@@ -35,7 +36,7 @@ BEGIN
   IF Aplicacion.ValorXml(x, '/Ausencia/TipoTrans') = 'Borrado' THEN
     SELECT IdEmpleado, IdTipoAusencia INTO v_emp, v_tipo FROM RRHH.Ausencia WHERE IDAusencia = v_id;
     DELETE FROM RRHH.Ausencia WHERE IDAusencia = v_id;
-    SET s = -1;
+    SET s = IF(ROW_COUNT() > 0, -1, 0);
   ELSE
     INSERT INTO RRHH.Ausencia (IdTipoAusencia, IdEmpleado, IdBloque, Estado, RazonDenegado, FechaIni, FechaFin)
     VALUES (v_tipo, v_emp, IFNULL(NULLIF(Aplicacion.ValorXml(x, '/Ausencia/IdBloque'), ''), 0),
@@ -54,7 +55,7 @@ BEGIN
 END //
 
 -- The ...Edit balances and days are the ones the absence holds now (given back); the others are booked
--- for its new type and dates.
+-- for its new type and dates; an absence that is not there moves none.
 CREATE OR REPLACE PROCEDURE RRHH.CorregirDias(p_AusenciaXML LONGTEXT, p_idDia INT, p_dia INT, p_idDia2 INT,
   p_dia2 INT, p_idDiaEdit INT, p_diaEdit INT, p_idDia2Edit INT, p_dia2Edit INT)
 BEGIN
@@ -65,10 +66,12 @@ BEGIN
   UPDATE RRHH.Ausencia SET IdTipoAusencia = v_tipo, FechaIni = Aplicacion.FechaXml(x, '/Ausencia/FechaIni'),
     FechaFin = Aplicacion.FechaXml(x, '/Ausencia/FechaFin') WHERE IDAusencia = v_id;
   SELECT IdEmpleado INTO v_emp FROM RRHH.Ausencia WHERE IDAusencia = v_id;
-  CALL RRHH.AusenciaMoverDias(p_idDiaEdit, -p_diaEdit);
-  CALL RRHH.AusenciaMoverDias(p_idDia2Edit, -p_dia2Edit);
-  CALL RRHH.AusenciaMoverDias(p_idDia, p_dia);
-  CALL RRHH.AusenciaMoverDias(p_idDia2, p_dia2);
+  IF v_emp IS NOT NULL THEN
+    CALL RRHH.AusenciaMoverDias(p_idDiaEdit, -p_diaEdit);
+    CALL RRHH.AusenciaMoverDias(p_idDia2Edit, -p_dia2Edit);
+    CALL RRHH.AusenciaMoverDias(p_idDia, p_dia);
+    CALL RRHH.AusenciaMoverDias(p_idDia2, p_dia2);
+  END IF;
   CALL RRHH.AusenciaAviso(v_id, v_emp, v_tipo);
 END //
 

@@ -88,6 +88,20 @@ namespace lanbeTor.Tests
         }
 
         [Fact]
+        public async Task Borrar_o_corregir_una_ausencia_que_no_esta_no_mueve_dias()
+        {
+            var (e, t, d) = await Datos(false, 0);
+            var a = Programa.Ok<Ausencia>(await _p.Post($"/Ausencias/CrearAusencia?idDia={d[0]}&dias=3", Aus(e, t, TTipoTransaccion.Insercion)));
+            for (int i = 0; i < 2; i++)
+                Programa.Ok<Ausencia>(await _p.Post($"/Ausencias/CrearAusencia?idDia={d[0]}&dias=3", Aus(e, t, TTipoTransaccion.Borrado, a.IDAusencia)));
+            Assert.Equal((22, 0), await Saldo(d[0]));
+
+            Programa.Ok<Ausencia>(await _p.Post($"/Ausencias/CorregirDias?idDia={d[0]}&dias=4&idDiaEdit={d[0]}&diasEdit=3" +
+                $"&fechaIni=2026-12-21&fechaFin=2026-12-23&desc={t.Descripcion}", Aus(e, t, TTipoTransaccion.Modificacion, a.IDAusencia)));
+            Assert.Equal((22, 0), await Saldo(d[0]));
+        }
+
+        [Fact]
         public async Task CorregirDias_devuelve_los_dias_viejos_reserva_los_nuevos_y_avisa_por_mail_y_WhatsApp()
         {
             var (e, viejo, d) = await Datos(true, 0);
