@@ -79,7 +79,7 @@ CREATE OR REPLACE PROCEDURE RRHH.LeerAusenciasPaginadas(p_idEmpleado INT, p_fech
   p_tampag INT, p_tipos TEXT, p_empleados TEXT)
 BEGIN
   DECLARE o INT DEFAULT (p_pagina - 1) * p_tampag;
-  SELECT SQL_CALC_FOUND_ROWS * FROM RRHH.Ausencia WHERE RRHH.AusSolapa(FechaIni, FechaFin, NULLIF(p_fecha, ''), NULLIF(p_fecha2, ''))
+  SELECT SQL_CALC_FOUND_ROWS * FROM RRHH.Ausencia WHERE RRHH.AusSolapa(FechaIni, FechaFin, Aplicacion.FechaTexto(p_fecha), Aplicacion.FechaTexto(p_fecha2))
     AND (IFNULL(p_tipos, '') = '' OR FIND_IN_SET(IdTipoAusencia, p_tipos)) AND (IFNULL(p_empleados, '') = '' OR FIND_IN_SET(IdEmpleado, p_empleados))
     ORDER BY FechaIni DESC, IDAusencia DESC LIMIT o, p_tampag;
   SELECT CEIL(FOUND_ROWS() / p_tampag) AS PaginasTotales;
@@ -91,7 +91,7 @@ BEGIN
   DECLARE o INT DEFAULT (p_pagina - 1) * p_tampag;
   SELECT SQL_CALC_FOUND_ROWS * FROM RRHH.Ausencia a WHERE IdEmpleado = p_idEmpleado
     AND NOT EXISTS (SELECT 1 FROM RRHH.Solicitud s WHERE s.IdAusencia = a.IDAusencia)
-    AND RRHH.AusSolapa(FechaIni, FechaFin, NULLIF(p_fecha, ''), NULLIF(p_fecha2, ''))
+    AND RRHH.AusSolapa(FechaIni, FechaFin, Aplicacion.FechaTexto(p_fecha), Aplicacion.FechaTexto(p_fecha2))
     AND (IFNULL(p_tipos, '') = '' OR FIND_IN_SET(IdTipoAusencia, p_tipos)) ORDER BY FechaIni DESC, IDAusencia DESC LIMIT o, p_tampag;
   SELECT CEIL(FOUND_ROWS() / p_tampag) AS PaginasTotales;
 END //
@@ -147,7 +147,7 @@ CREATE OR REPLACE PROCEDURE RRHH.LeerBloquesAusenciasPaginadas(p_idEmpleado INT,
   p_tampag INT, p_tipos TEXT, p_empleados TEXT)
 BEGIN
   DECLARE o INT DEFAULT (p_pagina - 1) * p_tampag;
-  SELECT SQL_CALC_FOUND_ROWS * FROM RRHH.BloqueAusencia b WHERE RRHH.AusSolapa(FechaIni, FechaFin, NULLIF(p_fecha, ''), NULLIF(p_fecha2, ''))
+  SELECT SQL_CALC_FOUND_ROWS * FROM RRHH.BloqueAusencia b WHERE RRHH.AusSolapa(FechaIni, FechaFin, Aplicacion.FechaTexto(p_fecha), Aplicacion.FechaTexto(p_fecha2))
     AND (IFNULL(p_tipos, '') = '' OR FIND_IN_SET(IdTipoAusencia, p_tipos)) AND (IFNULL(p_empleados, '') = ''
       OR EXISTS (SELECT 1 FROM RRHH.Ausencia a WHERE a.IdBloque = b.IDBloque AND FIND_IN_SET(a.IdEmpleado, p_empleados)))
     ORDER BY FechaIni DESC, IDBloque DESC LIMIT o, p_tampag;

@@ -13,13 +13,14 @@ CREATE OR REPLACE PROCEDURE RRHH.Solicitud_Bandeja(p_idEmpleado INT)
   CREATE OR REPLACE TEMPORARY TABLE tmpSolIds (PRIMARY KEY (Id)) AS SELECT s.IDSolicitud Id
   FROM RRHH.Solicitud s JOIN RRHH.Empleado e ON e.IDEmpleado = p_idEmpleado
   WHERE s.IdSupervisor = e.IDEmpleado OR FIND_IN_SET(s.IdRol, e.Roles)//
--- Filters tmpSolIds (NULL or '' = no filter; dates 'yyyy-MM-dd', overlap), keeps page p_pagina (from 1),
--- returns the four sets and PaginasTotales.
+-- Filters tmpSolIds (NULL or '' = no filter; dates as Aplicacion.FechaTexto reads them, overlap), keeps
+-- page p_pagina (from 1), returns the four sets and PaginasTotales.
 CREATE OR REPLACE PROCEDURE RRHH.Solicitud_Pagina(p_fechaInicio VARCHAR(40), p_fechaFin VARCHAR(40), p_pagina INT,
   p_tampag INT, p_tipos TEXT, p_departamentos TEXT, p_estados TEXT, p_empleados TEXT)
 BEGIN
   DECLARE o INT DEFAULT (p_pagina - 1) * p_tampag;
   DECLARE t INT;
+  SET p_fechaInicio = Aplicacion.FechaTexto(p_fechaInicio), p_fechaFin = Aplicacion.FechaTexto(p_fechaFin);
   CREATE OR REPLACE TEMPORARY TABLE tmpSolPag AS
     SELECT Id, ROW_NUMBER() OVER (ORDER BY s.FechaCreacion DESC, Id DESC) n
     FROM tmpSolIds JOIN RRHH.Solicitud s ON s.IDSolicitud = Id

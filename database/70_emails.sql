@@ -51,6 +51,7 @@ CREATE OR REPLACE PROCEDURE RRHH.PaginaEmails(p_idEmpleado INT, p_recibidos BOOL
 BEGIN
   DECLARE v_tam INT DEFAULT IF(p_tampag > 0, p_tampag, 1000000);
   DECLARE v_desde INT DEFAULT GREATEST(IFNULL(p_pagina, 1) - 1, 0) * v_tam;
+  SET p_fechaInicio = Aplicacion.FechaTexto(p_fechaInicio), p_fechaFin = Aplicacion.FechaTexto(p_fechaFin);
   CREATE OR REPLACE TEMPORARY TABLE RRHH.tmpEmails AS
     SELECT * FROM RRHH.EmailRRHH
     WHERE IF(p_recibidos, FIND_IN_SET(p_idEmpleado, IdsEmpleadosDestino)

@@ -84,6 +84,7 @@ namespace lanbeTor.Tests
             var r = await Pag($"&pagina=1&tampag=5{emps}&fecha=2026-11-02&fecha2=2026-12-01");
             Assert.Equal(1, r.PaginasTotales);
             Assert.Equal(Ids(a.Take(2)), Ids(r.Ausencias));
+            Assert.Equal(Ids(r.Ausencias), Ids((await Pag($"&pagina=1&tampag=5{emps}&fecha=11/02/2026&fecha2=12/01/2026%2000:00:00")).Ausencias));
             Assert.Equal(new[] { a[2].IDAusencia }, Ids((await Pag($"&pagina=1&tampag=5&empleados={e2.IDEmpleado}&fecha=2026-12-12")).Ausencias));
         }
 
