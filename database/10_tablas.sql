@@ -124,6 +124,13 @@ CREATE TABLE RRHH.TurnoRotativo (
   `Año` INT NOT NULL DEFAULT 0, IdJornadaLunes INT, IdJornadaMartes INT, IdJornadaMiercoles INT, IdJornadaJueves INT,
   IdJornadaViernes INT, IdJornadaSabado INT, IdJornadaDomingo INT);
 
+-- Work centres and the holidays of each holiday calendar, filled by an administrator; the work calendars show
+-- the holiday of the employee's centre that covers the day.
+CREATE TABLE RRHH.Centro (IDCentro INT AUTO_INCREMENT PRIMARY KEY, IdCalendarioFestivo INT);
+CREATE TABLE RRHH.DiaFestivo (
+  IDDiaFestivo INT AUTO_INCREMENT PRIMARY KEY, IdCalendarioFestivo INT NOT NULL, Descripcion VARCHAR(200),
+  FechaInicio DATETIME NOT NULL, FechaFin DATETIME NOT NULL);
+
 -- Period closings; FechaFin NULL = the open one.
 CREATE TABLE RRHH.CierreTurno (
   IDCierreTurno INT AUTO_INCREMENT PRIMARY KEY, Descripcion VARCHAR(200), FechaInicio DATETIME NOT NULL, FechaFin DATETIME);

@@ -1,6 +1,7 @@
 -- Turnos, jornadas, fichajes, calendarios, turnos rotativos, cierres y VerificarHorario (TurnoDA).
 -- Un turno rotativo se busca por la semana ISO (Año, NumeroPeriodo = semana); Periodo es solo una etiqueta.
--- Los fichajes de un día se emparejan por orden de hora: 1.º-2.º, 3.º-4.º, ...
+-- Los fichajes del empleado se emparejan por orden de hora (1.º-2.º, 3.º-4.º, ...), también a través de la
+-- medianoche; cada par cuenta en el día de su primer fichaje, el día en que empieza el turno.
 SET NAMES utf8mb4;
 DELIMITER //
 -- Texto de un elemento del XML de XmlSerializer ('/raíz/p'); '' (vacío u omitido) es NULL. ExtractValue no deshace &amp; &lt; &gt;.
@@ -91,7 +92,8 @@ CREATE OR REPLACE PROCEDURE RRHH.`LeerSemanasAño`(p_fechaIni VARCHAR(50), p_fec
     UNION ALL SELECT FI + INTERVAL 7 DAY FROM s WHERE FI + INTERVAL 7 DAY <= RRHH.Ft(p_fechaFin))
   SELECT WEEK(FI, 3) NS, CAST(FI AS DATETIME) FI, CAST(FI + INTERVAL 6 DAY AS DATETIME) FF FROM s //
 
--- Un día por fila: jornada del turno rotativo, ausencia, fichajes y horas extra (las tres lecturas de calendario).
+-- Un día por fila: jornada del turno rotativo, ausencia, fichajes, horas extra y el festivo del calendario del
+-- centro del empleado (las tres lecturas de calendario).
 CREATE OR REPLACE PROCEDURE RRHH.CalendarioJornada(p_idEmpleado INT, p_fechaInicio DATETIME, p_fechaFin DATETIME)
   WITH RECURSIVE d(F) AS (SELECT DATE(p_fechaInicio) UNION ALL SELECT F + INTERVAL 1 DAY FROM d WHERE F < DATE(p_fechaFin)),
   t AS (SELECT F, GROUP_CONCAT(TIME_FORMAT(HI, '%H:%i'), '-', TIME_FORMAT(HF, '%H:%i') ORDER BY HI SEPARATOR ' / ') Horario,
@@ -100,9 +102,9 @@ CREATE OR REPLACE PROCEDURE RRHH.CalendarioJornada(p_idEmpleado INT, p_fechaInic
       MIN(TIMESTAMP(F, HI)) HoraInicio, MAX(TIMESTAMP(F, HF) + INTERVAL (HF <= HI) DAY) HoraFin, MAX(HorarioFlexible) Fl
     FROM d JOIN RRHH.Jornada j ON j.IDJornada = RRHH.JornadaDia(p_idEmpleado, F)
     JOIN RRHH.Turno ON IDTurno IN (j.IdT1, j.IdT2, j.IdT3) GROUP BY F),
-  k AS (SELECT DATE(Hora) F, IF(ROW_NUMBER() OVER w MOD 2, TIMESTAMPDIFF(MINUTE, Hora, LEAD(Hora) OVER w), 0) M
-    FROM RRHH.TiempoJor WHERE IdEmpleado = p_idEmpleado AND DATE(Hora) BETWEEN DATE(p_fechaInicio) AND DATE(p_fechaFin)
-    WINDOW w AS (PARTITION BY DATE(Hora) ORDER BY Hora)),
+  k AS (SELECT F, M FROM (SELECT DATE(Hora) F, ROW_NUMBER() OVER w MOD 2 I, TIMESTAMPDIFF(MINUTE, Hora, LEAD(Hora) OVER w) M
+      FROM RRHH.TiempoJor WHERE IdEmpleado = p_idEmpleado AND Hora < DATE(p_fechaFin) + INTERVAL 2 DAY WINDOW w AS (ORDER BY Hora)) p
+    WHERE I = 1 AND F >= DATE(p_fechaInicio)),
   c AS (SELECT d.F, (SELECT ta.Descripcion FROM RRHH.Ausencia a JOIN RRHH.TipoAusencia ta ON ta.IDTipoAusencia = a.IdTipoAusencia
         WHERE a.IdEmpleado = p_idEmpleado AND d.F BETWEEN DATE(a.FechaIni) AND DATE(a.FechaFin) LIMIT 1) A, t.Horario, t.MJ,
       t.HoraInicio, t.HoraFin, t.Fl, (SELECT IFNULL(SUM(M), 0) FROM k WHERE k.F = d.F) MT, EXISTS (SELECT 1 FROM k WHERE k.F = d.F) HayT
@@ -111,7 +113,9 @@ CREATE OR REPLACE PROCEDURE RRHH.CalendarioJornada(p_idEmpleado INT, p_fechaInic
   h AS (SELECT r.*, MT - MJ2 Dif, (SELECT MinHorasExtra FROM RRHH.Configuracion LIMIT 1) X FROM r),
   q AS (SELECT h.*, IF(Dif >= GREATEST(IFNULL(X, 0), 1), Dif, 0) HE FROM h)
   SELECT CAST(F AS DATETIME) Fecha, e.IDEmpleado, TRIM(CONCAT_WS(' ', e.Nombre, e.Apellido1, e.Apellido2)) Empleado,
-    CAST(NULL AS CHAR) DiaFestivo, A Ausencia, Horario, CAST(MJ2 AS SIGNED) MinutosJornada, CAST(MT AS SIGNED) MinutosTrabajados,
+    (SELECT df.Descripcion FROM RRHH.Centro ce JOIN RRHH.DiaFestivo df ON df.IdCalendarioFestivo = ce.IdCalendarioFestivo
+      WHERE ce.IDCentro = e.IdCentro AND F BETWEEN DATE(df.FechaInicio) AND DATE(df.FechaFin) LIMIT 1) DiaFestivo,
+    A Ausencia, Horario, CAST(MJ2 AS SIGNED) MinutosJornada, CAST(MT AS SIGNED) MinutosTrabajados,
     CAST(Dif AS SIGNED) DifMinutos, IF(MJ IS NULL, NULL, RRHH.HHMM(MJ2)) HorasJornada, IF(HayT, RRHH.HHMM(MT), NULL) HorasTrabajadas,
     CAST(HE AS SIGNED) MinutosHE, RRHH.HHMM(HE) HorasExtra,
     ELT(WEEKDAY(F) + 1, 'Lunes', 'Martes', 'Miércoles', 'Jueves', 'Viernes', 'Sábado', 'Domingo') Dia,
@@ -194,9 +198,12 @@ BEGIN
 END //
 
 -- La jornada del empleado ese día (turno rotativo) y su turno: el que contiene p_fecha o, si no, el primero.
+-- Un turno de la jornada del día anterior que pasa de la medianoche cuenta mientras no ha terminado.
 CREATE OR REPLACE PROCEDURE RRHH.VerificarHorario(p_idEmpleado INT, p_fecha DATETIME)
   SELECT x.*, p_fecha >= HI AND p_fecha < HF EnHorario FROM (SELECT j.Descripcion Jornada, t.Descripcion Turno,
-      TIMESTAMP(DATE(p_fecha), t.HI) HI, TIMESTAMP(DATE(p_fecha), t.HF) + INTERVAL (t.HF <= t.HI) DAY HF
-    FROM RRHH.Jornada j JOIN RRHH.Turno t ON t.IDTurno IN (j.IdT1, j.IdT2, j.IdT3)
-    WHERE j.IDJornada = RRHH.JornadaDia(p_idEmpleado, p_fecha)) x ORDER BY EnHorario DESC, HI LIMIT 1 //
+      TIMESTAMP(d.F, t.HI) HI, TIMESTAMP(d.F, t.HF) + INTERVAL (t.HF <= t.HI) DAY HF
+    FROM (SELECT DATE(p_fecha) F UNION ALL SELECT DATE(p_fecha) - INTERVAL 1 DAY) d
+    JOIN RRHH.Jornada j ON j.IDJornada = RRHH.JornadaDia(p_idEmpleado, d.F)
+    JOIN RRHH.Turno t ON t.IDTurno IN (j.IdT1, j.IdT2, j.IdT3)) x
+  WHERE DATE(HI) = DATE(p_fecha) OR p_fecha < HF ORDER BY EnHorario DESC, HI LIMIT 1 //
 DELIMITER ;

@@ -124,6 +124,56 @@ namespace lanbeTor.Tests
         }
 
         [Fact]
+        public async Task Calendarios_emparejan_los_fichajes_de_un_turno_de_noche_en_el_dia_en_que_empieza()
+        {
+            var e = await Empleado();
+            var j = await Jornada((await Turno("22:00", "06:00")).IDTurno);
+            await Rotativo(e.IDEmpleado, 10, 2031, j.IDJornada, j.IDJornada);
+            foreach (var h in new[] { "03 22:00", "04 06:00", "04 22:00", "05 06:00" })
+                await Fichar(e.IDEmpleado, "2031-03-" + h);
+            foreach (var accion in new[] { "LeerCalendarioJornada", "LeerCalendarioJornadaRotativo", "LeerCalendarioJornadaRotativoEmpleado" })
+            {
+                var c = await Calendario(accion, e.IDEmpleado, L, L.AddDays(1));
+                Assert.All(c, x => Assert.Equal((480, 480, 0, 0), ((int)x.MinutosJornada, (int)x.MinutosTrabajados, x.DifMinutos, x.MinutosHE)));
+            }
+            Assert.Equal(480, (await Calendario("LeerCalendarioJornada", e.IDEmpleado, L.AddDays(1), L.AddDays(1))).Single().MinutosTrabajados);
+        }
+
+        [Fact]
+        public async Task Calendarios_dan_el_festivo_del_calendario_del_centro_del_empleado()
+        {
+            int centro = new Random().Next(100000, 999999);
+            var e = Programa.Ok<Empleado>(await _p.Post("/Empleados/ProcesarEmpleado", new { Nombre = "Eva" + U(), IdCentro = centro, TipoTrans = 1 }));
+            _p.Sql($"INSERT INTO RRHH.Centro (IDCentro, IdCalendarioFestivo) VALUES ({centro}, {centro})");
+            _p.Sql($"INSERT INTO RRHH.DiaFestivo (IdCalendarioFestivo, Descripcion, FechaInicio, FechaFin) VALUES ({centro}, 'San José', '2031-03-04', '2031-03-05'), ({centro + 1}, 'Otro', '2031-03-03', '2031-03-03')");
+            var c = await Calendario("LeerCalendarioJornada", e.IDEmpleado, L, L.AddDays(3));
+            Assert.Equal(new[] { null, "San José", "San José", null }, c.Select(x => x.DiaFestivo));
+        }
+
+        [Fact]
+        public async Task Verificar_horario_toma_el_turno_de_ayer_que_pasa_de_la_medianoche_mientras_dura()
+        {
+            var hoy = DateTime.Now;
+            var t = await Turno("23:59", "23:58");
+            var j = await Jornada(t.IDTurno);
+            var ayer = hoy.Date.AddDays(-1);
+            var r = new TurnoRotativo { IdEmpleado = 18100, Periodo = "S", NumeroPeriodo = ISOWeek.GetWeekOfYear(ayer), Año = ISOWeek.GetYear(ayer) };
+            typeof(TurnoRotativo).GetProperty("IdJornada" + new[] { "Domingo", "Lunes", "Martes", "Miercoles", "Jueves", "Viernes", "Sabado" }[(int)ayer.DayOfWeek])
+                .SetValue(r, j.IDJornada);
+            r = Programa.Ok<TurnoRotativo>(await _p.Post("/Turnos/ProcesarTurnoRotativo", r));
+            try
+            {
+                var d = Programa.Ok<DatosHorario>(await _p.Post("/VerificarHorario/VerificarHorario", new Empleado()));
+                Assert.Equal((j.Descripcion, t.Descripcion, (DateTime?)ayer.AddMinutes(1439), (DateTime?)hoy.Date.AddMinutes(1438), true), (d.Jornada, d.Turno, d.HI, d.HF, d.EnHorario));
+            }
+            finally
+            {
+                r.TipoTrans = TTipoTransaccion.Borrado;
+                Programa.Ok<TurnoRotativo>(await _p.Post("/Turnos/ProcesarTurnoRotativo", r));
+            }
+        }
+
+        [Fact]
         public async Task J31_turno_rotativo_por_empleado_y_por_departamento_sin_duplicar_el_periodo()
         {
             int dep = new Random().Next(100000, 999999);
