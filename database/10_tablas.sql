@@ -173,6 +173,13 @@ CREATE TABLE WebB.NotiRecProc (IdReceProc INT AUTO_INCREMENT PRIMARY KEY, Proces
 CREATE TABLE WebB.ReceptorProc (
   IdReceProc INT NOT NULL, IdUsuario CHAR(36) NOT NULL, IdDepartamento INT NOT NULL DEFAULT 0, IdReceptor CHAR(36) NOT NULL);
 
+-- Companies and operations of the start-up values, filled by an administrator.
+CREATE TABLE WebB.Empresa (
+  IDEmpresa INT AUTO_INCREMENT PRIMARY KEY, RazonSocial VARCHAR(200), CIF VARCHAR(20), IdEmpresaArticulos INT NOT NULL DEFAULT 0);
+CREATE TABLE WebB.Operacion (
+  IdOperacion INT AUTO_INCREMENT PRIMARY KEY, CV VARCHAR(50), Descripcion VARCHAR(200), Visible VARCHAR(50), Contrato VARCHAR(50),
+  SirveProv BOOL NOT NULL DEFAULT 0);
+
 CREATE TABLE WebC.UsuarioWeb (
   IdUsuarioWeb INT AUTO_INCREMENT PRIMARY KEY, Usuario VARCHAR(200), Identi CHAR(36) NOT NULL, IdEmpleado INT NOT NULL);
 

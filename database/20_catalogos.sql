@@ -152,7 +152,7 @@ BEGIN
   SELECT Html FROM RRHH.Configuracion WHERE IDConfiguracion = 1;
 END //
 
--- The look pivoted into one row (an unset name is NULL), then the empty company and operation sets.
+-- The look pivoted into one row (an unset name is NULL), then the companies and the operations.
 CREATE OR REPLACE PROCEDURE WebB.ValoresInicio_Leer()
 BEGIN
   SELECT MAX(IF(Nombre='FondoInicio',Valor,NULL))FondoInicio, MAX(IF(Nombre='LogoInicio',Valor,NULL))LogoInicio,
@@ -170,8 +170,8 @@ BEGIN
     MAX(IF(Nombre='BtnBackgroundCancelar',Valor,NULL))BtnBackgroundCancelar, MAX(IF(Nombre='BtnColorCancelar',Valor,NULL))BtnColorCancelar,
     MAX(IF(Nombre='BtnColorBorderCancelar',Valor,NULL))BtnColorBorderCancelar
   FROM WebB.ValoresInicio;
-  SELECT 0 IDEmpresa, '' RazonSocial, '' CIF, 0 IdEmpresaArticulos FROM DUAL WHERE 0;
-  SELECT 0 IdOperacion, '' CV, '' Descripcion, '' Visible, '' Contrato, FALSE SirveProv FROM DUAL WHERE 0;
+  SELECT * FROM WebB.Empresa ORDER BY IDEmpresa;
+  SELECT * FROM WebB.Operacion ORDER BY IdOperacion;
 END //
 
 -- p_Valores: <ArrayOfAtributoInicio><AtributoInicio><Nombre/><Valor/></AtributoInicio>...; no Valor clears it.

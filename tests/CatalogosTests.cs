@@ -115,9 +115,22 @@ namespace lanbeTor.Tests
             Assert.Equal((u + "2", ""), (v.NombreEmpresa, v.BtnColor));
             v = Programa.Ok<ValoresInicio>(await _p.Get("/Inicio/LeerValoresInicio"));
             Assert.Equal(u + "2", v.NombreEmpresa);
-            Assert.Empty(v.Empresas);
             Assert.True(Programa.Ok<Configuracion>(await _p.Get("/Comun/LeerConfiguracion")).LongitudPIN > 0);
             Assert.Contains("<", Programa.Ok<string>(await _p.Get("/Comun/LeerHtmlInicio?idEmpleado=1")));
+        }
+
+        [Fact]
+        public async Task ValoresInicio_dan_las_empresas_y_operaciones_de_sus_tablas()
+        {
+            string u = U();
+            _p.Sql($"INSERT INTO WebB.Empresa (RazonSocial, CIF, IdEmpresaArticulos) VALUES ('A {u}', 'B1', 3), ('B {u}', 'B2', 0)");
+            _p.Sql($"INSERT INTO WebB.Operacion (CV, Descripcion, Visible, Contrato, SirveProv) VALUES ('V', 'Op {u}', 'S', 'C1', 1)");
+            var v = Programa.Ok<ValoresInicio>(await _p.Get("/Inicio/LeerValoresInicio"));
+            Assert.Equal(new[] { ("A " + u, "B1", 3), ("B " + u, "B2", 0) },
+                v.Empresas.Where(e => e.RazonSocial.EndsWith(u)).Select(e => (e.RazonSocial, e.Cif, e.IdEmpresaArticulos)));
+            var o = v.Operaciones.Single(x => x.Descripcion == "Op " + u);
+            Assert.Equal(("V", "S", "C1", true), (o.CV, o.Visible, o.Contrato, o.SirveProv));
+            Assert.True(o.Id > 0);
         }
 
         [Fact]
