@@ -58,15 +58,16 @@ namespace lanbeTor.Tests
         public async Task Guardar_con_TipoTrans_Borrado_borra_el_empleado()
         {
             string n = Unico();
-            Empleado a = await Guardar(new Empleado { Nombre = "A" + n }), b = await Guardar(new Empleado { Nombre = "B" + n });
+            Empleado a = await Guardar(new Empleado { Nombre = "A" + n }), b = await Guardar(new Empleado { Nombre = "B" + n }),
+                c = await Guardar(new Empleado { Nombre = "C" + n });
             Assert.Equal(0, (await Guardar(new Empleado { IDEmpleado = a.IDEmpleado, TipoTrans = TTipoTransaccion.Borrado })).IDEmpleado);
             Assert.Equal(0, Programa.Ok<Empleado>(await _p.Get("/Empleados/LeerEmpleadoXId?idEmpleado=" + a.IDEmpleado)).IDEmpleado);
 
-            b.Apellido1 = "Editado";
+            b.Nombre = "E" + n;
             var lista = Programa.Ok<List<Empleado>>(await _p.Post("/Empleados/ProcesarEmpleadoList", new[] {
-                new Empleado { Nombre = "C" + n }, new Empleado { IDEmpleado = b.IDEmpleado, TipoTrans = TTipoTransaccion.Borrado } }));
-            Assert.Equal(new[] { "C" + n }, lista.Select(e => e.Nombre));
-            Assert.Equal(new[] { "C" + n }, Programa.Ok<List<Empleado>>(await _p.Get("/Empleados/LeerEmpleados")).Select(e => e.Nombre).Where(x => x.EndsWith(n)));
+                new Empleado { Nombre = "D" + n }, b, new Empleado { IDEmpleado = c.IDEmpleado, TipoTrans = TTipoTransaccion.Borrado } }));
+            Assert.Equal(new[] { "D" + n, "E" + n }, lista.Select(e => e.Nombre));
+            Assert.Equal(new[] { "D" + n, "E" + n }, Programa.Ok<List<Empleado>>(await _p.Get("/Empleados/LeerEmpleados")).Select(e => e.Nombre).Where(x => x.EndsWith(n)).OrderBy(x => x));
         }
 
         [Fact]
