@@ -10,9 +10,9 @@ CREATE OR REPLACE FUNCTION RRHH.Xv(x LONGTEXT, p VARCHAR(100)) RETURNS TEXT DETE
 -- Fecha del XML; DateTime.MinValue es NULL.
 CREATE OR REPLACE FUNCTION RRHH.Xf(x LONGTEXT, p VARCHAR(100)) RETURNS DATETIME DETERMINISTIC
   RETURN NULLIF(CAST(LEFT(RRHH.Xv(x, p), 19) AS DATETIME), '0001-01-01') //
--- Fecha enviada como DateTime.ToString() en cultura invariable (MM/dd/yyyy HH:mm:ss).
+-- Día de una fecha enviada como DateTime.ToString() en cultura invariable (MM/dd/yyyy HH:mm:ss).
 CREATE OR REPLACE FUNCTION RRHH.Ft(s VARCHAR(50)) RETURNS DATE DETERMINISTIC
-  RETURN STR_TO_DATE(s, '%m/%d/%Y %H:%i:%s') //
+  RETURN DATE(Aplicacion.FechaTexto(s)) //
 CREATE OR REPLACE FUNCTION RRHH.HHMM(m INT) RETURNS VARCHAR(10) DETERMINISTIC
   RETURN CONCAT(LPAD(m DIV 60, 2, '0'), ':', LPAD(m MOD 60, 2, '0')) //
 -- Jornada del empleado en el día d según su turno rotativo de esa semana.
