@@ -33,6 +33,14 @@ namespace lanbeTor.Tests
         private async Task<TurnoRotativo> Rotativo(int e, int semana, int año, int? lunes, int? martes = null, int id = 0) =>
             Programa.Ok<TurnoRotativo>(await _p.Post("/Turnos/ProcesarTurnoRotativo", new TurnoRotativo { IDTurnoRotativo = id, IdEmpleado = e,
                 Periodo = "S", NumeroPeriodo = semana, Año = año, IdJornadaLunes = lunes, IdJornadaMartes = martes }));
+        // El turno rotativo del empleado 18100, el que VerificarHorario comprueba, con la jornada j solo el día dado.
+        private async Task<TurnoRotativo> Rotativo18100(DateTime dia, int j)
+        {
+            var r = new TurnoRotativo { IdEmpleado = 18100, Periodo = "S", NumeroPeriodo = ISOWeek.GetWeekOfYear(dia), Año = ISOWeek.GetYear(dia) };
+            typeof(TurnoRotativo).GetProperty("IdJornada" + new[] { "Domingo", "Lunes", "Martes", "Miercoles", "Jueves", "Viernes", "Sabado" }[(int)dia.DayOfWeek])
+                .SetValue(r, j);
+            return Programa.Ok<TurnoRotativo>(await _p.Post("/Turnos/ProcesarTurnoRotativo", r));
+        }
         private async Task<List<DatosCalendarioJornada>> Calendario(string accion, int e, DateTime ini, DateTime fin) =>
             Programa.Ok<List<DatosCalendarioJornada>>(await _p.Post("/Turnos/" + accion, new TiempoConsulta { IdEmpleado = e, FechaInicio = ini, FechaFin = fin }));
 
@@ -157,10 +165,7 @@ namespace lanbeTor.Tests
             var t = await Turno("23:59", "23:58");
             var j = await Jornada(t.IDTurno);
             var ayer = hoy.Date.AddDays(-1);
-            var r = new TurnoRotativo { IdEmpleado = 18100, Periodo = "S", NumeroPeriodo = ISOWeek.GetWeekOfYear(ayer), Año = ISOWeek.GetYear(ayer) };
-            typeof(TurnoRotativo).GetProperty("IdJornada" + new[] { "Domingo", "Lunes", "Martes", "Miercoles", "Jueves", "Viernes", "Sabado" }[(int)ayer.DayOfWeek])
-                .SetValue(r, j.IDJornada);
-            r = Programa.Ok<TurnoRotativo>(await _p.Post("/Turnos/ProcesarTurnoRotativo", r));
+            var r = await Rotativo18100(ayer, j.IDJornada);
             try
             {
                 var d = Programa.Ok<DatosHorario>(await _p.Post("/VerificarHorario/VerificarHorario", new Empleado()));
@@ -222,10 +227,7 @@ namespace lanbeTor.Tests
             var hoy = DateTime.Now;
             var t = await Turno("00:00", "00:00");
             var j = await Jornada(t.IDTurno);
-            var r = new TurnoRotativo { IdEmpleado = 18100, Periodo = "S", NumeroPeriodo = ISOWeek.GetWeekOfYear(hoy), Año = ISOWeek.GetYear(hoy) };
-            typeof(TurnoRotativo).GetProperty("IdJornada" + new[] { "Domingo", "Lunes", "Martes", "Miercoles", "Jueves", "Viernes", "Sabado" }[(int)hoy.DayOfWeek])
-                .SetValue(r, j.IDJornada);
-            Programa.Ok<TurnoRotativo>(await _p.Post("/Turnos/ProcesarTurnoRotativo", r));
+            await Rotativo18100(hoy, j.IDJornada);
             var d = Programa.Ok<DatosHorario>(await _p.Post("/VerificarHorario/VerificarHorario", new Empleado { IDEmpleado = 5 }));
             Assert.Equal((18100, j.Descripcion, t.Descripcion, (DateTime?)hoy.Date, (DateTime?)hoy.Date.AddDays(1), true), (d.IdEmpleado, d.Jornada, d.Turno, d.HI, d.HF, d.EnHorario));
         }
