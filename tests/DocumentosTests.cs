@@ -82,6 +82,10 @@ namespace lanbeTor.Tests
             Assert.True(Guid.TryParse((await _p.Get("/Docus/ObtenerPathDocumento?id=1&impreso=TE")).Texto, out Guid nombre));
             string destino = _p.Services.GetRequiredService<IConfiguration>()["Impresion:destinoInformes"];
             Assert.StartsWith("%PDF", (await _p.Get("/Docus/GetInforme?path=" + destino + nombre + ".pdf")).Texto);
+            string fuera = Path.Combine(destino, "..", nombre + ".pdf");
+            File.Copy(destino + nombre + ".pdf", fuera);
+            Assert.Equal(HttpStatusCode.Conflict, (await _p.Get("/Docus/GetInforme?path=" + fuera)).Estado);
+            File.Delete(fuera);
             Assert.Equal(HttpStatusCode.Conflict, (await _p.Get("/Docus/VisualizarDocumento?id=1&impreso=XX")).Estado);
 
             var foto = await _p.CreateClient().GetAsync("/Docus/GetPicture1");

@@ -18,7 +18,7 @@ namespace lanbeTor.Tests
         public ProcesarSolicitudTests(Programa p) { _p = p; }
 
         private async Task<Empleado> Emp(string n, string roles = "", int sup = 0) => Programa.Ok<Empleado>(await _p.Post("/Empleados/ProcesarEmpleado",
-            new { IdUsuario = Guid.NewGuid(), Nombre = n, Apellido1 = "Ruiz", Apellido2 = "Gil", Email = n + "@h10.local", Roles = roles, Supervisor = sup, TipoTrans = 1 }));
+            new { IdUsuario = Guid.NewGuid(), Nombre = n, Apellido1 = "Ruiz", Apellido2 = "Gil", Email = n + "@h10.local", Telefono = n, Roles = roles, Supervisor = sup, TipoTrans = 1 }));
 
         // Requester E whose supervisor is S, approver A holding the type's (unique) role, outsider O, and a new request of E.
         private async Task<(Empleado E, Empleado A, Empleado S, Empleado O, TipoSolicitud T, Solicitud Sol)> Datos()
@@ -69,12 +69,22 @@ namespace lanbeTor.Tests
             sol.Estado = "F"; sol.IdVerificados = s.IDEmpleado.ToString(); sol.Verificaciones = 1; sol.TipoTrans = TTipoTransaccion.Modificacion;
             Assert.Equal("F", (await Procesar(sol)).Estado);
             Assert.Equal(s.IDEmpleado.ToString(), Programa.Ok<Solicitud>(await _p.Get("/Solicitud/LeerSolicitudXId?idSolicitud=" + sol.IDSolicitud)).IdVerificados);
-            sol2.Estado = "R"; sol2.RazonDenegado = "Falta <gente>"; sol2.TipoTrans = TTipoTransaccion.Modificacion;
-            Assert.Equal("Falta <gente>", (await Procesar(sol2)).RazonDenegado);
+            sol2.Estado = "R"; sol2.RazonDenegado = "Falta \"<gente>\""; sol2.TipoTrans = TTipoTransaccion.Modificacion;
+            _p.Sql("UPDATE RRHH.Configuracion SET EnviarWhatsapp = 1, TokenWhatsapp = 'tokR', IdTelWhatsapp = '555r'");
+            try
+            {
+                Assert.Equal("Falta \"<gente>\"", (await Procesar(sol2)).RazonDenegado);
+            }
+            finally
+            {
+                _p.Sql("UPDATE RRHH.Configuracion SET EnviarWhatsapp = 0, TokenWhatsapp = '', IdTelWhatsapp = ''");
+            }
+            var w = Assert.Single(Programa.Registros("whatsapp"), x => (string)x["body"]["to"] == "+34" + e.Telefono);
+            Assert.Equal("rechazada por la razon: Falta \"<gente>\"", (string)w["body"]["template"]["components"][0]["parameters"][3]["text"]);
             var m = Mails(e);
             Assert.Equal(new[] { "Tu solicitud ha sido validada", "Tu solicitud ha sido rechazada" }, m.Select(x => (string)x["subject"]));
             Assert.Matches($"^<p>Hola {e.Nombre}:</p><p>Tu solicitud de {t.Descripcion} del .* ha Sido validada.</p>$", (string)m[0]["body"]);
-            Assert.EndsWith("ha Sido rechazada por la siguiente razon: Falta &lt;gente&gt;.</p>", (string)m[1]["body"]);
+            Assert.EndsWith("ha Sido rechazada por la siguiente razon: Falta &quot;&lt;gente&gt;&quot;.</p>", (string)m[1]["body"]);
         }
 
         [Fact]
@@ -132,7 +142,7 @@ namespace lanbeTor.Tests
             string dir = Temporal("nomina.xlsx"), fuera = Path.Combine(dir, "..", "..", Guid.NewGuid() + ".pdf");
             File.WriteAllText(fuera, "x");
             var r = Programa.Ok<Solicitud>(await _p.Post("/Solicitud/ProcesarDocumentosSoliEspecificos?idSolicitud=" + sol.IDSolicitud,
-                new[] { new DocuSoli { FullPath = Path.Combine(dir, "nomina.xlsx") }, new DocuSoli { FullPath = fuera } }));
+                new[] { new DocuSoli { FullPath = Path.Combine(dir, "nomina.xlsx") }, new DocuSoli { FullPath = fuera }, new DocuSoli() }));
             Assert.Equal("nomina.xlsx", Assert.Single(r.Documentos).OriginalFN);
             Assert.Empty(r.Imagenes);
             Assert.True(File.Exists(fuera));
@@ -149,6 +159,9 @@ namespace lanbeTor.Tests
             Assert.False(File.Exists(Path.Combine(dir, "contrato.pdf")));
             File.WriteAllText(Path.Combine(dir, "..", g + ".pdf"), "x");
             Assert.Null(Programa.Ok<DocumentoSave>(await _p.Get($"/Usuario/ProcesarDocumento?original=../{g}.pdf&TmpFolder={g}")).DocSave);
+            File.WriteAllText(Path.Combine(dir, "otro.pdf"), "x");
+            Assert.Null(Programa.Ok<DocumentoSave>(await _p.Get($"/Usuario/ProcesarDocumento?original=otro.pdf&TmpFolder={g}&opcion=RutaTmp")).DocSave);
+            Assert.True(File.Exists(Path.Combine(dir, "otro.pdf")));
             Assert.True(File.Exists(Path.Combine(dir, "..", g + ".pdf")));
             File.Delete(Path.Combine(dir, "..", g + ".pdf"));
         }

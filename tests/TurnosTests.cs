@@ -221,15 +221,17 @@ namespace lanbeTor.Tests
         }
 
         [Fact]
-        public async Task J33_verificar_horario_con_la_jornada_de_hoy_del_empleado_18100()
+        public async Task J33_verificar_horario_con_la_jornada_de_hoy_del_empleado_dado()
         {
             Assert.Equal((HttpStatusCode.Conflict, "Error, faltan parámetros"), await _p.Post("/VerificarHorario/VerificarHorario", null));
             var hoy = DateTime.Now;
             var t = await Turno("00:00", "00:00");
             var j = await Jornada(t.IDTurno);
             await Rotativo18100(hoy, j.IDJornada);
-            var d = Programa.Ok<DatosHorario>(await _p.Post("/VerificarHorario/VerificarHorario", new Empleado { IDEmpleado = 5 }));
-            Assert.Equal((18100, j.Descripcion, t.Descripcion, (DateTime?)hoy.Date, (DateTime?)hoy.Date.AddDays(1), true), (d.IdEmpleado, d.Jornada, d.Turno, d.HI, d.HF, d.EnHorario));
+            var d = Programa.Ok<DatosHorario>(await _p.Post("/VerificarHorario/VerificarHorario", new Empleado { IDEmpleado = 18100, NIF = "12345678Z" }));
+            Assert.Equal((18100, "12345678Z", j.Descripcion, t.Descripcion, (DateTime?)hoy.Date, (DateTime?)hoy.Date.AddDays(1), true), (d.IdEmpleado, d.NIF, d.Jornada, d.Turno, d.HI, d.HF, d.EnHorario));
+            d = Programa.Ok<DatosHorario>(await _p.Post("/VerificarHorario/VerificarHorario", new Empleado { IDEmpleado = 5 }));
+            Assert.Equal((5, "00000000T"), (d.IdEmpleado, d.NIF));
         }
     }
 }

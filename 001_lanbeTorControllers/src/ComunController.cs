@@ -526,7 +526,7 @@ namespace lanbeTor.Controllers
             }
             else
             {
-                objetoRetorno = new ObjectResult("Numero de Ficheros Incorrecto") { StatusCode = 200 };
+                objetoRetorno = new ObjectResult("Numero de Ficheros Incorrecto") { StatusCode = 409 };
             }
 
             return objetoRetorno;

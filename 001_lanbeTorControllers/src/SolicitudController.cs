@@ -12,6 +12,7 @@ using System.Text;
 using System.Net.Http;
 using Newtonsoft.Json;
 using System.Net.Http.Headers;
+using System.Web;
 
 namespace lanbeTor.Controllers
 {
@@ -455,7 +456,7 @@ namespace lanbeTor.Controllers
                         {
                             mand = false;
                         }
-                        if (string.IsNullOrEmpty(emp.Email))
+                        if (string.IsNullOrEmpty(emp?.Email))
                         {
                             mand = false;
                         }
@@ -549,7 +550,7 @@ namespace lanbeTor.Controllers
                         {
                             mand = false;
                         }
-                        if (string.IsNullOrEmpty(emp3.Email))
+                        if (string.IsNullOrEmpty(emp3?.Email))
                         {
                             mand = false;
                         }
@@ -763,12 +764,12 @@ namespace lanbeTor.Controllers
             {
                 numtelf = "+34" + numtel;
             }
-            string json = "{\"messaging_product\":\"whatsapp\",\"to\":\"" + numtelf + "\",\"type\":\"template\",\"template\":{\"name\":\"solicitud_rrhh\",\"language\":{\"code\":\"es_ES\"},\"components\":[{\"type\":\"body\",\"parameters\":[" +
-                "{\"type\":\"text\", \"text\":\"" + nombre + "\"}" +
-                ",{\"type\":\"text\", \"text\":\"" + nombreemp + "\"},{\"type\":\"text\",\"text\":\"" + solicitud + "\"}" +
-                ",{\"type\":\"text\",\"text\":\"" + fecha + "\"}" +
+            string json = "{\"messaging_product\":\"whatsapp\",\"to\":\"" + HttpUtility.JavaScriptStringEncode(numtelf) + "\",\"type\":\"template\",\"template\":{\"name\":\"solicitud_rrhh\",\"language\":{\"code\":\"es_ES\"},\"components\":[{\"type\":\"body\",\"parameters\":[" +
+                "{\"type\":\"text\", \"text\":\"" + HttpUtility.JavaScriptStringEncode(nombre) + "\"}" +
+                ",{\"type\":\"text\", \"text\":\"" + HttpUtility.JavaScriptStringEncode(nombreemp) + "\"},{\"type\":\"text\",\"text\":\"" + HttpUtility.JavaScriptStringEncode(solicitud) + "\"}" +
+                ",{\"type\":\"text\",\"text\":\"" + HttpUtility.JavaScriptStringEncode(fecha) + "\"}" +
                 "]},{\"type\":\"button\",\"sub_type\":\"url\",\"index\":0,\"parameters\":[" +
-                "{\"type\":\"text\", \"text\":\"" + enlace + "\"}" +
+                "{\"type\":\"text\", \"text\":\"" + HttpUtility.JavaScriptStringEncode(enlace) + "\"}" +
                 "]}]}}";
             var httpContent = new StringContent(json, Encoding.UTF8, "application/json");
             _httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", AccessToken);
@@ -794,11 +795,11 @@ namespace lanbeTor.Controllers
             {
                 numtelf = "+34" + numtel;
             }
-            string json = "{\"messaging_product\":\"whatsapp\",\"to\":\"" + numtelf + "\",\"type\":\"template\",\"template\":{\"name\":\"respuesta_rrhh\",\"language\":{\"code\":\"es_ES\"},\"components\":[{\"type\":\"body\",\"parameters\":[" +
-                "{\"type\":\"text\", \"text\":\"" + nombre + "\"}" +
-                ",{\"type\":\"text\",\"text\":\"" + solicitud + "\"}" +
-                ",{\"type\":\"text\",\"text\":\"" + fecha + "\"}" +
-                ",{\"type\":\"text\",\"text\":\"" + estado + "\"}" +
+            string json = "{\"messaging_product\":\"whatsapp\",\"to\":\"" + HttpUtility.JavaScriptStringEncode(numtelf) + "\",\"type\":\"template\",\"template\":{\"name\":\"respuesta_rrhh\",\"language\":{\"code\":\"es_ES\"},\"components\":[{\"type\":\"body\",\"parameters\":[" +
+                "{\"type\":\"text\", \"text\":\"" + HttpUtility.JavaScriptStringEncode(nombre) + "\"}" +
+                ",{\"type\":\"text\",\"text\":\"" + HttpUtility.JavaScriptStringEncode(solicitud) + "\"}" +
+                ",{\"type\":\"text\",\"text\":\"" + HttpUtility.JavaScriptStringEncode(fecha) + "\"}" +
+                ",{\"type\":\"text\",\"text\":\"" + HttpUtility.JavaScriptStringEncode(estado) + "\"}" +
                 "]}]}}";
             var httpContent = new StringContent(json, Encoding.UTF8, "application/json");
             _httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", AccessToken);
@@ -825,10 +826,10 @@ namespace lanbeTor.Controllers
             {
                 numtelf = "+34" + numtel;
             }
-            string json = "{\"messaging_product\":\"whatsapp\",\"to\":\"" + numtelf + "\",\"type\":\"template\",\"template\":{\"name\":\"elimina_solicitud_rrhh\",\"language\":{\"code\":\"es_ES\"},\"components\":[{\"type\":\"body\",\"parameters\":[" +
-                "{\"type\":\"text\", \"text\":\"" + nombre + "\"}" +
-                ",{\"type\":\"text\",\"text\":\"" + solicitud + "\"}" +
-                ",{\"type\":\"text\",\"text\":\"" + fecha + "\"}" +
+            string json = "{\"messaging_product\":\"whatsapp\",\"to\":\"" + HttpUtility.JavaScriptStringEncode(numtelf) + "\",\"type\":\"template\",\"template\":{\"name\":\"elimina_solicitud_rrhh\",\"language\":{\"code\":\"es_ES\"},\"components\":[{\"type\":\"body\",\"parameters\":[" +
+                "{\"type\":\"text\", \"text\":\"" + HttpUtility.JavaScriptStringEncode(nombre) + "\"}" +
+                ",{\"type\":\"text\",\"text\":\"" + HttpUtility.JavaScriptStringEncode(solicitud) + "\"}" +
+                ",{\"type\":\"text\",\"text\":\"" + HttpUtility.JavaScriptStringEncode(fecha) + "\"}" +
                 "]}]}}";
             var httpContent = new StringContent(json, Encoding.UTF8, "application/json");
             _httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", AccessToken);

@@ -167,7 +167,9 @@ namespace lanbeTor.Controllers
         {
             Entidades.DocumentoSave res = new DocumentoSave() { OriginalFN = original };
 
-            ProcesarDocumento(res, TmpFolder, opcion);
+            // Solo las carpetas de documentos e imágenes reciben ficheros.
+            if (opcion == "RutaDocumentos" || opcion == "RutaImagenes")
+                ProcesarDocumento(res, TmpFolder, opcion);
 
             return res;
         }

@@ -33,8 +33,10 @@ namespace lanbeTor.Controllers
                 Empleado emp = empleado;
 
                 emp.NominaSemanal = "Nómina Mensual\r\n";
-                emp.IDEmpleado = 18100;
-                emp.NIF = "00000000T";
+                if (emp.IDEmpleado == 0)
+                    emp.IDEmpleado = 18100;
+                if (string.IsNullOrEmpty(emp.NIF))
+                    emp.NIF = "00000000T";
 
                 TurnoDA dA = new TurnoDA(_configuration);
 

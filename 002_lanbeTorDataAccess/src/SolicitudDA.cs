@@ -1241,7 +1241,7 @@ namespace lanbeTor.DataAccess
         private string GetContentType(string path)
         {
             var types = GetMimeTypes();
-            var ext = Path.GetExtension(path).ToLowerInvariant();
+            var ext = Path.GetExtension(path)?.ToLowerInvariant();
             // A missing key makes the indexer throw KeyNotFoundException, and that is turned into
             // null here.
             try
