@@ -10,9 +10,6 @@ CREATE OR REPLACE FUNCTION RRHH.Xv(x LONGTEXT, p VARCHAR(100)) RETURNS TEXT DETE
 -- Fecha del XML; DateTime.MinValue es NULL.
 CREATE OR REPLACE FUNCTION RRHH.Xf(x LONGTEXT, p VARCHAR(100)) RETURNS DATETIME DETERMINISTIC
   RETURN NULLIF(CAST(LEFT(RRHH.Xv(x, p), 19) AS DATETIME), '0001-01-01') //
--- Día de una fecha enviada como DateTime.ToString() en cultura invariable (MM/dd/yyyy HH:mm:ss).
-CREATE OR REPLACE FUNCTION RRHH.Ft(s VARCHAR(50)) RETURNS DATE DETERMINISTIC
-  RETURN DATE(Aplicacion.FechaTexto(s)) //
 CREATE OR REPLACE FUNCTION RRHH.HHMM(m INT) RETURNS VARCHAR(10) DETERMINISTIC
   RETURN CONCAT(LPAD(m DIV 60, 2, '0'), ':', LPAD(m MOD 60, 2, '0')) //
 -- Jornada del empleado en el día d según su turno rotativo de esa semana.
@@ -57,12 +54,12 @@ BEGIN
   CALL RRHH.LeerJornadaXId(v);
 END //
 
-CREATE OR REPLACE PROCEDURE RRHH.LeerTiemposXFechaIdEmpleado(p_idEmpleado INT, p_fechaIni VARCHAR(50), p_fechaFin VARCHAR(50))
-  SELECT * FROM RRHH.VTiempo WHERE IdEmpleado = p_idEmpleado AND DATE(Hora) BETWEEN RRHH.Ft(p_fechaIni) AND RRHH.Ft(p_fechaFin)
+CREATE OR REPLACE PROCEDURE RRHH.LeerTiemposXFechaIdEmpleado(p_idEmpleado INT, p_fechaIni DATETIME, p_fechaFin DATETIME)
+  SELECT * FROM RRHH.VTiempo WHERE IdEmpleado = p_idEmpleado AND DATE(Hora) BETWEEN DATE(p_fechaIni) AND DATE(p_fechaFin)
   ORDER BY Hora //
 -- Los fichajes de todos los empleados entre las dos fechas.
-CREATE OR REPLACE PROCEDURE RRHH.LeerTiemposXFecha(p_idEmpleado INT, p_fechaInicio VARCHAR(50), p_fechaFin VARCHAR(50))
-  SELECT * FROM RRHH.VTiempo WHERE DATE(Hora) BETWEEN RRHH.Ft(p_fechaInicio) AND RRHH.Ft(p_fechaFin) ORDER BY Hora, IdEmpleado //
+CREATE OR REPLACE PROCEDURE RRHH.LeerTiemposXFecha(p_idEmpleado INT, p_fechaInicio DATETIME, p_fechaFin DATETIME)
+  SELECT * FROM RRHH.VTiempo WHERE DATE(Hora) BETWEEN DATE(p_fechaInicio) AND DATE(p_fechaFin) ORDER BY Hora, IdEmpleado //
 CREATE OR REPLACE PROCEDURE RRHH.Tiempo_Procesar(p_TiempoXML LONGTEXT)
 BEGIN
   DECLARE v INT DEFAULT RRHH.Xv(p_TiempoXML, 'IDTiempo');
@@ -87,9 +84,9 @@ BEGIN
 END //
 
 -- Semanas ISO (lunes a domingo) desde la que contiene la fecha inicial hasta la que contiene la final.
-CREATE OR REPLACE PROCEDURE RRHH.`LeerSemanasAño`(p_fechaIni VARCHAR(50), p_fechaFin VARCHAR(50))
-  WITH RECURSIVE s(FI) AS (SELECT RRHH.Ft(p_fechaIni) - INTERVAL WEEKDAY(RRHH.Ft(p_fechaIni)) DAY
-    UNION ALL SELECT FI + INTERVAL 7 DAY FROM s WHERE FI + INTERVAL 7 DAY <= RRHH.Ft(p_fechaFin))
+CREATE OR REPLACE PROCEDURE RRHH.`LeerSemanasAño`(p_fechaIni DATETIME, p_fechaFin DATETIME)
+  WITH RECURSIVE s(FI) AS (SELECT DATE(p_fechaIni) - INTERVAL WEEKDAY(DATE(p_fechaIni)) DAY
+    UNION ALL SELECT FI + INTERVAL 7 DAY FROM s WHERE FI + INTERVAL 7 DAY <= DATE(p_fechaFin))
   SELECT WEEK(FI, 3) NS, CAST(FI AS DATETIME) FI, CAST(FI + INTERVAL 6 DAY AS DATETIME) FF FROM s //
 
 -- Un día por fila: jornada del turno rotativo, ausencia, fichajes, horas extra y el festivo del calendario del

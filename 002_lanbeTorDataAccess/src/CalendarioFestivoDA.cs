@@ -87,8 +87,8 @@ namespace lanbeTor.DataAccess
 				SqlParameter[] prm = new SqlParameter[3]
 				{
 					new SqlParameter("@idEmpleado", idEmpleado),
-					new SqlParameter("@fecha", fechaIni.ToString()),
-					new SqlParameter("@fecha2", fechaFin.ToString())
+					new SqlParameter("@fecha", fechaIni),
+					new SqlParameter("@fecha2", fechaFin)
 				};
 				_cmd = SQLHelper.PrepareCommand(_conexion, null, CommandType.StoredProcedure, "RRHH.LeerFestivosXFecha", prm);
 				_reader = _cmd.ExecuteReader(CommandBehavior.CloseConnection);

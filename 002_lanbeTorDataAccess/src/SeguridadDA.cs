@@ -108,10 +108,9 @@ namespace lanbeTor.DataAccess
                 // A token whose end time is exactly now still counts as valid.
                 if (!(ahora > tok.FechaFin))
                 {
-                    // The extension adds to the stored end time rather than to now; for example,
-                    // with 3600 seconds, a token ending at 10:00 checked at 9:30 becomes valid
-                    // until 11:00.
-                    tok.FechaFin = ((DateTime)tok.FechaFin).AddSeconds(Convert.ToDouble(_configuration["Configuracion:CaducidadToken"]));
+                    // The extension counts from now; for example, with 3600 seconds, a token
+                    // ending at 10:00 checked at 9:30 becomes valid until 10:30.
+                    tok.FechaFin = ahora.AddSeconds(Convert.ToDouble(_configuration["Configuracion:CaducidadToken"]));
                     // Saves the new end time; without this the extension would only exist in
                     // memory.
                     ActualizarToken(tok);
@@ -278,8 +277,8 @@ namespace lanbeTor.DataAccess
         }
 
         /// <summary>
-        /// Unlike the integer overload, this one catches any failure and returns default settings
-        /// with company 1 and branch 1 instead of throwing.
+        /// Like the integer overload, returns null when the user has no row; a failure reaches the
+        /// caller as an exception.
         /// </summary>
         public ParamUsu LeerInformacionUsuario(Guid idUsuario)
         {
@@ -317,10 +316,9 @@ namespace lanbeTor.DataAccess
                         };
                     }
 
-                    // Runs even when the first result set is empty; in that case pu is still null,
-                    // an account row throws, and the catch returns the defaults.
+                    // The accounts are read only when the first result set had a row.
                     _reader.NextResult();
-                    while (_reader.Read())
+                    while (pu != null && _reader.Read())
                     {
                         pu.Cuentas.Add(new Cuenta
                         {
@@ -341,11 +339,9 @@ namespace lanbeTor.DataAccess
                     }
                 }
             }
-            catch (Exception)
+            finally
             {
-                // Also reached when the connection or procedure fails, so callers cannot tell a
-                // failure from a real company 1 and branch 1.
-                pu = new ParamUsu { IdEmpresa = 1, IdDelegacion = 1 };
+                CerrarObjetosDeBaseDatos();
             }
             return pu;
         }

@@ -238,8 +238,8 @@ namespace lanbeTor.DataAccess
                 SqlParameter[] pram =
                 {
                     new SqlParameter("@idEmpleado", idEmpleado),
-                    new SqlParameter("@fechaIni", fechaIni.ToString()),
-                    new SqlParameter("@fechaFin", fechaFin.ToString())
+                    new SqlParameter("@fechaIni", fechaIni),
+                    new SqlParameter("@fechaFin", fechaFin)
                 };
 
                 _cmd = SQLHelper.PrepareCommand(_conexion, null, CommandType.StoredProcedure,
@@ -286,8 +286,8 @@ namespace lanbeTor.DataAccess
                 SqlParameter[] pram =
                 {
                     new SqlParameter("@idEmpleado", idEmpleado),
-                    new SqlParameter("@fechaInicio", fechaIni.ToString()),
-                    new SqlParameter("@fechaFin", fechaFin.ToString())
+                    new SqlParameter("@fechaInicio", fechaIni),
+                    new SqlParameter("@fechaFin", fechaFin)
                 };
 
                 _cmd = SQLHelper.PrepareCommand(_conexion, null, CommandType.StoredProcedure,
@@ -381,8 +381,8 @@ namespace lanbeTor.DataAccess
             {
                 SqlParameter[] pram =
                 {
-                    new SqlParameter("@fechaIni", fechaIni.ToString()),
-                    new SqlParameter("@fechaFin", fechaFin.ToString())
+                    new SqlParameter("@fechaIni", fechaIni),
+                    new SqlParameter("@fechaFin", fechaFin)
                 };
 
                 // The procedure name holds the letter ñ; it must match the database object

@@ -47,11 +47,16 @@ namespace lanbeTor.DataAccess
                 new SqlParameter("@admin", admin)
             };
 
-            _cmd = SQLHelper.PrepareCommand(_conexion, null, CommandType.StoredProcedure,
-                 "Aplicacion.Usuario_Eliminar", parameters);
-            // The reader is opened with CloseConnection but never read or closed here, so the
-            // connection stays open until something else closes the reader.
-            _reader = _cmd.ExecuteReader(CommandBehavior.CloseConnection);
+            try
+            {
+                _cmd = SQLHelper.PrepareCommand(_conexion, null, CommandType.StoredProcedure,
+                     "Aplicacion.Usuario_Eliminar", parameters);
+                _reader = _cmd.ExecuteReader(CommandBehavior.CloseConnection);
+            }
+            finally
+            {
+                CerrarObjetosDeBaseDatos();
+            }
         }
 
         /// <summary>

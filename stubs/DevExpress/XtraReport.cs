@@ -16,9 +16,12 @@ namespace DevExpress.XtraReports.UI
         Xml
     }
 
-    public class XtraReport
+    public class XtraReport : IDisposable
     {
         private string _titulo;
+
+        // The stand-in holds nothing to release.
+        public void Dispose() { }
 
         public PrintingSystemBase PrintingSystem { get; } = new PrintingSystemBase();
 

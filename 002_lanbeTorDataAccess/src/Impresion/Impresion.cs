@@ -42,7 +42,7 @@ namespace lanbeTor.DataAccess.Impresion
             DevExpress.XtraReports.Configuration.Settings.Default.StorageOptions.SavingFormat = 
                 DevExpress.XtraReports.UI.SerializationFormat.Xml; 
             DevExpress.XtraReports.Configuration.Settings.Default.StorageOptions.ShouldKeepLoadingFormat = false;
-            var informeUno = new XtraReport1();
+            using var informeUno = new XtraReport1();
             // The template path is plain concatenation, so origenInformes must end with a
             // directory separator.
             informeUno.LoadLayout(_origen + nombrePlantilla);
