@@ -36,10 +36,7 @@ namespace lanbeTor.Entidades
         [DataMember]
         public string id { get; set; }
 
-        /// <summary>
-        /// Not a [DataMember], so the button text is dropped on serialization while id, icono and
-        /// url are sent.
-        /// </summary>
+        [DataMember]
         public string texto { get; set; }
 
         [DataMember]

@@ -71,8 +71,8 @@ namespace lanbeTor.Entidades
         [DataMember]
         public string Estado { get; set; }
         /// <summary>
-        /// Computed from Estado on every read and has no setter. For example, Estado "P" gives
-        /// "Pendiente". Null or any other value gives an empty string.
+        /// Computed from Estado on every read; the setter, which data-contract serialization needs, ignores the value.
+        /// For example, Estado "P" gives "Pendiente". Null or any other value gives an empty string.
         /// </summary>
         [DataMember]
         public string EstadoStr 
@@ -93,6 +93,7 @@ namespace lanbeTor.Entidades
                         return "";
                 }
             }
+            set { }
         }
         /// <summary>
         /// The initializer only runs through constructors. The data-contract serializer creates
@@ -431,6 +432,7 @@ namespace lanbeTor.Entidades
                         return "";
                 }
             }
+            set { }
         }
         [DataMember]
         public bool Libre { get; set; }

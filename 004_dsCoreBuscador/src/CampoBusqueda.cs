@@ -185,10 +185,10 @@ namespace dsCore.Buscador
         public bool Permanente { get; set; }
 
         /// <summary>
-        /// This is set when the field is inserted into a list, and is used to find the field's
-        /// position for change notifications.
+        /// This is set when the field is inserted into a list and cleared when it is removed, and is
+        /// used to find the field's position for change notifications. It is not serialized: the
+        /// list sets it again when the field is added back.
         /// </summary>
-        [DataMember]
         public ListaCamposBusqueda Padre { get; set; }
 
         [DataMember]
@@ -210,8 +210,6 @@ namespace dsCore.Buscador
                 return;
             }
 
-            // If the field has been removed from Padre but Padre still points to that list,
-            // IndexOf returns -1. ResetItem with -1 throws ArgumentOutOfRangeException.
             var index = Padre.IndexOf(this);
             Padre.ResetItem(index);
         }
@@ -234,6 +232,12 @@ namespace dsCore.Buscador
         {
             item.Padre = this;
             base.InsertItem(index, item);
+        }
+
+        protected override void RemoveItem(int index)
+        {
+            this[index].Padre = null;
+            base.RemoveItem(index);
         }
     }
 }
