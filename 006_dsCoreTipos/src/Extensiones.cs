@@ -24,7 +24,7 @@ namespace dsCore.Tipos
             ms.toSalvarEnDisco(filePath, false);
         }
 
-        public static async void toSalvarEnDisco(this Stream ms, String filePath, bool sobreescribir)
+        public static void toSalvarEnDisco(this Stream ms, String filePath, bool sobreescribir)
         {
             // When the file exists and sobreescribir is false nothing is written; otherwise
             // FileMode.Create truncates any existing file.
@@ -34,7 +34,7 @@ namespace dsCore.Tipos
             }
             using (FileStream outStream = new FileStream(filePath, FileMode.Create))
             {
-                await ms.CopyToAsync(outStream);
+                ms.CopyTo(outStream);
                 outStream.Close();
                 outStream.Dispose();
             }
@@ -48,7 +48,7 @@ namespace dsCore.Tipos
             using (FileStream outStream = new FileStream(filePath, FileMode.Create))
             {
                 // Copying starts at the stream's current position, not at its beginning.
-                await ms.CopyToAsync(outStream);
+                await ms.CopyToAsync(outStream).ConfigureAwait(false);
                 outStream.Dispose();
                 return guid.ToString() + Path.GetExtension(originalFileName);
             }
@@ -97,9 +97,9 @@ namespace dsCore.Tipos
         public static async Task<Stream> ObtenerStreamAsync(string path)
         {
             var ms = new MemoryStream();
-            using (var fileStream = new FileStream(path, FileMode.Open))
+            using (var fileStream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read))
             {
-                await fileStream.CopyToAsync(ms);
+                await fileStream.CopyToAsync(ms).ConfigureAwait(false);
             }
             ms.Position = 0;
             return ms;

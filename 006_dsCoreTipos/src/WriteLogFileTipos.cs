@@ -26,11 +26,11 @@ namespace dsCore.Tipos
                 // DateTime.Now is formatted with the current culture, so the timestamp layout
                 // depends on machine settings.
                 strMessage = String.Format("{0} - {1}", DateTime.Now, strMessage);
-                FileStream fs = new FileStream(
+                using FileStream fs = new FileStream(
                 String.Format("{0}\\{1}", System.IO.Path.GetTempPath(), strFileName),
                 FileMode.Append, FileAccess.Write);
 
-                StreamWriter m_streamWriter = new StreamWriter(fs);
+                using StreamWriter m_streamWriter = new StreamWriter(fs);
                 m_streamWriter.WriteLine(strMessage);
                 m_streamWriter.Close();
                 fs.Close();

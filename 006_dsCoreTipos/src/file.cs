@@ -209,6 +209,7 @@ namespace dsCore.Tipos
         public PropertyDescriptorCollection GetProperties(Attribute[] attributes)
         {
             var foo = new List<DynamicCustomPropertyDescriptor>();
+            lock (thisLock)
             foreach (var item in this.dictionary)
             {
                 foo.Add(new DynamicCustomPropertyDescriptor(item.Key, item.Value?.GetType() ?? typeof(object)));
@@ -222,6 +223,7 @@ namespace dsCore.Tipos
         public PropertyDescriptorCollection LeerPropiedades()
         {
             var foo = new List<DynamicCustomPropertyDescriptor>();
+            lock (thisLock)
             foreach (var item in this.dictionary)
             {
                 foo.Add(new DynamicCustomPropertyDescriptor(item.Key, item.Value?.GetType() ?? typeof(object)));

@@ -137,6 +137,7 @@ namespace dsCore2.DataAccess
             {
                 InicializarParaBorrado();
                 SQLHelper.ExecuteNonQuery(_cmd);
+                PostBorrado();
             }
             catch
             {

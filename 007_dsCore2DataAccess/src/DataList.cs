@@ -269,18 +269,24 @@ namespace dsCore2.DataAccess
                 return _entidad;
             }
 
-            MetodoLeerUno();
-            _reader = _cmd.ExecuteReader(System.Data.CommandBehavior.CloseConnection);
-            if (_reader.Read() && entidadBusqueda.NombreEntidad != null)
+            try
             {
-                if (TipoDato != null)
+                MetodoLeerUno();
+                _reader = _cmd.ExecuteReader(System.Data.CommandBehavior.CloseConnection);
+                if (_reader.Read() && entidadBusqueda.NombreEntidad != null)
                 {
-                    _entidad = Activator.CreateInstance(TipoDato);
-                    if (MetodoRellenarLista != null)
-                        MetodoRellenarLista(_entidad);
+                    if (TipoDato != null)
+                    {
+                        _entidad = Activator.CreateInstance(TipoDato);
+                        if (MetodoRellenarLista != null)
+                            MetodoRellenarLista(_entidad);
+                    }
                 }
             }
-            CerrarObjetosDeBaseDatos();
+            finally
+            {
+                CerrarObjetosDeBaseDatos();
+            }
             return _entidad;
         }
 
