@@ -80,8 +80,7 @@ namespace lanbeTor.Controllers
             try
             {
                 // Solo se entregan los informes de la carpeta donde se generan.
-                string carpeta = Path.TrimEndingDirectorySeparator(Path.GetFullPath(_configuration.GetSection("Impresion")["destinoInformes"])) + Path.DirectorySeparatorChar;
-                if (!Path.GetFullPath(path).StartsWith(carpeta, System.StringComparison.Ordinal))
+                if (!UsuarioController.EstaDentroDeCarpeta(path, _configuration.GetSection("Impresion")["destinoInformes"]))
                     throw new FileNotFoundException("El informe no está en la carpeta de informes", path);
                 var memory = new MemoryStream();
                 using (var stream = new FileStream(path, FileMode.Open))

@@ -155,7 +155,7 @@ namespace lanbeTor.Controllers
 
         }
 
-        private static bool EstaDentroDeCarpeta(string ruta, string carpeta)
+        internal static bool EstaDentroDeCarpeta(string ruta, string carpeta)
         {
             string carpetaCompleta = System.IO.Path.GetFullPath(carpeta).TrimEnd(System.IO.Path.DirectorySeparatorChar, System.IO.Path.AltDirectorySeparatorChar) + System.IO.Path.DirectorySeparatorChar;
             string rutaCompleta = System.IO.Path.GetFullPath(ruta);

@@ -71,8 +71,9 @@ namespace lanbeTor.Entidades
         [DataMember]
         public string Estado { get; set; }
         /// <summary>
-        /// Computed from Estado on every read; the setter, which data-contract serialization needs, ignores the value.
-        /// For example, Estado "P" gives "Pendiente". Null or any other value gives an empty string.
+        /// Computed from Estado on every read; the setter, which data-contract serialization needs,
+        /// ignores the value. For example, Estado "P" gives "Pendiente". Null or any other value
+        /// gives an empty string.
         /// </summary>
         [DataMember]
         public string EstadoStr 
