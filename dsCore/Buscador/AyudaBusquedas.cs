@@ -11,7 +11,7 @@ namespace dsCore.Buscador
         /// <summary>
         /// Crear criterio de búsqueda
         /// </summary>
-        /// <param name="iSOLangId"></param>
+        /// <param name="idISOLang"></param>
         /// <param name="campoOrdenacion"></param>
         /// <param name="tipoOrden"></param>
         /// <param name="paginaActual"></param>
@@ -21,13 +21,15 @@ namespace dsCore.Buscador
         /// <param name="paginacion"></param>
         /// <param name="operacion"></param>
         /// <returns></returns>
-        public static CriterioBusqueda CreaContextoBusqueda(string iSOLangId, string campoOrdenacion, string tipoOrden, int paginaActual, int tamanoPagina, ListaCamposBusqueda camposBusqueda, string entidad, bool paginacion, string operacion)
+        public static CriterioBusqueda CreaContextoBusqueda(string idISOLang, string campoOrdenacion, string tipoOrden, int paginaActual, int tamanoPagina, ListaCamposBusqueda camposBusqueda, string entidad, bool paginacion, string operacion)
         {
             // Only the listed values are set; every other property keeps the default from the
             // CriterioBusqueda constructor (for example BBDD null, TimeOut 0, SqlWhere empty).
-            CriterioBusqueda contextoBusqueda = new CriterioBusqueda
+            // A new instance is returned on each call, but camposBusqueda is assigned by
+            // reference, so later changes to that list are seen through the criterion.
+            return new CriterioBusqueda
             {
-                IdISOLang = iSOLangId,
+                IdISOLang = idISOLang,
                 CampoOrdenacion = campoOrdenacion,
                 TipoOrden = tipoOrden,
                 NumPagina = paginaActual,
@@ -37,9 +39,6 @@ namespace dsCore.Buscador
                 Paginacion = paginacion,
                 Operacion = operacion
             };
-            // A new instance is returned on each call, but camposBusqueda is assigned by
-            // reference, so later changes to that list are seen through the criterion.
-            return contextoBusqueda;
         }
 
         /// <summary>

@@ -210,15 +210,14 @@ namespace dsCore.Buscador
                 return;
             }
 
-            var index = Padre.IndexOf(this);
-            Padre.ResetItem(index);
+            Padre.ResetItem(Padre.IndexOf(this));
         }
 
         #endregion
     }
 
     /// <summary>
-    /// Clase que descrive la lista de campos de búsqueda
+    /// Clase que describe la lista de campos de búsqueda
     /// </summary>
     [Serializable]
     public class ListaCamposBusqueda : BindingList<CampoBusqueda>
