@@ -178,7 +178,6 @@ namespace dsCore.Tipos
 			Resultado = resultado;
 			IdRelacion = idRelacion;
 			IdClipro = idCliPro;
-			return;
 		}
 
 		[DataMember]

@@ -36,7 +36,6 @@ namespace dsCore.Tipos
             {
                 ms.CopyTo(outStream);
                 outStream.Close();
-                outStream.Dispose();
             }
         }
 
@@ -49,7 +48,6 @@ namespace dsCore.Tipos
             {
                 // Copying starts at the stream's current position, not at its beginning.
                 await ms.CopyToAsync(outStream).ConfigureAwait(false);
-                outStream.Dispose();
                 return guid.ToString() + Path.GetExtension(originalFileName);
             }
         }
@@ -60,7 +58,6 @@ namespace dsCore.Tipos
             {
                 await ms.CopyToAsync(outStream);
                 outStream.Close();
-                outStream.Dispose();
             }
         }
 

@@ -3,7 +3,6 @@ using System.Linq;
 
 namespace dsCore.Tipos
 {
-    using System;
     using System.IO;
 
 
@@ -30,9 +29,9 @@ namespace dsCore.Tipos
                 String.Format("{0}\\{1}", System.IO.Path.GetTempPath(), strFileName),
                 FileMode.Append, FileAccess.Write);
 
-                using StreamWriter m_streamWriter = new StreamWriter(fs);
-                m_streamWriter.WriteLine(strMessage);
-                m_streamWriter.Close();
+                using StreamWriter streamWriter = new StreamWriter(fs);
+                streamWriter.WriteLine(strMessage);
+                streamWriter.Close();
                 fs.Close();
                 return true;
             }

@@ -18,7 +18,7 @@ namespace dsCore.Tipos
         /// Optional target used to raise PropertyChanged on the thread that owns it, such as a UI
         /// control.
         /// </summary>
-        private ISynchronizeInvoke syncronzeInvoke;
+        private ISynchronizeInvoke synchronizeInvoke;
 
         public event PropertyChangedEventHandler PropertyChanged;
 
@@ -54,7 +54,7 @@ namespace dsCore.Tipos
 
         public dsDynamicObject(ISynchronizeInvoke value = null)
         {
-            this.syncronzeInvoke = value;
+            this.synchronizeInvoke = value;
         }
 
         /// <summary>
@@ -78,13 +78,13 @@ namespace dsCore.Tipos
             {
                 // The old value is taken under the same lock as the write, so the check below
                 // compares against the value actually replaced.
-                object input = null;
+                object anterior = null;
 
                 lock (thisLock)
                 {
                     if (dictionary.ContainsKey(name))
                     {
-                        input = dictionary[name];
+                        anterior = dictionary[name];
                     }
 
                     dictionary[name] = value;
@@ -94,7 +94,7 @@ namespace dsCore.Tipos
                 // marshalled Invoke run while the lock is held. != on object compares references,
                 // so a boxed 5 replacing a boxed 5 still raises the event; only the same
                 // reference, or null replacing null, is silent.
-                if (input != value)
+                if (anterior != value)
                 {
                     OnPropertyChanged(name);
                 }
@@ -111,9 +111,9 @@ namespace dsCore.Tipos
             if (propChanged != null)
             {
                 // From another thread, Invoke blocks until the owning thread has run the handlers.
-                if (syncronzeInvoke != null && syncronzeInvoke.InvokeRequired)
+                if (synchronizeInvoke != null && synchronizeInvoke.InvokeRequired)
                 {
-                    syncronzeInvoke.Invoke(propChanged, new object[] { this, new PropertyChangedEventArgs(name) });
+                    synchronizeInvoke.Invoke(propChanged, new object[] { this, new PropertyChangedEventArgs(name) });
                 }
                 else
                 {
@@ -208,13 +208,13 @@ namespace dsCore.Tipos
         /// </summary>
         public PropertyDescriptorCollection GetProperties(Attribute[] attributes)
         {
-            var foo = new List<DynamicCustomPropertyDescriptor>();
+            var propiedades = new List<DynamicCustomPropertyDescriptor>();
             lock (thisLock)
             foreach (var item in this.dictionary)
             {
-                foo.Add(new DynamicCustomPropertyDescriptor(item.Key, item.Value?.GetType() ?? typeof(object)));
+                propiedades.Add(new DynamicCustomPropertyDescriptor(item.Key, item.Value?.GetType() ?? typeof(object)));
             }
-            return new PropertyDescriptorCollection(foo.ToArray());
+            return new PropertyDescriptorCollection(propiedades.ToArray());
         }
 
         /// <summary>
@@ -222,13 +222,13 @@ namespace dsCore.Tipos
         /// </summary>
         public PropertyDescriptorCollection LeerPropiedades()
         {
-            var foo = new List<DynamicCustomPropertyDescriptor>();
+            var propiedades = new List<DynamicCustomPropertyDescriptor>();
             lock (thisLock)
             foreach (var item in this.dictionary)
             {
-                foo.Add(new DynamicCustomPropertyDescriptor(item.Key, item.Value?.GetType() ?? typeof(object)));
+                propiedades.Add(new DynamicCustomPropertyDescriptor(item.Key, item.Value?.GetType() ?? typeof(object)));
             }
-            return new PropertyDescriptorCollection(foo.ToArray());
+            return new PropertyDescriptorCollection(propiedades.ToArray());
         }
         #endregion
 
@@ -344,11 +344,11 @@ namespace dsCore.Tipos
         /// </summary>
         public PropertyDescriptorCollection GetItemProperties(PropertyDescriptor[] listAccessors)
         {
-            var foo = this.SelectMany(x => x.Keys.OfType<String>().Where(z => x[z] is JArray || (x[z] is JValue && ((JValue)x[z]).Value != null || x[z] is DynamicBindingList)).Select(y => new { Key = y, IsType = x[y] is JValue ? ((JValue)x[y]).Value.GetType() : typeof(DynamicBindingList) })).Distinct();
+            var columnas = this.SelectMany(x => x.Keys.OfType<String>().Where(z => x[z] is JArray || (x[z] is JValue && ((JValue)x[z]).Value != null || x[z] is DynamicBindingList)).Select(y => new { Key = y, Tipo = x[y] is JValue ? ((JValue)x[y]).Value.GetType() : typeof(DynamicBindingList) })).Distinct();
             var items = new List<PropertyDescriptor>();
-            foreach (var item in foo)
+            foreach (var item in columnas)
             {
-                items.Add(new DynamicCustomPropertyDescriptor(item.Key, item.IsType));
+                items.Add(new DynamicCustomPropertyDescriptor(item.Key, item.Tipo));
             }
             return new PropertyDescriptorCollection(items.ToArray());
         }
