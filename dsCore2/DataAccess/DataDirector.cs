@@ -121,10 +121,6 @@ namespace dsCore2.DataAccess
                 SQLHelper.ExecuteNonQuery(_cmd);
                 PostModificacion();
             }
-            catch
-            {
-                throw;
-            }
             finally
             {
                 CerrarObjetosDeBaseDatos();
@@ -138,10 +134,6 @@ namespace dsCore2.DataAccess
                 InicializarParaBorrado();
                 SQLHelper.ExecuteNonQuery(_cmd);
                 PostBorrado();
-            }
-            catch
-            {
-                throw;
             }
             finally
             {

@@ -56,11 +56,11 @@ namespace dsCore2.DataAccess
                         {
                             if (TipoDato != null)
                             {
-                                var obj = Activator.CreateInstance(TipoDato);
+                                var elemento = Activator.CreateInstance(TipoDato);
                                 if (MetodoRellenarLista != null)
                                 {
-                                    MetodoRellenarLista(obj);
-                                    lista.Add(obj);
+                                    MetodoRellenarLista(elemento);
+                                    lista.Add(elemento);
                                 }
 
                             }
@@ -103,11 +103,11 @@ namespace dsCore2.DataAccess
                         {
                             if (TipoDato != null)
                             {
-                                var obj = Activator.CreateInstance(TipoDato);
+                                var elemento = Activator.CreateInstance(TipoDato);
                                 if (MetodoRellenarLista != null)
                                 {
-                                    MetodoRellenarLista(obj);
-                                    lista.Add(obj);
+                                    MetodoRellenarLista(elemento);
+                                    lista.Add(elemento);
                                 }
 
                             }

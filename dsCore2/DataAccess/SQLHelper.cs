@@ -31,8 +31,7 @@ namespace dsCore2.DataAccess
             using (conn)
             {
                 SqlCommand cmd = (SqlCommand)PrepareCommand(conn, null, cmdType, cmdText, cmdParms, 0);
-                int val = cmd.ExecuteNonQuery();
-                return val;
+                return cmd.ExecuteNonQuery();
             }
         }
         #endregion ExecuteNonQuery
@@ -44,8 +43,7 @@ namespace dsCore2.DataAccess
         /// <returns>IDataReader</returns>
         public static IDataReader ExecuteReader(DbCommand cmd)
         {
-            IDataReader read = cmd.ExecuteReader(CommandBehavior.CloseConnection);
-            return read;
+            return cmd.ExecuteReader(CommandBehavior.CloseConnection);
         }
         #endregion ExecuteReader
         #region ExecuteScalar
