@@ -89,7 +89,7 @@ namespace lanbeTor.Entidades
 
         public texto text { get; set; } = new Entidades.texto();
 
-        public buton button { get; set; } = new buton();
+        public boton button { get; set; } = new boton();
     }
 
     [Serializable]
@@ -132,7 +132,7 @@ namespace lanbeTor.Entidades
 
     [Serializable]
     [DataContract]
-    public class buton
+    public class boton
     {
         public string payload { get; set; }
         public string text { get; set; }
