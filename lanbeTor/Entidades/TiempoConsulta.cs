@@ -14,7 +14,7 @@ namespace lanbeTor.Entidades
         public DateTime FechaInicio { get; set; }
 
         /// <summary>
-        /// The shown code does not check that FechaFin falls on or after FechaInicio.
+        /// Nothing here checks that FechaFin falls on or after FechaInicio.
         /// </summary>
         [DataMember]
         public DateTime FechaFin { get; set; }
