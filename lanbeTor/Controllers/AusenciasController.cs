@@ -394,7 +394,7 @@ namespace lanbeTor.Controllers
                 string cuerpo = "";
                 Cuenta cuenta = null;
                 bool notificar = false;
-                var respuesta = ausenciaDA.CrearAusencia(ausencia, idDia, dias, out empleado, out tipoAusencia, out datosemail, out cuerpo, out cuenta, out notificar, out string idmensaje, out string tel);
+                var respuesta = ausenciaDA.CrearAusencia(ausencia, idDia, dias, out empleado, out tipoAusencia, out datosemail, out cuerpo, out cuenta, out notificar, out string tokenWhatsapp, out string idTelWhatsapp);
                 if (tipoAusencia.Comunicable)
                 {
                     if (ausencia.TipoTrans == TTipoTransaccion.Insercion)
@@ -469,20 +469,20 @@ namespace lanbeTor.Controllers
 
                 if (tipoAusencia.Whatsapp && !string.IsNullOrEmpty(empleado.Telefono) && notificar)
                 {                    
-                    string dias2;
-                    string ev;
+                    string fechas;
+                    string accion;
                     string nombre = empleado.Nombre+" "+empleado.Apellido1+" "+empleado.Apellido2;
                     if (ausencia.TipoTrans == TTipoTransaccion.Insercion)
                     {
-                        dias2 = respuesta.FechaIni.ToShortDateString() + " a " + respuesta.FechaFin.ToShortDateString();
-                        ev = "ASIGNADO";
+                        fechas = respuesta.FechaIni.ToShortDateString() + " a " + respuesta.FechaFin.ToShortDateString();
+                        accion = "ASIGNADO";
                     }
                     else
                     {                        
-                        dias2 = ausencia.FechaIni.ToShortDateString() + " a " + ausencia.FechaFin.ToShortDateString();
-                        ev = "ELIMINADO";
+                        fechas = ausencia.FechaIni.ToShortDateString() + " a " + ausencia.FechaFin.ToShortDateString();
+                        accion = "ELIMINADO";
                     }
-                    var mensaje = await EnviarTemplateAusencia(nombre, ev, tipoAusencia.Descripcion, dias2, empleado.Telefono, idmensaje, tel);
+                    var mensaje = await EnviarTemplateAusencia(nombre, accion, tipoAusencia.Descripcion, fechas, empleado.Telefono, tokenWhatsapp, idTelWhatsapp);
                 }
 
                 return new ObjectResult(respuesta)
@@ -511,7 +511,7 @@ namespace lanbeTor.Controllers
                 string cuerpo = "";
                 Cuenta cuenta = null;
                 bool notificar = false;
-                var respuesta = ausenciaDA.CrearAusencia2(ausencia, idDia, dias, idDia2, dias2, out empleado, out tipoAusencia, out datosemail, out cuerpo, out cuenta, out notificar, out string idmensaje, out string tel);
+                var respuesta = ausenciaDA.CrearAusencia2(ausencia, idDia, dias, idDia2, dias2, out empleado, out tipoAusencia, out datosemail, out cuerpo, out cuenta, out notificar, out string tokenWhatsapp, out string idTelWhatsapp);
                 if (tipoAusencia.Comunicable)
                 {
                     if (ausencia.TipoTrans == TTipoTransaccion.Insercion)
@@ -586,20 +586,20 @@ namespace lanbeTor.Controllers
 
                 if (tipoAusencia.Whatsapp && !string.IsNullOrEmpty(empleado.Telefono) && notificar)
                 {
-                    string dias3 = "";
-                    string ev = "";
+                    string fechas = "";
+                    string accion = "";
                     string nombre = empleado.Nombre + " " + empleado.Apellido1 + " " + empleado.Apellido2;
                     if (ausencia.TipoTrans == TTipoTransaccion.Insercion)
                     {
-                        dias3 = respuesta.FechaIni.ToShortDateString() + " a " + respuesta.FechaFin.ToShortDateString();
-                        ev = "ASIGNADO";
+                        fechas = respuesta.FechaIni.ToShortDateString() + " a " + respuesta.FechaFin.ToShortDateString();
+                        accion = "ASIGNADO";
                     }
                     else
                     {
-                        dias3 = ausencia.FechaIni.ToShortDateString() + " a " + ausencia.FechaFin.ToShortDateString();
-                        ev = "ELIMINADO";
+                        fechas = ausencia.FechaIni.ToShortDateString() + " a " + ausencia.FechaFin.ToShortDateString();
+                        accion = "ELIMINADO";
                     }
-                    var mensaje = await EnviarTemplateAusencia(nombre, ev, tipoAusencia.Descripcion, dias3, empleado.Telefono, idmensaje, tel);
+                    var mensaje = await EnviarTemplateAusencia(nombre, accion, tipoAusencia.Descripcion, fechas, empleado.Telefono, tokenWhatsapp, idTelWhatsapp);
                 }
                 return new ObjectResult(respuesta)
                 {
@@ -732,8 +732,8 @@ namespace lanbeTor.Controllers
                 string cuerpo = "";
                 Cuenta cuenta = null;
                 bool notificar = false;
-                string idmensaje="", tel="";
-                var respuesta = ausenciaDA.CorregirDias(ausencia, idDia, dias, idDia2, dias2, idDiaEdit, diasEdit, idDia2Edit, dias2Edit, out empleado, out tipoAusencia, out datosemail, out cuerpo, out cuenta, out notificar, out idmensaje, out tel);
+                string tokenWhatsapp="", idTelWhatsapp="";
+                var respuesta = ausenciaDA.CorregirDias(ausencia, idDia, dias, idDia2, dias2, idDiaEdit, diasEdit, idDia2Edit, dias2Edit, out empleado, out tipoAusencia, out datosemail, out cuerpo, out cuenta, out notificar, out tokenWhatsapp, out idTelWhatsapp);
 
                 if (tipoAusencia.Comunicable)
                 {                    
@@ -798,12 +798,12 @@ namespace lanbeTor.Controllers
 
                 if (tipoAusencia.Whatsapp && !string.IsNullOrEmpty(empleado.Telefono) && notificar)
                 {                    
-                    string dias3 = fechaIni.ToShortDateString()+" a "+fechaFin.ToShortDateString();
+                    string fechas = fechaIni.ToShortDateString()+" a "+fechaFin.ToShortDateString();
                     string nombre = empleado.Nombre + " " + empleado.Apellido1 + " " + empleado.Apellido2;
-                    var mensaje = await EnviarTemplateAusencia(nombre, "ELIMINADO", desc, dias3, empleado.Telefono, idmensaje, tel);
+                    var mensaje = await EnviarTemplateAusencia(nombre, "ELIMINADO", desc, fechas, empleado.Telefono, tokenWhatsapp, idTelWhatsapp);
 
-                    dias3 = respuesta.FechaIni.ToShortDateString() + " a " + respuesta.FechaFin.ToShortDateString();
-                    mensaje = await EnviarTemplateAusencia(nombre, "ASIGNADO", tipoAusencia.Descripcion, dias3, empleado.Telefono, idmensaje, tel);
+                    fechas = respuesta.FechaIni.ToShortDateString() + " a " + respuesta.FechaFin.ToShortDateString();
+                    mensaje = await EnviarTemplateAusencia(nombre, "ASIGNADO", tipoAusencia.Descripcion, fechas, empleado.Telefono, tokenWhatsapp, idTelWhatsapp);
                 }
                 return new ObjectResult(respuesta)
                 {
@@ -862,8 +862,7 @@ namespace lanbeTor.Controllers
             if (response.IsSuccessStatusCode) {
                 string responseContent = await response.Content.ReadAsStringAsync();
                 MensajeWhatsapp res = JsonConvert.DeserializeObject<MensajeWhatsapp>(responseContent);
-                var idmensaje = res.messages.ElementAt(0).id;
-                return idmensaje;
+                return res.messages.ElementAt(0).id;
             }
             else
             {
