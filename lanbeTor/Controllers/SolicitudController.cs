@@ -514,8 +514,8 @@ namespace lanbeTor.Controllers
                         bool EnvNoti;
                         string AccessTokenW;
                         string idtelwatsapp;
-                        Cuenta cuentaMail = genDa.LeerEmpleEnviarEmailSolicitud(res.IDSolicitud, out Entidades.Empleado emp3, out DatosEmail datosEmail, out textoMail, out tipo, out EnvNoti, out AccessTokenW, out idtelwatsapp);
-                        if (emp3 == null || emp3.IDEmpleado == 0)
+                        Cuenta cuentaMail = genDa.LeerEmpleEnviarEmailSolicitud(res.IDSolicitud, out Entidades.Empleado empSol, out DatosEmail datosEmail, out textoMail, out tipo, out EnvNoti, out AccessTokenW, out idtelwatsapp);
+                        if (empSol == null || empSol.IDEmpleado == 0)
                         {
                             mand = false;
                             mandWhatsapp = false;
@@ -526,12 +526,12 @@ namespace lanbeTor.Controllers
                         }
                         if (mandWhatsapp)
                         {
-                            if (!string.IsNullOrEmpty(emp3.Telefono))
+                            if (!string.IsNullOrEmpty(empSol.Telefono))
                             {
                                 string fecha = res.FechaInicio.ToShortDateString() + " a " + res.FechaFin.ToShortDateString();
                                 string tipo1 = tipo.Descripcion;
                                 string estado = "";
-                                string nombreEmp = emp3.Nombre + " " + emp3.Apellido1 + " " + emp3.Apellido2;
+                                string nombreEmp = empSol.Nombre + " " + empSol.Apellido1 + " " + empSol.Apellido2;
                                 if (emp.IDEmpleado == 0)
                                 {
                                     EmpleadoDA eda = new(_configuration);
@@ -539,7 +539,7 @@ namespace lanbeTor.Controllers
                                 }
                                 string nombreAsignado = emp.Nombre + " " + emp.Apellido1 + " " + emp.Apellido2;
                                 estado = "confirmada como vista por : " + nombreAsignado;
-                                string identificador1 = await EnviarTemplateRespuesta(nombreEmp, tipo1, fecha, estado, emp3.Telefono, AccessTokenW, idtelwatsapp);
+                                string identificador1 = await EnviarTemplateRespuesta(nombreEmp, tipo1, fecha, estado, empSol.Telefono, AccessTokenW, idtelwatsapp);
                             }
                         }
                         if (cuentaMail == null)
@@ -550,13 +550,13 @@ namespace lanbeTor.Controllers
                         {
                             mand = false;
                         }
-                        if (string.IsNullOrEmpty(emp3?.Email))
+                        if (string.IsNullOrEmpty(empSol?.Email))
                         {
                             mand = false;
                         }
                         if (mand)
                         {
-                            string nom = emp3.Nombre + " " + emp3.Apellido1 + " " + emp3.Apellido2;
+                            string nom = empSol.Nombre + " " + empSol.Apellido1 + " " + empSol.Apellido2;
                             textoMail = textoMail.Replace("#%Empleado%#", nom);
                             string tipostr = "";
                             tipostr = tipo.Descripcion;
@@ -580,7 +580,7 @@ namespace lanbeTor.Controllers
                                 Cuenta = cuentaMail,
                                 Mail = new Mail()
                                 {
-                                    Destinatario = emp3.Email,
+                                    Destinatario = empSol.Email,
                                     Texto = textoMail,
                                     Remitente = cuentaMail.Usuario,
                                     ListaAdjuntos = new List<AdjuntoMail>(),
@@ -777,9 +777,8 @@ namespace lanbeTor.Controllers
             if (response.IsSuccessStatusCode)
             {
                 string res = await response.Content.ReadAsStringAsync();
-                MensajeWhatsapp res2 = JsonConvert.DeserializeObject<MensajeWhatsapp>(res);
-                string iden = res2.messages.ElementAt(0).id;
-                return iden;
+                MensajeWhatsapp mensaje = JsonConvert.DeserializeObject<MensajeWhatsapp>(res);
+                return mensaje.messages.ElementAt(0).id;
             }
             return null;
         }
@@ -807,9 +806,8 @@ namespace lanbeTor.Controllers
             if (response.IsSuccessStatusCode)
             {
                 string res = await response.Content.ReadAsStringAsync();
-                MensajeWhatsapp res2 = JsonConvert.DeserializeObject<MensajeWhatsapp>(res);
-                string iden = res2.messages.ElementAt(0).id;
-                return iden;
+                MensajeWhatsapp mensaje = JsonConvert.DeserializeObject<MensajeWhatsapp>(res);
+                return mensaje.messages.ElementAt(0).id;
             }
             return null;
         }
@@ -837,9 +835,8 @@ namespace lanbeTor.Controllers
             if (response.IsSuccessStatusCode)
             {
                 string res = await response.Content.ReadAsStringAsync();
-                MensajeWhatsapp res2 = JsonConvert.DeserializeObject<MensajeWhatsapp>(res);
-                string iden = res2.messages.ElementAt(0).id;
-                return iden;
+                MensajeWhatsapp mensaje = JsonConvert.DeserializeObject<MensajeWhatsapp>(res);
+                return mensaje.messages.ElementAt(0).id;
             }
             return null;
         }
