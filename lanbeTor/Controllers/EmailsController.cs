@@ -114,9 +114,9 @@ namespace lanbeTor.Controllers
 
                 DatosEmail datosEmail;
                 string cuerpoMensaje;
-                Cuenta cDatosAuxEmail = genericoDA.LeerEnviarEmailGenerico(out datosEmail, out cuerpoMensaje);
+                Cuenta cuenta = genericoDA.LeerEnviarEmailGenerico(out datosEmail, out cuerpoMensaje);
 
-                if (cDatosAuxEmail == null)
+                if (cuenta == null)
                 {
                     throw new System.Exception("No se ha configurado ninguna cuenta de correo");
                 }
@@ -126,22 +126,22 @@ namespace lanbeTor.Controllers
                     throw new System.Exception("No se ha configurado ningún cuerpo de email");
                 }
 
-                string auxCuerpoGlobal = cuerpoMensaje;
+                string cuerpoOriginal = cuerpoMensaje;
 
                 foreach (var item in mail.Empleados)
                 {
-                    cuerpoMensaje = auxCuerpoGlobal;
+                    cuerpoMensaje = cuerpoOriginal;
                     cuerpoMensaje = cuerpoMensaje.Replace("#%Contenido%#", mail.Mensaje);
 
                     MailEnvio mailEnvio = new MailEnvio
                     {
-                        Cuenta = cDatosAuxEmail,
+                        Cuenta = cuenta,
 
                         Mail = new Mail()
                         {
                             Destinatario = item.Email,
                             Texto = cuerpoMensaje,
-                            Remitente = cDatosAuxEmail.Usuario,
+                            Remitente = cuenta.Usuario,
                             ListaAdjuntos = new List<AdjuntoMail>(),
                             Asunto = mail.Asunto ?? ""
                         },
