@@ -236,12 +236,12 @@ namespace lanbeTor.Controllers
                 }
                 string cuerpo = cuerpoOriginal;
 
-                foreach (var empla in empleados)
+                foreach (var empleado in empleados)
                 {
                     cuerpo = cuerpoOriginal;
-                    string nombreEmple = empla.Nombre + " " + empla.Apellido1 + " " + empla.Apellido2;
+                    string nombreEmple = empleado.Nombre + " " + empleado.Apellido1 + " " + empleado.Apellido2;
 
-                    var usuInfo=listaUsuarios.Find(f => f.IdUsuario == empla.IdUsuario);
+                    var usuInfo=listaUsuarios.Find(f => f.IdUsuario == empleado.IdUsuario);
                     string textoPin = "";
                     if (!string.IsNullOrEmpty(usuInfo.PIN))
                     {
@@ -258,7 +258,7 @@ namespace lanbeTor.Controllers
                         Cuenta = cuenta,
                         Mail = new Mail
                         {
-                            Destinatario = empla.Email,
+                            Destinatario = empleado.Email,
                             Texto = cuerpo,
                             Remitente = cuenta.Usuario,
                             ListaAdjuntos = new List<AdjuntoMail>(),
@@ -442,8 +442,7 @@ namespace lanbeTor.Controllers
             }
             catch (Exception ex)
             {
-                var respExc = new ObjectResult(ex.Message) { StatusCode = 409 };
-                return respExc;
+                return new ObjectResult(ex.Message) { StatusCode = 409 };
 
             }
 
@@ -465,8 +464,7 @@ namespace lanbeTor.Controllers
             }
             catch (Exception ex)
             {
-                var respExc = new ObjectResult(ex.Message) { StatusCode = 409 };
-                return respExc;
+                return new ObjectResult(ex.Message) { StatusCode = 409 };
 
             }
         }
@@ -577,8 +575,7 @@ namespace lanbeTor.Controllers
             }
             catch (Exception ex)
             {
-                var retorno = new ObjectResult(ex.Message) { StatusCode = 409 };
-                return retorno;
+                return new ObjectResult(ex.Message) { StatusCode = 409 };
             }
         }
 
