@@ -92,9 +92,7 @@ namespace lanbeTor.Controllers
             }
             catch (System.Exception error)
             {
-                var objectResult = new ObjectResult(error) { StatusCode = StatusCodes.Status409Conflict };
-
-                return objectResult;
+                return new ObjectResult(error) { StatusCode = StatusCodes.Status409Conflict };
             }
         }
     }
