@@ -77,8 +77,8 @@ namespace lanbeTor.Controllers
             try
             {
                 DataAccess.EmpleadoDA empleadoDA = new DataAccess.EmpleadoDA(_configuration);
-                string empleado = empleadoDA.RecargarPswdConfigGreetings();
-                return new ObjectResult(empleado) { StatusCode = StatusCodes.Status200OK };
+                string respuesta = empleadoDA.RecargarPswdConfigGreetings();
+                return new ObjectResult(respuesta) { StatusCode = StatusCodes.Status200OK };
             }
             catch (System.Exception error)
             {
