@@ -39,12 +39,12 @@ namespace lanbeTor.Controllers
                 LecturasDA acceso = new LecturasDA(_configuration);
                 ResultadoBusqueda res = acceso.LeerLista(criterio);
 
-                objetoRetorno = new ObjectResult(res) { StatusCode = 200 };
+                objetoRetorno = new ObjectResult(res) { StatusCode = StatusCodes.Status200OK };
 
             }
             catch (Exception ex)
             {
-                objetoRetorno = new ObjectResult(ex.Message) { StatusCode = 409 };
+                objetoRetorno = new ObjectResult(ex.Message) { StatusCode = StatusCodes.Status409Conflict };
                 Request.HttpContext.Response.Headers.Add("dsError", ex.Message);
             }
 
@@ -63,11 +63,11 @@ namespace lanbeTor.Controllers
                 LecturasDA acceso = new LecturasDA(_configuration);
                 object res = acceso.LeerUno(Entidad);
 
-                objetoRetorno = new ObjectResult(res) { StatusCode = 200 };
+                objetoRetorno = new ObjectResult(res) { StatusCode = StatusCodes.Status200OK };
             }
             catch (Exception ex)
             {
-                objetoRetorno = new ObjectResult(ex.Message) { StatusCode = 409 };
+                objetoRetorno = new ObjectResult(ex.Message) { StatusCode = StatusCodes.Status409Conflict };
             }
 
             return objetoRetorno;
@@ -83,11 +83,11 @@ namespace lanbeTor.Controllers
                 SeguridadDA acceso = new SeguridadDA(_configuration);
                 ParamUsu res = acceso.PruebaConexion();
 
-                objetoRetorno = new ObjectResult(res) { StatusCode = 200 };
+                objetoRetorno = new ObjectResult(res) { StatusCode = StatusCodes.Status200OK };
             }
             catch (Exception ex)
             {
-                objetoRetorno = new ObjectResult(ex.Message) { StatusCode = 409 };
+                objetoRetorno = new ObjectResult(ex.Message) { StatusCode = StatusCodes.Status409Conflict };
             }
 
             return objetoRetorno;
@@ -112,11 +112,11 @@ namespace lanbeTor.Controllers
                     res = acceso.EjecutarProcedimientoAlmacenado(proc);
                 }
 
-                objetoRetorno = new ObjectResult(res) { StatusCode = 200 };
+                objetoRetorno = new ObjectResult(res) { StatusCode = StatusCodes.Status200OK };
             }
             catch (Exception ex)
             {
-                objetoRetorno = new ObjectResult(ex.Message) { StatusCode = 409 };
+                objetoRetorno = new ObjectResult(ex.Message) { StatusCode = StatusCodes.Status409Conflict };
             }
 
             return objetoRetorno;
@@ -142,11 +142,11 @@ namespace lanbeTor.Controllers
                     res = acceso.EjecutarProcedimientoAlmacenado(Entidad);
                 }
 
-                objetoRetorno = new ObjectResult(res) { StatusCode = 200 };
+                objetoRetorno = new ObjectResult(res) { StatusCode = StatusCodes.Status200OK };
             }
             catch (Exception ex)
             {
-                objetoRetorno = new ObjectResult(ex.Message) { StatusCode = 409 };
+                objetoRetorno = new ObjectResult(ex.Message) { StatusCode = StatusCodes.Status409Conflict };
             }
 
             return objetoRetorno;
@@ -205,11 +205,11 @@ namespace lanbeTor.Controllers
                     }
                 }
 
-                objetoRetorno = new ObjectResult(emple) { StatusCode = 200 };
+                objetoRetorno = new ObjectResult(emple) { StatusCode = StatusCodes.Status200OK };
             }
             catch (Exception ex)
             {
-                objetoRetorno = new ObjectResult(ex.Message) { StatusCode = 409 };
+                objetoRetorno = new ObjectResult(ex.Message) { StatusCode = StatusCodes.Status409Conflict };
             }
 
             return objetoRetorno;
@@ -276,11 +276,11 @@ namespace lanbeTor.Controllers
                 }
 
 
-                objetoRetorno = new ObjectResult(emple) { StatusCode = 200 };
+                objetoRetorno = new ObjectResult(emple) { StatusCode = StatusCodes.Status200OK };
             }
             catch (Exception ex)
             {
-                objetoRetorno = new ObjectResult(ex.Message) { StatusCode = 409 };
+                objetoRetorno = new ObjectResult(ex.Message) { StatusCode = StatusCodes.Status409Conflict };
             }
 
             return objetoRetorno;
@@ -294,12 +294,12 @@ namespace lanbeTor.Controllers
                 GenericoDA acceso = new GenericoDA(_configuration);
                 string res = acceso.LeerHtmlInicio(idEmpleado);
 
-                return new ObjectResult(res) { StatusCode = 200 };
+                return new ObjectResult(res) { StatusCode = StatusCodes.Status200OK };
 
             }
             catch (Exception ex)
             {
-                return new ObjectResult(ex.Message) { StatusCode = 409 };
+                return new ObjectResult(ex.Message) { StatusCode = StatusCodes.Status409Conflict };
             }
         }
 
@@ -311,11 +311,11 @@ namespace lanbeTor.Controllers
                 GenericoDA acceso = new GenericoDA(_configuration);
                 Configuracion res  = acceso.LeerConfiguracion();
 
-                return new ObjectResult(res) { StatusCode = 200 };
+                return new ObjectResult(res) { StatusCode = StatusCodes.Status200OK };
             }
             catch (Exception ex)
             {
-                return new ObjectResult(ex.Message) { StatusCode = 409 };
+                return new ObjectResult(ex.Message) { StatusCode = StatusCodes.Status409Conflict };
             }
         }
 
@@ -350,7 +350,7 @@ namespace lanbeTor.Controllers
             }
             catch (Exception ex)
             {
-                var retorno = new ObjectResult(ex.Message) { StatusCode = 409 };
+                var retorno = new ObjectResult(ex.Message) { StatusCode = StatusCodes.Status409Conflict };
                 Request.HttpContext.Response.Headers.Add("dsError", ex.Message);
                 return retorno;
             }
@@ -418,7 +418,7 @@ namespace lanbeTor.Controllers
             }
             catch (Exception ex)
             {
-                objetoRetorno = new ObjectResult(ex.Message) { StatusCode = 409 };
+                objetoRetorno = new ObjectResult(ex.Message) { StatusCode = StatusCodes.Status409Conflict };
                 Request.HttpContext.Response.Headers.Add("dsError", ex.Message);
             }
 
@@ -438,11 +438,11 @@ namespace lanbeTor.Controllers
                 var oneService = new OneSignalService(appId, restApiKey);
                 var response = oneService.EnviarNotificacion(notificacion);
 
-                return new ObjectResult(response) { StatusCode = 200 };
+                return new ObjectResult(response) { StatusCode = StatusCodes.Status200OK };
             }
             catch (Exception ex)
             {
-                return new ObjectResult(ex.Message) { StatusCode = 409 };
+                return new ObjectResult(ex.Message) { StatusCode = StatusCodes.Status409Conflict };
 
             }
 
@@ -460,11 +460,11 @@ namespace lanbeTor.Controllers
                 var oneService = new OneSignalService(appId, restApiKey);
                 var response = oneService.DeleteNotificacion(IdMen);
 
-                return new ObjectResult(response) { StatusCode = 200 };
+                return new ObjectResult(response) { StatusCode = StatusCodes.Status200OK };
             }
             catch (Exception ex)
             {
-                return new ObjectResult(ex.Message) { StatusCode = 409 };
+                return new ObjectResult(ex.Message) { StatusCode = StatusCodes.Status409Conflict };
 
             }
         }
@@ -488,7 +488,7 @@ namespace lanbeTor.Controllers
                     }
                     if (doc==null)
                     {
-                        objetoRetorno = new ObjectResult("NO DOCUEXT") { StatusCode = 409 };
+                        objetoRetorno = new ObjectResult("NO DOCUEXT") { StatusCode = StatusCodes.Status409Conflict };
                         return objetoRetorno;
                     }
 
@@ -514,17 +514,17 @@ namespace lanbeTor.Controllers
 
                     GenericoDA acceso = new GenericoDA(_configuration);
                     var resultado = acceso.SalvarDocuExt(doc);
-                    objetoRetorno = new ObjectResult(resultado) { StatusCode = 200 };
+                    objetoRetorno = new ObjectResult(resultado) { StatusCode = StatusCodes.Status200OK };
 
                 }
                 catch (Exception ex)
                 {
-                    objetoRetorno = new ObjectResult(ex.Message) { StatusCode = 409 };
+                    objetoRetorno = new ObjectResult(ex.Message) { StatusCode = StatusCodes.Status409Conflict };
                 }
             }
             else
             {
-                objetoRetorno = new ObjectResult("Numero de Ficheros Incorrecto") { StatusCode = 409 };
+                objetoRetorno = new ObjectResult("Numero de Ficheros Incorrecto") { StatusCode = StatusCodes.Status409Conflict };
             }
 
             return objetoRetorno;
@@ -540,11 +540,11 @@ namespace lanbeTor.Controllers
                 GenericoDA acceso = new GenericoDA(_configuration);
                 List<DocumentoExt> datos = acceso.LeerDocumentosExternos(origen,idOrigen);
 
-                objetoRetorno = new ObjectResult(datos) { StatusCode = 200 };
+                objetoRetorno = new ObjectResult(datos) { StatusCode = StatusCodes.Status200OK };
             }
             catch (Exception ex)
             {
-                objetoRetorno = new ObjectResult(ex.Message) { StatusCode = 409 };
+                objetoRetorno = new ObjectResult(ex.Message) { StatusCode = StatusCodes.Status409Conflict };
 
             }
 
@@ -575,7 +575,7 @@ namespace lanbeTor.Controllers
             }
             catch (Exception ex)
             {
-                return new ObjectResult(ex.Message) { StatusCode = 409 };
+                return new ObjectResult(ex.Message) { StatusCode = StatusCodes.Status409Conflict };
             }
         }
 
@@ -590,11 +590,11 @@ namespace lanbeTor.Controllers
                 GenericoDA acceso = new GenericoDA(_configuration);
                 acceso.BorrarDocuExt(idDocumento);
 
-                objetoRetorno = new ObjectResult(1) { StatusCode = 200 };
+                objetoRetorno = new ObjectResult(1) { StatusCode = StatusCodes.Status200OK };
             }
             catch (Exception ex)
             {
-                objetoRetorno = new ObjectResult(ex.Message) { StatusCode = 409 };
+                objetoRetorno = new ObjectResult(ex.Message) { StatusCode = StatusCodes.Status409Conflict };
             }
 
             return objetoRetorno;

@@ -30,11 +30,11 @@ namespace lanbeTor.Controllers
                 DepartamentoDA acceso = new DepartamentoDA(_configuration);
                 List<Departamento> registros = acceso.LeerDepartamentos();
 
-                objetoRetorno = new ObjectResult(registros) { StatusCode = 200 };
+                objetoRetorno = new ObjectResult(registros) { StatusCode = StatusCodes.Status200OK };
             }
             catch (Exception ex)
             {
-                objetoRetorno = new ObjectResult(ex.Message) { StatusCode = 409 };
+                objetoRetorno = new ObjectResult(ex.Message) { StatusCode = StatusCodes.Status409Conflict };
             }
 
             return objetoRetorno;
@@ -49,11 +49,11 @@ namespace lanbeTor.Controllers
             {
                 DepartamentoDA acceso = new DepartamentoDA(_configuration);
                 Departamento registro = acceso.LeerDepartamentoXId(idDepartamento);
-                objetoRetorno = new ObjectResult(registro) { StatusCode = 200 };
+                objetoRetorno = new ObjectResult(registro) { StatusCode = StatusCodes.Status200OK };
             }
             catch (Exception ex)
             {
-                objetoRetorno = new ObjectResult(ex.Message) { StatusCode = 409 };
+                objetoRetorno = new ObjectResult(ex.Message) { StatusCode = StatusCodes.Status409Conflict };
             }
 
             return objetoRetorno;
@@ -68,11 +68,11 @@ namespace lanbeTor.Controllers
             {
                 DepartamentoDA acceso = new DepartamentoDA(_configuration);
                 Departamento registro = acceso.ProcesarDepartamento(departamento);
-                objetoRetorno = new ObjectResult(registro) { StatusCode = 200 };
+                objetoRetorno = new ObjectResult(registro) { StatusCode = StatusCodes.Status200OK };
             }
             catch (Exception ex)
             {
-                objetoRetorno = new ObjectResult(ex.Message) { StatusCode = 409 };
+                objetoRetorno = new ObjectResult(ex.Message) { StatusCode = StatusCodes.Status409Conflict };
             }
 
             return objetoRetorno;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Configuration;
 using lanbeTor.Entidades;
@@ -34,14 +35,14 @@ namespace lanbeTor.Controllers
                 Entidades.Solicitud solicitud = da.LeerSolicitudXId(idSolicitud);
                 return new ObjectResult(solicitud)
                 {
-                    StatusCode = 200
+                    StatusCode = StatusCodes.Status200OK
                 };
             }
             catch (Exception ex)
             {
                 return new ObjectResult(ex.Message)
                 {
-                    StatusCode = 409
+                    StatusCode = StatusCodes.Status409Conflict
                 };
             }
         }
@@ -54,14 +55,14 @@ namespace lanbeTor.Controllers
                 Entidades.Solicitud solicitud = da.LeerSolicitudXIdAusencia(idAusencia);
                 return new ObjectResult(solicitud)
                 {
-                    StatusCode = 200
+                    StatusCode = StatusCodes.Status200OK
                 };
             }
             catch (Exception ex)
             {
                 return new ObjectResult(ex.Message)
                 {
-                    StatusCode = 409
+                    StatusCode = StatusCodes.Status409Conflict
                 };
             }
         }
@@ -74,14 +75,14 @@ namespace lanbeTor.Controllers
                 Entidades.Solicitud solicitud = da.LeerSolicitudXIdDepartamento(idDepartamento);
                 return new ObjectResult(solicitud)
                 {
-                    StatusCode = 200
+                    StatusCode = StatusCodes.Status200OK
                 };
             }
             catch (Exception ex)
             {
                 return new ObjectResult(ex.Message)
                 {
-                    StatusCode = 409
+                    StatusCode = StatusCodes.Status409Conflict
                 };
             }
         }
@@ -94,14 +95,14 @@ namespace lanbeTor.Controllers
                 Entidades.Solicitud solicitud = da.LeerSolicitudXIdRol(idRol);
                 return new ObjectResult(solicitud)
                 {
-                    StatusCode = 200
+                    StatusCode = StatusCodes.Status200OK
                 };
             }
             catch (Exception ex)
             {
                 return new ObjectResult(ex.Message)
                 {
-                    StatusCode = 409
+                    StatusCode = StatusCodes.Status409Conflict
                 };
             }
         }
@@ -114,14 +115,14 @@ namespace lanbeTor.Controllers
                 List<Entidades.Solicitud> solicitud = da.LeerSolicitudesXIdEmpleado(idEmpleado);
                 return new ObjectResult(solicitud)
                 {
-                    StatusCode = 200
+                    StatusCode = StatusCodes.Status200OK
                 };
             }
             catch (Exception ex)
             {
                 return new ObjectResult(ex.Message)
                 {
-                    StatusCode = 409
+                    StatusCode = StatusCodes.Status409Conflict
                 };
             }
         }
@@ -134,14 +135,14 @@ namespace lanbeTor.Controllers
                 List<Entidades.Solicitud> solicitud = da.LeerBandejaEntradaSinVer(idEmpleado);
                 return new ObjectResult(solicitud)
                 {
-                    StatusCode = 200
+                    StatusCode = StatusCodes.Status200OK
                 };
             }
             catch (Exception ex)
             {
                 return new ObjectResult(ex.Message)
                 {
-                    StatusCode = 409
+                    StatusCode = StatusCodes.Status409Conflict
                 };
             }
         }
@@ -154,14 +155,14 @@ namespace lanbeTor.Controllers
                 Entidades.Solicitud solicitud = da.LeerSolicitudXIdTipoSolicitud(idTipo);
                 return new ObjectResult(solicitud)
                 {
-                    StatusCode = 200
+                    StatusCode = StatusCodes.Status200OK
                 };
             }
             catch (Exception ex)
             {
                 return new ObjectResult(ex.Message)
                 {
-                    StatusCode = 409
+                    StatusCode = StatusCodes.Status409Conflict
                 };
             }
         }
@@ -174,14 +175,14 @@ namespace lanbeTor.Controllers
                 List<Entidades.Solicitud> solicitud = da.LeerSolicitudesXIdEmpleadoUltimosPendientes(idEmpleado);
                 return new ObjectResult(solicitud)
                 {
-                    StatusCode = 200
+                    StatusCode = StatusCodes.Status200OK
                 };
             }
             catch (Exception ex)
             {
                 return new ObjectResult(ex.Message)
                 {
-                    StatusCode = 409
+                    StatusCode = StatusCodes.Status409Conflict
                 };
             }
         }
@@ -194,14 +195,14 @@ namespace lanbeTor.Controllers
                 List<Entidades.Solicitud> solicitud = da.LeerSolicitudesXIdEmpleadoEntreFechas(idEmpleado, fechaInicio, fechaFin);
                 return new ObjectResult(solicitud)
                 {
-                    StatusCode = 200
+                    StatusCode = StatusCodes.Status200OK
                 };
             }
             catch (Exception ex)
             {
                 return new ObjectResult(ex.Message)
                 {
-                    StatusCode = 409
+                    StatusCode = StatusCodes.Status409Conflict
                 };
             }
         }
@@ -214,14 +215,14 @@ namespace lanbeTor.Controllers
                 Entidades.PaginaSolicitud solicitud = da.LeerSolicitudesEmpleadoPaginado(idEmpleado, fechaInicio, fechaFin, pagina, tampag, tipos, departamentos, estados);
                 return new ObjectResult(solicitud)
                 {
-                    StatusCode = 200
+                    StatusCode = StatusCodes.Status200OK
                 };
             }
             catch (Exception ex)
             {
                 return new ObjectResult(ex.Message)
                 {
-                    StatusCode = 409
+                    StatusCode = StatusCodes.Status409Conflict
                 };
             }
         }
@@ -234,14 +235,14 @@ namespace lanbeTor.Controllers
                 Entidades.PaginaSolicitud solicitud = da.LeerBandejaEntradaPaginada(idEmpleado, fechaInicio, fechaFin, pagina, tampag, tipos, estados, empleados);
                 return new ObjectResult(solicitud)
                 {
-                    StatusCode = 200
+                    StatusCode = StatusCodes.Status200OK
                 };
             }
             catch (Exception ex)
             {
                 return new ObjectResult(ex.Message)
                 {
-                    StatusCode = 409
+                    StatusCode = StatusCodes.Status409Conflict
                 };
             }
         }
@@ -254,14 +255,14 @@ namespace lanbeTor.Controllers
                 List<Entidades.Solicitud> solicitud = da.LeerSolicitudesCalendario(idEmpleado, fechaInicio, fechaFin);
                 return new ObjectResult(solicitud)
                 {
-                    StatusCode = 200
+                    StatusCode = StatusCodes.Status200OK
                 };
             }
             catch (Exception ex)
             {
                 return new ObjectResult(ex.Message)
                 {
-                    StatusCode = 409
+                    StatusCode = StatusCodes.Status409Conflict
                 };
             }
         }
@@ -274,14 +275,14 @@ namespace lanbeTor.Controllers
                 List<Entidades.Solicitud> solicitud = da.LeerSolicitudesVisiblesEmpleado(idEmpleado);
                 return new ObjectResult(solicitud)
                 {
-                    StatusCode = 200
+                    StatusCode = StatusCodes.Status200OK
                 };
             }
             catch (Exception ex)
             {
                 return new ObjectResult(ex.Message)
                 {
-                    StatusCode = 409
+                    StatusCode = StatusCodes.Status409Conflict
                 };
             }
         }
@@ -693,14 +694,14 @@ namespace lanbeTor.Controllers
                 }
                 return new ObjectResult(res)
                 {
-                    StatusCode = 200
+                    StatusCode = StatusCodes.Status200OK
                 };
             }
             catch (Exception ex)
             {
                 return new ObjectResult(ex.Message)
                 {
-                    StatusCode = 409
+                    StatusCode = StatusCodes.Status409Conflict
                 };
             }
 
@@ -717,14 +718,14 @@ namespace lanbeTor.Controllers
                 Entidades.Solicitud sol = da.LeerSolicitudXId(idSolicitud);
                 return new ObjectResult(sol)
                 {
-                    StatusCode = 200
+                    StatusCode = StatusCodes.Status200OK
                 };
             }
             catch (Exception ex)
             {
                 return new ObjectResult(ex.Message)
                 {
-                    StatusCode = 409
+                    StatusCode = StatusCodes.Status409Conflict
                 };
             }
         }
@@ -740,14 +741,14 @@ namespace lanbeTor.Controllers
                 Entidades.Solicitud sol = da.LeerSolicitudXId(idSolicitud);
                 return new ObjectResult(sol)
                 {
-                    StatusCode = 200
+                    StatusCode = StatusCodes.Status200OK
                 };
             }
             catch (Exception ex)
             {
                 return new ObjectResult(ex.Message)
                 {
-                    StatusCode = 409
+                    StatusCode = StatusCodes.Status409Conflict
                 };
             }
         }

@@ -1,3 +1,4 @@
+using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using System;
 using System.Collections.Generic;
@@ -32,11 +33,11 @@ namespace lanbeTor.Controllers
 
                 List<TipoSolicitud> res = dA.LeerTiposSolicitud();
 
-                return new ObjectResult(res) { StatusCode = 200 };
+                return new ObjectResult(res) { StatusCode = StatusCodes.Status200OK };
             }
             catch (Exception ex)
             {
-                return new ObjectResult(ex.Message) { StatusCode = 409 };
+                return new ObjectResult(ex.Message) { StatusCode = StatusCodes.Status409Conflict };
             }
 
         }
@@ -50,11 +51,11 @@ namespace lanbeTor.Controllers
 
                 TipoSolicitud res = dA.LeerTipoSolicitudXId(idTipoSolicitud);
 
-                return new ObjectResult(res) { StatusCode = 200 };
+                return new ObjectResult(res) { StatusCode = StatusCodes.Status200OK };
             }
             catch (Exception ex)
             {
-                return new ObjectResult(ex.Message) { StatusCode = 409 };
+                return new ObjectResult(ex.Message) { StatusCode = StatusCodes.Status409Conflict };
             }
 
         }
@@ -68,11 +69,11 @@ namespace lanbeTor.Controllers
 
                 TipoSolicitud res = dA.ProcesarTipoSolicitud(tipo);
 
-                return new ObjectResult(res) { StatusCode = 200 };
+                return new ObjectResult(res) { StatusCode = StatusCodes.Status200OK };
             }
             catch (Exception ex)
             {
-                return new ObjectResult(ex.Message) { StatusCode = 409 };
+                return new ObjectResult(ex.Message) { StatusCode = StatusCodes.Status409Conflict };
             }
 
         }

@@ -1,5 +1,6 @@
 using lanbeTor.DataAccess;
 using lanbeTor.Entidades;
+using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Configuration;
 using System;
@@ -31,11 +32,11 @@ namespace lanbeTor.Controllers
                 TurnoDA dA = new TurnoDA(_configuration);
                 List<Turno> res = dA.LeerTurnos();
 
-                return new ObjectResult(res) { StatusCode = 200 };
+                return new ObjectResult(res) { StatusCode = StatusCodes.Status200OK };
             }
             catch (Exception ex)
             {
-                return new ObjectResult(ex.Message) { StatusCode = 409 };
+                return new ObjectResult(ex.Message) { StatusCode = StatusCodes.Status409Conflict };
             }
 
         }
@@ -48,11 +49,11 @@ namespace lanbeTor.Controllers
                 TurnoDA dA = new TurnoDA(_configuration);
                 Turno res = dA.LeerTurnoXId(idTurno);
 
-                return new ObjectResult(res) { StatusCode = 200 };
+                return new ObjectResult(res) { StatusCode = StatusCodes.Status200OK };
             }
             catch (Exception ex)
             {
-                return new ObjectResult(ex.Message) { StatusCode = 409 };
+                return new ObjectResult(ex.Message) { StatusCode = StatusCodes.Status409Conflict };
             }
 
         }
@@ -65,11 +66,11 @@ namespace lanbeTor.Controllers
                 TurnoDA dA = new TurnoDA(_configuration);
                 Turno res = dA.ProcesarTurno(turno);
 
-                return new ObjectResult(res) { StatusCode = 200 };
+                return new ObjectResult(res) { StatusCode = StatusCodes.Status200OK };
             }
             catch (Exception ex)
             {
-                return new ObjectResult(ex.Message) { StatusCode = 409 };
+                return new ObjectResult(ex.Message) { StatusCode = StatusCodes.Status409Conflict };
             }
 
         }
@@ -85,11 +86,11 @@ namespace lanbeTor.Controllers
                 TurnoDA dA = new TurnoDA(_configuration);
                 List<Jornada> res = dA.LeerJornadas();
 
-                return new ObjectResult(res) { StatusCode = 200 };
+                return new ObjectResult(res) { StatusCode = StatusCodes.Status200OK };
             }
             catch (Exception ex)
             {
-                return new ObjectResult(ex.Message) { StatusCode = 409 };
+                return new ObjectResult(ex.Message) { StatusCode = StatusCodes.Status409Conflict };
             }
 
         }
@@ -102,11 +103,11 @@ namespace lanbeTor.Controllers
                 TurnoDA dA = new TurnoDA(_configuration);
                 Jornada res = dA.LeerJornadaXId(idJornada);
 
-                return new ObjectResult(res) { StatusCode = 200 };
+                return new ObjectResult(res) { StatusCode = StatusCodes.Status200OK };
             }
             catch (Exception ex)
             {
-                return new ObjectResult(ex.Message) { StatusCode = 409 };
+                return new ObjectResult(ex.Message) { StatusCode = StatusCodes.Status409Conflict };
             }
 
         }
@@ -119,11 +120,11 @@ namespace lanbeTor.Controllers
                 TurnoDA dA = new TurnoDA(_configuration);
                 Jornada res = dA.ProcesarJornada(jornada);
 
-                return new ObjectResult(res) { StatusCode = 200 };
+                return new ObjectResult(res) { StatusCode = StatusCodes.Status200OK };
             }
             catch (Exception ex)
             {
-                return new ObjectResult(ex.Message) { StatusCode = 409 };
+                return new ObjectResult(ex.Message) { StatusCode = StatusCodes.Status409Conflict };
             }
 
         }
@@ -139,11 +140,11 @@ namespace lanbeTor.Controllers
                 TurnoDA dA = new TurnoDA(_configuration);
                 List<TiempoJor> res = dA.LeerTiemposXFechaIdEmpleado(consul.IdEmpleado, consul.FechaInicio, consul.FechaFin);
 
-                return new ObjectResult(res) { StatusCode = 200 };
+                return new ObjectResult(res) { StatusCode = StatusCodes.Status200OK };
             }
             catch (Exception ex)
             {
-                return new ObjectResult(ex.Message) { StatusCode = 409 };
+                return new ObjectResult(ex.Message) { StatusCode = StatusCodes.Status409Conflict };
             }
 
         }
@@ -156,11 +157,11 @@ namespace lanbeTor.Controllers
                 TurnoDA dA = new TurnoDA(_configuration);
                 List<TiempoJor> res = dA.LeerTiemposXFecha(consul.IdEmpleado, consul.FechaInicio, consul.FechaFin);
 
-                return new ObjectResult(res) { StatusCode = 200 };
+                return new ObjectResult(res) { StatusCode = StatusCodes.Status200OK };
             }
             catch (Exception ex)
             {
-                return new ObjectResult(ex.Message) { StatusCode = 409 };
+                return new ObjectResult(ex.Message) { StatusCode = StatusCodes.Status409Conflict };
             }
 
         }
@@ -173,11 +174,11 @@ namespace lanbeTor.Controllers
                 TurnoDA dA = new TurnoDA(_configuration);
                 TiempoJor res = dA.ProcesarTiempo(tiempo);
 
-                return new ObjectResult(res) { StatusCode = 200 };
+                return new ObjectResult(res) { StatusCode = StatusCodes.Status200OK };
             }
             catch (Exception ex)
             {
-                return new ObjectResult(ex.Message) { StatusCode = 409 };
+                return new ObjectResult(ex.Message) { StatusCode = StatusCodes.Status409Conflict };
             }
 
         }
@@ -189,11 +190,11 @@ namespace lanbeTor.Controllers
                 TurnoDA dA = new TurnoDA(_configuration);
                 dA.TiempoList_ActualizarLoc(tiempos);
 
-                return new ObjectResult(null) { StatusCode = 200 };
+                return new ObjectResult(null) { StatusCode = StatusCodes.Status200OK };
             }
             catch (Exception ex)
             {
-                return new ObjectResult(ex.Message) { StatusCode = 409 };
+                return new ObjectResult(ex.Message) { StatusCode = StatusCodes.Status409Conflict };
             }
 
         }
@@ -210,11 +211,11 @@ namespace lanbeTor.Controllers
                 TurnoDA dA = new TurnoDA(_configuration);
                 List<SemanaAno> res = dA.LeerSemanasAno(consul.FechaInicio, consul.FechaFin);
 
-                return new ObjectResult(res) { StatusCode = 200 };
+                return new ObjectResult(res) { StatusCode = StatusCodes.Status200OK };
             }
             catch (Exception ex)
             {
-                return new ObjectResult(ex.Message) { StatusCode = 409 };
+                return new ObjectResult(ex.Message) { StatusCode = StatusCodes.Status409Conflict };
             }
 
         }
@@ -227,11 +228,11 @@ namespace lanbeTor.Controllers
                 TurnoDA dA = new TurnoDA(_configuration);
                 List<DatosCalendarioJornada> res = dA.LeerCalendarioJornada(consul.IdEmpleado, consul.FechaInicio, consul.FechaFin);
 
-                return new ObjectResult(res) { StatusCode = 200 };
+                return new ObjectResult(res) { StatusCode = StatusCodes.Status200OK };
             }
             catch (Exception ex)
             {
-                return new ObjectResult(ex.Message) { StatusCode = 409 };
+                return new ObjectResult(ex.Message) { StatusCode = StatusCodes.Status409Conflict };
             }
 
         }
@@ -244,11 +245,11 @@ namespace lanbeTor.Controllers
                 TurnoDA dA = new TurnoDA(_configuration);
                 List<DatosCalendarioJornada> res = dA.LeerCalendarioJornadaRotativo(consul.IdEmpleado, consul.FechaInicio, consul.FechaFin);
 
-                return new ObjectResult(res) { StatusCode = 200 };
+                return new ObjectResult(res) { StatusCode = StatusCodes.Status200OK };
             }
             catch (Exception ex)
             {
-                return new ObjectResult(ex.Message) { StatusCode = 409 };
+                return new ObjectResult(ex.Message) { StatusCode = StatusCodes.Status409Conflict };
             }
 
         }
@@ -261,11 +262,11 @@ namespace lanbeTor.Controllers
                 TurnoDA dA = new TurnoDA(_configuration);
                 List<DatosCalendarioJornada> res = dA.LeerCalendarioJornadaRotativoEmpleado(consul.IdEmpleado, consul.FechaInicio, consul.FechaFin);
 
-                return new ObjectResult(res) { StatusCode = 200 };
+                return new ObjectResult(res) { StatusCode = StatusCodes.Status200OK };
             }
             catch (Exception ex)
             {
-                return new ObjectResult(ex.Message) { StatusCode = 409 };
+                return new ObjectResult(ex.Message) { StatusCode = StatusCodes.Status409Conflict };
             }
 
         }
@@ -282,11 +283,11 @@ namespace lanbeTor.Controllers
                 TurnoDA dA = new TurnoDA(_configuration);
                 List<TurnoRotativo> res = dA.LeerTurnosRotativosXIdDepartamentoYCentroEnPeriodo(idDepartamento, idCentro, periodo, nPeriodo, ano);
 
-                return new ObjectResult(res) { StatusCode = 200 };
+                return new ObjectResult(res) { StatusCode = StatusCodes.Status200OK };
             }
             catch (Exception ex)
             {
-                return new ObjectResult(ex.Message) { StatusCode = 409 };
+                return new ObjectResult(ex.Message) { StatusCode = StatusCodes.Status409Conflict };
             }
 
         }
@@ -299,11 +300,11 @@ namespace lanbeTor.Controllers
                 TurnoDA dA = new TurnoDA(_configuration);
                 TurnoRotativo res = dA.LeerTurnosRotativosXIdEmpleadoEnPeriodo(idEmpleado, periodo, nPeriodo, ano);
 
-                return new ObjectResult(res) { StatusCode = 200 };
+                return new ObjectResult(res) { StatusCode = StatusCodes.Status200OK };
             }
             catch (Exception ex)
             {
-                return new ObjectResult(ex.Message) { StatusCode = 409 };
+                return new ObjectResult(ex.Message) { StatusCode = StatusCodes.Status409Conflict };
             }
 
         }
@@ -316,11 +317,11 @@ namespace lanbeTor.Controllers
                 TurnoDA dA = new TurnoDA(_configuration);
                 TurnoRotativo res = dA.ProcesarTurnoRotativo(turno);
 
-                return new ObjectResult(res) { StatusCode = 200 };
+                return new ObjectResult(res) { StatusCode = StatusCodes.Status200OK };
             }
             catch (Exception ex)
             {
-                return new ObjectResult(ex.Message) { StatusCode = 409 };
+                return new ObjectResult(ex.Message) { StatusCode = StatusCodes.Status409Conflict };
             }
 
         }
@@ -337,11 +338,11 @@ namespace lanbeTor.Controllers
                 TurnoDA dA = new TurnoDA(_configuration);
                 List<CierreTurno> res = dA.LeerCierres();
 
-                return new ObjectResult(res) { StatusCode = 200 };
+                return new ObjectResult(res) { StatusCode = StatusCodes.Status200OK };
             }
             catch (Exception ex)
             {
-                return new ObjectResult(ex.Message) { StatusCode = 409 };
+                return new ObjectResult(ex.Message) { StatusCode = StatusCodes.Status409Conflict };
             }
 
         }
@@ -354,11 +355,11 @@ namespace lanbeTor.Controllers
                 TurnoDA dA = new TurnoDA(_configuration);
                 CierreTurno res = dA.ProcesarCierre(cierre);
 
-                return new ObjectResult(res) { StatusCode = 200 };
+                return new ObjectResult(res) { StatusCode = StatusCodes.Status200OK };
             }
             catch (Exception ex)
             {
-                return new ObjectResult(ex.Message) { StatusCode = 409 };
+                return new ObjectResult(ex.Message) { StatusCode = StatusCodes.Status409Conflict };
             }
 
         }
@@ -371,11 +372,11 @@ namespace lanbeTor.Controllers
                 TurnoDA dA = new TurnoDA(_configuration);
                 CierreTurno res = dA.CerrarCierreTurno(param.IdCierreTurno, param.Descripcion, param.Fecha, param.NDescripcion, param.NFecha);
 
-                return new ObjectResult(res) { StatusCode = 200 };
+                return new ObjectResult(res) { StatusCode = StatusCodes.Status200OK };
             }
             catch (Exception ex)
             {
-                return new ObjectResult(ex.Message) { StatusCode = 409 };
+                return new ObjectResult(ex.Message) { StatusCode = StatusCodes.Status409Conflict };
             }
 
         }
@@ -388,11 +389,11 @@ namespace lanbeTor.Controllers
                 TurnoDA dA = new TurnoDA(_configuration);
                 CierreTurno res = dA.BorrarUltimoCierre(cierre);
 
-                return new ObjectResult(res) { StatusCode = 200 };
+                return new ObjectResult(res) { StatusCode = StatusCodes.Status200OK };
             }
             catch (Exception ex)
             {
-                return new ObjectResult(ex.Message) { StatusCode = 409 };
+                return new ObjectResult(ex.Message) { StatusCode = StatusCodes.Status409Conflict };
             }
 
         }
@@ -405,11 +406,11 @@ namespace lanbeTor.Controllers
                 TurnoDA dA = new TurnoDA(_configuration);
                 CierreTurno res = dA.LeerCierreActivo();
 
-                return new ObjectResult(res) { StatusCode = 200 };
+                return new ObjectResult(res) { StatusCode = StatusCodes.Status200OK };
             }
             catch (Exception ex)
             {
-                return new ObjectResult(ex.Message) { StatusCode = 409 };
+                return new ObjectResult(ex.Message) { StatusCode = StatusCodes.Status409Conflict };
             }
 
         }

@@ -1,5 +1,6 @@
 using lanbeTor.DataAccess;
 using lanbeTor.Entidades;
+using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Configuration;
 using Newtonsoft.Json.Linq;
@@ -29,11 +30,11 @@ namespace lanbeTor.Controllers
 
                 var res = dA.LeerUsuarios(Guid.Empty);
 
-                return new ObjectResult(res) { StatusCode = 200 };
+                return new ObjectResult(res) { StatusCode = StatusCodes.Status200OK };
             }
             catch (Exception ex)
             {
-                return new ObjectResult(ex.Message) { StatusCode = 409 };
+                return new ObjectResult(ex.Message) { StatusCode = StatusCodes.Status409Conflict };
             }
 
         }
@@ -47,11 +48,11 @@ namespace lanbeTor.Controllers
 
                 var res = dA.LeerRelProcsUsuario(idUsuario, idRol);
 
-                return new ObjectResult(res) { StatusCode = 200 };
+                return new ObjectResult(res) { StatusCode = StatusCodes.Status200OK };
             }
             catch (Exception ex)
             {
-                return new ObjectResult(ex.Message) { StatusCode = 409 };
+                return new ObjectResult(ex.Message) { StatusCode = StatusCodes.Status409Conflict };
             }
 
         }
@@ -65,11 +66,11 @@ namespace lanbeTor.Controllers
 
                 var res = dA.LeerRelProcsUsuarioProceso(idUsuario, proceso, idDepartamento);
 
-                return new ObjectResult(res) { StatusCode = 200 };
+                return new ObjectResult(res) { StatusCode = StatusCodes.Status200OK };
             }
             catch (Exception ex)
             {
-                return new ObjectResult(ex.Message) { StatusCode = 409 };
+                return new ObjectResult(ex.Message) { StatusCode = StatusCodes.Status409Conflict };
             }
 
         }
@@ -83,11 +84,11 @@ namespace lanbeTor.Controllers
 
                 var res = dA.LeerRelProcsUsuarioN(idUsuario, roles);
 
-                return new ObjectResult(res) { StatusCode = 200 };
+                return new ObjectResult(res) { StatusCode = StatusCodes.Status200OK };
             }
             catch (Exception ex)
             {
-                return new ObjectResult(ex.Message) { StatusCode = 409 };
+                return new ObjectResult(ex.Message) { StatusCode = StatusCodes.Status409Conflict };
             }
 
         }
@@ -101,11 +102,11 @@ namespace lanbeTor.Controllers
 
                 var res = dA.ProcesarUsuario(proyecto);
 
-                return new ObjectResult(res) { StatusCode = 200 };
+                return new ObjectResult(res) { StatusCode = StatusCodes.Status200OK };
             }
             catch (Exception ex)
             {
-                return new ObjectResult(ex.Message) { StatusCode = 409 };
+                return new ObjectResult(ex.Message) { StatusCode = StatusCodes.Status409Conflict };
             }
 
         }
@@ -118,11 +119,11 @@ namespace lanbeTor.Controllers
                 UsuarioDA dA = new UsuarioDA(_configuration);
                 dA.EliminarUsuario(id, idUsuario);
 
-                return new ObjectResult(true) { StatusCode = 200 };
+                return new ObjectResult(true) { StatusCode = StatusCodes.Status200OK };
             }
             catch (Exception ex)
             {
-                return new ObjectResult(ex.Message) { StatusCode = 409 };
+                return new ObjectResult(ex.Message) { StatusCode = StatusCodes.Status409Conflict };
             }
 
         }

@@ -1,3 +1,4 @@
+using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Configuration;
 using System;
@@ -27,7 +28,7 @@ namespace lanbeTor.Controllers
                 // Validar paámetros
                 if (empleado == null)
                 {
-                    return StatusCode(409, "Error, faltan parámetros");
+                    return StatusCode(StatusCodes.Status409Conflict, "Error, faltan parámetros");
                 }
 
                 Empleado emp = empleado;
@@ -42,11 +43,11 @@ namespace lanbeTor.Controllers
 
                 DatosHorario datos = dA.VerificarHorario(emp);
 
-                return StatusCode(200, datos);
+                return StatusCode(StatusCodes.Status200OK, datos);
             }
             catch (Exception ex)
             {
-                return StatusCode(409, ex.Message);
+                return StatusCode(StatusCodes.Status409Conflict, ex.Message);
             }
 
         }
