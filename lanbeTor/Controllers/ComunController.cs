@@ -509,7 +509,7 @@ namespace lanbeTor.Controllers
                         string nombreFich = FileHelpers.SalvarEnDiscoConGuid(stream, strDirSave, doc.Documento);
                         doc.DocSave = nombreFich;
 
-                        doc.Documento = doc.Documento = Path.GetFileName(doc.Documento);
+                        doc.Documento = Path.GetFileName(doc.Documento);
                     }
 
                     GenericoDA acceso = new GenericoDA(_configuration);

@@ -25,7 +25,7 @@ namespace lanbeTor.Controllers
         {
             try
             {
-                // Validar paámetros
+                // Validar parámetros
                 if (empleado == null)
                 {
                     return StatusCode(StatusCodes.Status409Conflict, "Error, faltan parámetros");
