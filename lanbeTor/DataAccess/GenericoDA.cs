@@ -13,13 +13,13 @@ namespace lanbeTor.DataAccess
     public class GenericoDA:BaseDataAccess
     {
         private IConfiguration _configuration;
-        private string cc;
+        private string _cadenaConexion;
 
         public GenericoDA(IConfiguration configuration)
         {
             _configuration = configuration;
-            cc = configuration.GetConnectionString("DefaultConnection");
-            _conexion = new SqlConnection(cc);
+            _cadenaConexion = configuration.GetConnectionString("DefaultConnection");
+            _conexion = new SqlConnection(_cadenaConexion);
         }
 
         public dsCore.Tipos.Cuenta LeerEmpleadosEnviarEmailSolicitud(int idSolicitud,
@@ -37,7 +37,7 @@ namespace lanbeTor.DataAccess
             TokenWhatsapp = "";
             IdTelWhatsapp = "";
 
-            using (var conexion = new SqlConnection(cc))
+            using (var conexion = new SqlConnection(_cadenaConexion))
             {
                 try
                 {
@@ -74,7 +74,7 @@ namespace lanbeTor.DataAccess
                     _reader.NextResult();
                     while (_reader.Read())
                     {
-                        Empleado rc = new Empleado
+                        Empleado empleado = new Empleado
                         {
                             IDEmpleado = AsignaEntero("IDEmpleado"),
                             IdUsuario = AsignaGuidNull("IdUsuario"),
@@ -104,7 +104,7 @@ namespace lanbeTor.DataAccess
                             Localizar = AsignaBool("Localizar"), VerRemitente = AsignaBool("VerRemitente"), LoginGlobal = AsignaBool("LoginGlobal")
                         };
 
-                        empleados.Add(rc);
+                        empleados.Add(empleado);
                     }
 
                     _reader.NextResult();
@@ -281,7 +281,7 @@ namespace lanbeTor.DataAccess
             TokenWhatsapp = "";
             IdTelWhatsapp = "";
 
-            using (var conexion = new SqlConnection(cc))
+            using (var conexion = new SqlConnection(_cadenaConexion))
             {
                 try
                 {
@@ -318,7 +318,7 @@ namespace lanbeTor.DataAccess
                     _reader.NextResult();
                     while (_reader.Read())
                     {
-                        Empleado rc = new Empleado
+                        Empleado empleado = new Empleado
                         {
                             IDEmpleado = AsignaEntero("IDEmpleado"),
                             IdUsuario = AsignaGuidNull("IdUsuario"),
@@ -348,7 +348,7 @@ namespace lanbeTor.DataAccess
                             Localizar = AsignaBool("Localizar"), VerRemitente = AsignaBool("VerRemitente"), LoginGlobal = AsignaBool("LoginGlobal")
                         };
 
-                        empleados.Add(rc);
+                        empleados.Add(empleado);
                     }
 
                     _reader.NextResult();
@@ -524,7 +524,7 @@ namespace lanbeTor.DataAccess
             TokenWhatsapp = "";
             IdTelWhatsapp = "";
 
-            using (var conexion = new SqlConnection(cc))
+            using (var conexion = new SqlConnection(_cadenaConexion))
             {
                 try
                 {
@@ -729,7 +729,7 @@ namespace lanbeTor.DataAccess
             contra = null;
             PIN = null;
 
-            using (var conexion = new SqlConnection(cc))
+            using (var conexion = new SqlConnection(_cadenaConexion))
             {
                 try
                 {
@@ -783,7 +783,7 @@ namespace lanbeTor.DataAccess
             Cuenta cu = null;
             enti = new dsCore.Tipos.DatosEmail();
 
-            using (var conexion = new SqlConnection(cc))
+            using (var conexion = new SqlConnection(_cadenaConexion))
             {
                 try
                 { 
@@ -826,7 +826,7 @@ namespace lanbeTor.DataAccess
             enti = new dsCore.Tipos.DatosEmail();
             usus = new List<UsuarioEmail>();
 
-            using (var conexion = new SqlConnection(cc))
+            using (var conexion = new SqlConnection(_cadenaConexion))
             {
                 try
                 {
@@ -886,7 +886,7 @@ namespace lanbeTor.DataAccess
             string Html = "";
 
 
-            using (var conexion = new SqlConnection(cc))
+            using (var conexion = new SqlConnection(_cadenaConexion))
             {
                 try
                 {
@@ -929,7 +929,7 @@ namespace lanbeTor.DataAccess
 
                 while (this._reader.Read())
                 {
-                    DocumentoExt di = new DocumentoExt()
+                    DocumentoExt documento = new DocumentoExt()
                     {
                         IDDocumentoExt = AsignaEntero("IDDocumentoExt"),
                         IdTipoDocumento = AsignaEntero("IDTipoDocumento"),
@@ -940,7 +940,7 @@ namespace lanbeTor.DataAccess
                         Origen = origen,
                         IdOrigen = idOrigen
                     };
-                    listaDocus.Add(di);
+                    listaDocus.Add(documento);
                 }
 
             }
@@ -999,11 +999,11 @@ namespace lanbeTor.DataAccess
                 }
             };
 
-            object obj = EjecutarProcedimientoEscalar(procedimiento);
+            object resultado = EjecutarProcedimientoEscalar(procedimiento);
 
-            if (obj != null)
+            if (resultado != null)
             {
-                string DocSave = obj as string;
+                string DocSave = resultado as string;
 
                 //borro el fichero fisico
                 string FullDocPath = Path.Combine(_configuration["Configuracion:PathDocExt"], DocSave);
@@ -1022,7 +1022,7 @@ namespace lanbeTor.DataAccess
         {
             Configuracion conf = new Configuracion();
 
-            using (var conexion = new SqlConnection(cc))
+            using (var conexion = new SqlConnection(_cadenaConexion))
             {
                 try
                 {
