@@ -29,10 +29,10 @@ namespace lanbeTor.DataAccess
                 // The whole entity goes to the procedure as one XML string, and the procedure
                 // decides whether to insert or update; the single row it returns is read back into
                 // a fresh object rather than into the one passed in.
-                SqlParameter[] pram = { new SqlParameter("TurnoXML", Ayudas.SerializarACadenaXML(turno)) };
+                SqlParameter[] parametros = { new SqlParameter("TurnoXML", Ayudas.SerializarACadenaXML(turno)) };
 
                 _cmd = SQLHelper.PrepareCommand(_conexion, null, CommandType.StoredProcedure,
-                    "RRHH.Turno_Procesar", pram);
+                    "RRHH.Turno_Procesar", parametros);
 
                 // CloseConnection ties the connection's lifetime to the reader: closing the reader
                 // also closes the connection.
@@ -61,13 +61,13 @@ namespace lanbeTor.DataAccess
 
             try
             {
-                SqlParameter[] pram =
+                SqlParameter[] parametros =
                 {
 
                 };
 
                 _cmd = SQLHelper.PrepareCommand(_conexion, null, CommandType.StoredProcedure,
-                    "RRHH.LeerTurnos", pram);
+                    "RRHH.LeerTurnos", parametros);
 
                 _reader = _cmd.ExecuteReader(CommandBehavior.CloseConnection);
 
@@ -113,13 +113,13 @@ namespace lanbeTor.DataAccess
 
             try
             {
-                SqlParameter[] pram =
+                SqlParameter[] parametros =
                 {
                     new SqlParameter("@idTurno", idTurno)
                 };
 
                 _cmd = SQLHelper.PrepareCommand(_conexion, null, CommandType.StoredProcedure,
-                    "RRHH.LeerTurnoXId", pram);
+                    "RRHH.LeerTurnoXId", parametros);
 
                 _reader = _cmd.ExecuteReader(CommandBehavior.CloseConnection);
 
@@ -143,10 +143,10 @@ namespace lanbeTor.DataAccess
 
             try
             {
-                SqlParameter[] pram = { new SqlParameter("JornadaXML", Ayudas.SerializarACadenaXML(jornada)) };
+                SqlParameter[] parametros = { new SqlParameter("JornadaXML", Ayudas.SerializarACadenaXML(jornada)) };
 
                 _cmd = SQLHelper.PrepareCommand(_conexion, null, CommandType.StoredProcedure,
-                    "RRHH.Jornada_Procesar", pram);
+                    "RRHH.Jornada_Procesar", parametros);
 
                 _reader = _cmd.ExecuteReader(CommandBehavior.CloseConnection);
 
@@ -166,13 +166,13 @@ namespace lanbeTor.DataAccess
 
             try
             {
-                SqlParameter[] pram =
+                SqlParameter[] parametros =
                 {
 
                 };
 
                 _cmd = SQLHelper.PrepareCommand(_conexion, null, CommandType.StoredProcedure,
-                    "RRHH.LeerJornadas", pram);
+                    "RRHH.LeerJornadas", parametros);
 
                 _reader = _cmd.ExecuteReader(CommandBehavior.CloseConnection);
 
@@ -205,13 +205,13 @@ namespace lanbeTor.DataAccess
 
             try
             {
-                SqlParameter[] pram =
+                SqlParameter[] parametros =
                 {
                     new SqlParameter("@idJornada", idJornada)
                 };
 
                 _cmd = SQLHelper.PrepareCommand(_conexion, null, CommandType.StoredProcedure,
-                    "RRHH.LeerJornadaXId", pram);
+                    "RRHH.LeerJornadaXId", parametros);
 
                 _reader = _cmd.ExecuteReader(CommandBehavior.CloseConnection);
 
@@ -235,7 +235,7 @@ namespace lanbeTor.DataAccess
 
             try
             {
-                SqlParameter[] pram =
+                SqlParameter[] parametros =
                 {
                     new SqlParameter("@idEmpleado", idEmpleado),
                     new SqlParameter("@fechaIni", fechaIni),
@@ -243,7 +243,7 @@ namespace lanbeTor.DataAccess
                 };
 
                 _cmd = SQLHelper.PrepareCommand(_conexion, null, CommandType.StoredProcedure,
-                    "RRHH.LeerTiemposXFechaIdEmpleado", pram);
+                    "RRHH.LeerTiemposXFechaIdEmpleado", parametros);
 
                 _reader = _cmd.ExecuteReader(CommandBehavior.CloseConnection);
 
@@ -283,7 +283,7 @@ namespace lanbeTor.DataAccess
 
             try
             {
-                SqlParameter[] pram =
+                SqlParameter[] parametros =
                 {
                     new SqlParameter("@idEmpleado", idEmpleado),
                     new SqlParameter("@fechaInicio", fechaIni),
@@ -291,7 +291,7 @@ namespace lanbeTor.DataAccess
                 };
 
                 _cmd = SQLHelper.PrepareCommand(_conexion, null, CommandType.StoredProcedure,
-                    "RRHH.LeerTiemposXFecha", pram);
+                    "RRHH.LeerTiemposXFecha", parametros);
 
                 _reader = _cmd.ExecuteReader(CommandBehavior.CloseConnection);
 
@@ -331,10 +331,10 @@ namespace lanbeTor.DataAccess
 
             try
             {
-                SqlParameter[] pram = { new SqlParameter("TiempoXML", Ayudas.SerializarACadenaXML(tiempo)) };
+                SqlParameter[] parametros = { new SqlParameter("TiempoXML", Ayudas.SerializarACadenaXML(tiempo)) };
 
                 _cmd = SQLHelper.PrepareCommand(_conexion, null, CommandType.StoredProcedure,
-                    "RRHH.Tiempo_Procesar", pram);
+                    "RRHH.Tiempo_Procesar", parametros);
 
                 _reader = _cmd.ExecuteReader(CommandBehavior.CloseConnection);
 
@@ -356,10 +356,10 @@ namespace lanbeTor.DataAccess
         {
             try
             {
-                SqlParameter[] pram = { new SqlParameter("TiemposListXML", Ayudas.SerializarACadenaXML(tiempos)) };
+                SqlParameter[] parametros = { new SqlParameter("TiemposListXML", Ayudas.SerializarACadenaXML(tiempos)) };
 
                 _cmd = SQLHelper.PrepareCommand(_conexion, null, CommandType.StoredProcedure,
-                    "RRHH.TiempoList_ActualizarLoc", pram);
+                    "RRHH.TiempoList_ActualizarLoc", parametros);
 
                 _reader = _cmd.ExecuteReader(CommandBehavior.CloseConnection);
             }
@@ -379,7 +379,7 @@ namespace lanbeTor.DataAccess
 
             try
             {
-                SqlParameter[] pram =
+                SqlParameter[] parametros =
                 {
                     new SqlParameter("@fechaIni", fechaIni),
                     new SqlParameter("@fechaFin", fechaFin)
@@ -388,7 +388,7 @@ namespace lanbeTor.DataAccess
                 // The procedure name holds the letter ñ; it must match the database object
                 // exactly.
                 _cmd = SQLHelper.PrepareCommand(_conexion, null, CommandType.StoredProcedure,
-                    "RRHH.LeerSemanasAño", pram);
+                    "RRHH.LeerSemanasAño", parametros);
 
                 _reader = _cmd.ExecuteReader(CommandBehavior.CloseConnection);
 
@@ -421,7 +421,7 @@ namespace lanbeTor.DataAccess
 
             try
             {
-                SqlParameter[] pram =
+                SqlParameter[] parametros =
                 {
                     new SqlParameter("@idEmpleado", idEmpleado),
                     new SqlParameter("@fechaInicio", fechaInicio),
@@ -429,7 +429,7 @@ namespace lanbeTor.DataAccess
                 };
 
                 _cmd = SQLHelper.PrepareCommand(_conexion, null, CommandType.StoredProcedure,
-                    "RRHH.LeerCalendarioJornada", pram);
+                    "RRHH.LeerCalendarioJornada", parametros);
 
                 _reader = _cmd.ExecuteReader(CommandBehavior.CloseConnection);
 
@@ -471,7 +471,7 @@ namespace lanbeTor.DataAccess
 
             try
             {
-                SqlParameter[] pram =
+                SqlParameter[] parametros =
                 {
                     new SqlParameter("@idEmpleado", idEmpleado),
                     new SqlParameter("@fechaInicio", fechaInicio),
@@ -479,7 +479,7 @@ namespace lanbeTor.DataAccess
                 };
 
                 _cmd = SQLHelper.PrepareCommand(_conexion, null, CommandType.StoredProcedure,
-                    "RRHH.LeerCalendarioJornadaRotativo", pram);
+                    "RRHH.LeerCalendarioJornadaRotativo", parametros);
 
                 _reader = _cmd.ExecuteReader(CommandBehavior.CloseConnection);
 
@@ -521,7 +521,7 @@ namespace lanbeTor.DataAccess
 
             try
             {
-                SqlParameter[] pram =
+                SqlParameter[] parametros =
                 {
                     new SqlParameter("@idEmpleado", idEmpleado),
                     new SqlParameter("@fechaInicio", fechaInicio),
@@ -529,7 +529,7 @@ namespace lanbeTor.DataAccess
                 };
 
                 _cmd = SQLHelper.PrepareCommand(_conexion, null, CommandType.StoredProcedure,
-                    "RRHH.LeerCalendarioJornadaRotativoEmpleado", pram);
+                    "RRHH.LeerCalendarioJornadaRotativoEmpleado", parametros);
 
                 _reader = _cmd.ExecuteReader(CommandBehavior.CloseConnection);
 
@@ -576,7 +576,7 @@ namespace lanbeTor.DataAccess
 
             try
             {
-                SqlParameter[] pram =
+                SqlParameter[] parametros =
                 {
                     new SqlParameter("@idDepartamento", idDepartamento),
                     new SqlParameter("@idCentro", idCentro),
@@ -586,7 +586,7 @@ namespace lanbeTor.DataAccess
                 };
 
                 _cmd = SQLHelper.PrepareCommand(_conexion, null, CommandType.StoredProcedure,
-                    "RRHH.LeerTurnosRotativosXIdDepartamentoYCentroEnPeriodo", pram);
+                    "RRHH.LeerTurnosRotativosXIdDepartamentoYCentroEnPeriodo", parametros);
 
                 _reader = _cmd.ExecuteReader(CommandBehavior.CloseConnection);
 
@@ -628,7 +628,7 @@ namespace lanbeTor.DataAccess
 
             try
             {
-                SqlParameter[] pram =
+                SqlParameter[] parametros =
                 {
                     new SqlParameter("@idEmpleado", idEmpleado),
                     new SqlParameter("@periodo", periodo),
@@ -637,7 +637,7 @@ namespace lanbeTor.DataAccess
                 };
 
                 _cmd = SQLHelper.PrepareCommand(_conexion, null, CommandType.StoredProcedure,
-                    "RRHH.LeerTurnosRotativosXIdEmpleadoEnPeriodo", pram);
+                    "RRHH.LeerTurnosRotativosXIdEmpleadoEnPeriodo", parametros);
 
                 _reader = _cmd.ExecuteReader(CommandBehavior.CloseConnection);
 
@@ -686,10 +686,10 @@ namespace lanbeTor.DataAccess
 
             try
             {
-                SqlParameter[] pram = { new SqlParameter("TurnoRotativoXML", Ayudas.SerializarACadenaXML(turno)) };
+                SqlParameter[] parametros = { new SqlParameter("TurnoRotativoXML", Ayudas.SerializarACadenaXML(turno)) };
 
                 _cmd = SQLHelper.PrepareCommand(_conexion, null, CommandType.StoredProcedure,
-                    "RRHH.TurnoRotativo_Procesar", pram);
+                    "RRHH.TurnoRotativo_Procesar", parametros);
 
                 _reader = _cmd.ExecuteReader(CommandBehavior.CloseConnection);
 
@@ -713,13 +713,13 @@ namespace lanbeTor.DataAccess
 
             try
             {
-                SqlParameter[] pram =
+                SqlParameter[] parametros =
                 {
 
                 };
 
                 _cmd = SQLHelper.PrepareCommand(_conexion, null, CommandType.StoredProcedure,
-                    "RRHH.LeerCierres", pram);
+                    "RRHH.LeerCierres", parametros);
 
                 _reader = _cmd.ExecuteReader(CommandBehavior.CloseConnection);
 
@@ -752,10 +752,10 @@ namespace lanbeTor.DataAccess
 
             try
             {
-                SqlParameter[] pram = { new SqlParameter("CierreXML", Ayudas.SerializarACadenaXML(cierre)) };
+                SqlParameter[] parametros = { new SqlParameter("CierreXML", Ayudas.SerializarACadenaXML(cierre)) };
 
                 _cmd = SQLHelper.PrepareCommand(_conexion, null, CommandType.StoredProcedure,
-                    "RRHH.Cierre_Procesar", pram);
+                    "RRHH.Cierre_Procesar", parametros);
 
                 _reader = _cmd.ExecuteReader(CommandBehavior.CloseConnection);
 
@@ -781,7 +781,7 @@ namespace lanbeTor.DataAccess
 
             try
             {
-                SqlParameter[] pram =
+                SqlParameter[] parametros =
                 {
                     new SqlParameter("@idCierre", idCierre),
                     new SqlParameter("@descripcion", descripcion),
@@ -791,7 +791,7 @@ namespace lanbeTor.DataAccess
                 };
 
                 _cmd = SQLHelper.PrepareCommand(_conexion, null, CommandType.StoredProcedure,
-                    "RRHH.CerrarCierreTurno", pram);
+                    "RRHH.CerrarCierreTurno", parametros);
 
                 _reader = _cmd.ExecuteReader(CommandBehavior.CloseConnection);
 
@@ -815,13 +815,13 @@ namespace lanbeTor.DataAccess
 
             try
             {
-                SqlParameter[] pram =
+                SqlParameter[] parametros =
                 {
                     new SqlParameter("CierreXML", Ayudas.SerializarACadenaXML(cierre))
                 };
 
                 _cmd = SQLHelper.PrepareCommand(_conexion, null, CommandType.StoredProcedure,
-                    "RRHH.BorrarUltimoCierre", pram);
+                    "RRHH.BorrarUltimoCierre", parametros);
 
                 _reader = _cmd.ExecuteReader(CommandBehavior.CloseConnection);
 
@@ -845,13 +845,13 @@ namespace lanbeTor.DataAccess
 
             try
             {
-                SqlParameter[] pram =
+                SqlParameter[] parametros =
                 {
 
                 };
 
                 _cmd = SQLHelper.PrepareCommand(_conexion, null, CommandType.StoredProcedure,
-                    "RRHH.LeerCierreActivo", pram);
+                    "RRHH.LeerCierreActivo", parametros);
 
                 _reader = _cmd.ExecuteReader(CommandBehavior.CloseConnection);
 
@@ -1053,8 +1053,8 @@ namespace lanbeTor.DataAccess
             var res = new DatosHorario { IdEmpleado = empleado.IDEmpleado, NIF = empleado.NIF, NominaSemanal = empleado.NominaSemanal, Fecha = DateTime.Now };
             try
             {
-                SqlParameter[] pram = { new SqlParameter("@idEmpleado", empleado.IDEmpleado), new SqlParameter("@fecha", res.Fecha) };
-                _cmd = SQLHelper.PrepareCommand(_conexion, null, CommandType.StoredProcedure, "RRHH.VerificarHorario", pram);
+                SqlParameter[] parametros = { new SqlParameter("@idEmpleado", empleado.IDEmpleado), new SqlParameter("@fecha", res.Fecha) };
+                _cmd = SQLHelper.PrepareCommand(_conexion, null, CommandType.StoredProcedure, "RRHH.VerificarHorario", parametros);
                 _reader = _cmd.ExecuteReader(CommandBehavior.CloseConnection);
                 if (_reader.Read())
                 {
