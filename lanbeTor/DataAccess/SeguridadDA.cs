@@ -21,8 +21,7 @@ namespace lanbeTor.DataAccess
         public SeguridadDA(IConfiguration configuration)
         {
              _configuration = configuration;
-            string cadCon = configuration.GetConnectionString("DefaultConnection");
-            _conexion = new SqlConnection(cadCon);
+            _conexion = new SqlConnection(configuration.GetConnectionString("DefaultConnection"));
         }
 
         /// <summary>
@@ -283,10 +282,10 @@ namespace lanbeTor.DataAccess
         public ParamUsu LeerInformacionUsuario(Guid idUsuario)
         {
             ParamUsu pu = null;
-            string cadcon2 = _configuration.GetConnectionString("DefaultConnection");
+            string cadenaConexion = _configuration.GetConnectionString("DefaultConnection");
             try
             {
-                using (SqlConnection sqlCon = new SqlConnection(cadcon2))
+                using (SqlConnection sqlCon = new SqlConnection(cadenaConexion))
                 {
                     SqlParameter[] sqlparam =
                     {
