@@ -16,15 +16,15 @@ namespace lanbeTor.DataAccess
     /// </summary>
     public class UsuarioDA : BaseDataAccess
     {
-        string cc;
+        string _cadenaConexion;
         private Guid _admin;
         private IConfiguration _configuration;
 
         public UsuarioDA(IConfiguration configuration)
         {
             _configuration = configuration;
-            cc = _configuration.GetConnectionString("CoreConnection");
-            _conexion = new SqlConnection(cc);
+            _cadenaConexion = _configuration.GetConnectionString("CoreConnection");
+            _conexion = new SqlConnection(_cadenaConexion);
         }
 
         /// <summary>
@@ -34,8 +34,8 @@ namespace lanbeTor.DataAccess
         private UsuarioDA(IConfiguration configuration, Guid idUsuario)
         {
             _configuration = configuration;
-            cc = _configuration.GetConnectionString("CoreConnection");
-            _conexion = new SqlConnection(cc);
+            _cadenaConexion = _configuration.GetConnectionString("CoreConnection");
+            _conexion = new SqlConnection(_cadenaConexion);
             _admin = idUsuario;
         }
 
@@ -186,15 +186,14 @@ namespace lanbeTor.DataAccess
         
         public List<NotiRecProc> LeerRelProcsUsuarioProceso(Guid idUsuario, string proceso, int idDepartamento)
         {
-            var resultado = new List<NotiRecProc>();
-            var result = new List<ReceptorProc>();
+            var receptores = new List<ReceptorProc>();
             // This query goes to DefaultConnection, not the CoreConnection used by the rest of the
             // class, so it opens its own connection.
-            var cc = _configuration.GetConnectionString("DefaultConnection");
+            var cadenaConexion = _configuration.GetConnectionString("DefaultConnection");
 
             try
             {
-                using (var conexion = new SqlConnection(cc))
+                using (var conexion = new SqlConnection(cadenaConexion))
                 {
                     var parameters = new[]
                     {
@@ -209,7 +208,7 @@ namespace lanbeTor.DataAccess
                     _reader = _cmd.ExecuteReader(CommandBehavior.CloseConnection);
                     while (_reader.Read())
                     {
-                        result.Add(new ReceptorProc
+                        receptores.Add(new ReceptorProc
                         {
                             IdReceProc = AsignaEntero("IdReceProc"),
                             Notificacion = AsignaCadena("Notificacion"),
@@ -230,7 +229,7 @@ namespace lanbeTor.DataAccess
             // only row has a null IdReceptor gives an empty Receptores and Asignado false. A group
             // with rows for receptors A and B gives both in Receptores and Asignado true.
             // Notificacion comes from the group's first row.
-            return resultado = result.GroupBy(x => x.IdReceProc).Select(x =>
+            return receptores.GroupBy(x => x.IdReceProc).Select(x =>
                 new NotiRecProc
                 {
                     IdReceProc = x.Key,
