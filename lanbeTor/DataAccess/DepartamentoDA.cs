@@ -104,7 +104,7 @@ namespace lanbeTor.DataAccess
 				_reader.NextResult();
 				while (_reader.Read()) // departamentos
 				{
-					Departamento temp = new Departamento()
+					Departamento departamento = new Departamento()
 					{
 						IDDepartamento = AsignaEntero("IDDepartamento"),
 						Descripcion = AsignaCadena("Descripcion"),
@@ -116,11 +116,11 @@ namespace lanbeTor.DataAccess
 					// Roles is a comma-separated list of role ids, such as "2,5", which matches
 					// the roles whose IDRol is 2 or 5. Ids are compared as text, so spaces around
 					// the commas stop a match, and a null Roles column would throw here.
-					string[] arrayRoles = temp.Roles.Split(",");
+					string[] arrayRoles = departamento.Roles.Split(",");
 					List<string> rolesList = arrayRoles.ToList();
 					//complica la cosa porque es una lista dentro de una lista
-					temp.ListaRoles = roles.FindAll(f => rolesList.Exists(e => e == f.IDRol.ToString())).ToList();
-					res.Add(temp);
+					departamento.ListaRoles = roles.FindAll(f => rolesList.Exists(e => e == f.IDRol.ToString())).ToList();
+					res.Add(departamento);
 				}
 			}
 			finally
