@@ -22,14 +22,14 @@ namespace lanbeTor.DataAccess
         /// procedure returns, not from the input object. When the procedure returns no header row,
         /// the result keeps its default values.
         /// </summary>
-        public CalendarioFestivo ProcesarCalendarioFestivo(CalendarioFestivo fes)
+        public CalendarioFestivo ProcesarCalendarioFestivo(CalendarioFestivo calendario)
         {
 			CalendarioFestivo res = new CalendarioFestivo();
 			try
 			{
 				SqlParameter[] prm = new SqlParameter[]
 				{
-					new SqlParameter("CalendarioXML", dsCore.Comun.Ayudas.SerializarACadenaXML(fes))
+					new SqlParameter("CalendarioXML", dsCore.Comun.Ayudas.SerializarACadenaXML(calendario))
 				};
 				_cmd = SQLHelper.PrepareCommand(_conexion, null, CommandType.StoredProcedure, "RRHH.CalendarioFestivo_Procesar", prm);
 				// CommandBehavior.CloseConnection ties the connection's lifetime to the reader, so
@@ -59,13 +59,13 @@ namespace lanbeTor.DataAccess
 				_reader = _cmd.ExecuteReader(CommandBehavior.CloseConnection);
 				while (_reader.Read())
 				{
-					CalendarioFestivo temp = new CalendarioFestivo()
+					CalendarioFestivo calendario = new CalendarioFestivo()
 					{
 						IDCalendarioFestivo = AsignaEntero("IDCalendarioFestivo"),
 						IdPeriodo = AsignaEntero("IdPeriodo"),
 						Descripcion = AsignaCadena("Descripcion")
 					};
-					listaRes.Add(temp);
+					listaRes.Add(calendario);
 				}
 			}
 			finally
@@ -94,7 +94,7 @@ namespace lanbeTor.DataAccess
 				_reader = _cmd.ExecuteReader(CommandBehavior.CloseConnection);
 				while (_reader.Read())
 				{
-					DiaFestivo temp = new DiaFestivo()
+					DiaFestivo festivo = new DiaFestivo()
 					{
 						IDDiaFestivo = AsignaEntero("IDDiaFestivo"),
 						IdCalendarioFestivo = AsignaEntero("IdCalendarioFestivo"),
@@ -102,7 +102,7 @@ namespace lanbeTor.DataAccess
 						FechaInicio = AsignaFecha("FechaInicio"),
 						FechaFin = AsignaFecha("FechaFin")
 					};
-					listaRes.Add(temp);
+					listaRes.Add(festivo);
 				}
 			}
 			finally
@@ -153,7 +153,7 @@ namespace lanbeTor.DataAccess
 			_reader.NextResult();
 			while (_reader.Read())// bucle para rellenar festivos
             {
-				DiaFestivo temp = new DiaFestivo
+				DiaFestivo festivo = new DiaFestivo
 				{
 					IDDiaFestivo = AsignaEntero("IDDiaFestivo"),
 					IdCalendarioFestivo = AsignaEntero("IdCalendarioFestivo"),
@@ -161,7 +161,7 @@ namespace lanbeTor.DataAccess
 					FechaInicio = AsignaFecha("FechaInicio"),
 					FechaFin = AsignaFecha("FechaFin")
 				};
-				res.ListaFestivos.Add(temp);
+				res.ListaFestivos.Add(festivo);
 			}
 		}
     }
