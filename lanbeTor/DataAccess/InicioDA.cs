@@ -28,10 +28,10 @@ namespace lanbeTor.DataAccess
         {
             ValoresInicio res = new ValoresInicio();
             //Convertimos en XML los valores de los estilos
-            PropertyInfo[] myPropertyInfo;
-            myPropertyInfo = estilos.GetType().GetProperties();
+            PropertyInfo[] propiedades;
+            propiedades = estilos.GetType().GetProperties();
             List<AtributoInicio> listaAtributos = new List<AtributoInicio>();
-            foreach (PropertyInfo p in myPropertyInfo)
+            foreach (PropertyInfo p in propiedades)
             {
                 if (p.IsDefined(typeof(EstiloCssAttribute)))
                 {
