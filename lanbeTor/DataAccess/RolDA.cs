@@ -27,7 +27,7 @@ namespace lanbeTor.DataAccess
         {
             // If the procedure returns no row, the caller gets this empty Rol with default values
             // rather than null.
-            Rol p = new Rol();
+            Rol res = new Rol();
             try
             {
                 SqlParameter[] sqlparam = {
@@ -39,7 +39,7 @@ namespace lanbeTor.DataAccess
                 // reader in the finally block also closes the shared connection.
                 _reader = _cmd.ExecuteReader(CommandBehavior.CloseConnection);
                 // Reads only the first row of the result; any further rows are ignored.
-                RellenarRol(p);
+                RellenarRol(res);
             }
             finally
             {
@@ -47,7 +47,7 @@ namespace lanbeTor.DataAccess
                 // after an exception.
                 CerrarObjetosDeBaseDatos();
             }
-            return p;
+            return res;
         }
 
         /// <summary>
@@ -55,7 +55,7 @@ namespace lanbeTor.DataAccess
         /// </summary>
         public List<Rol> LeerRoles()
         {
-            List<Rol> p = new List<Rol>();
+            List<Rol> res = new List<Rol>();
             try
             {
                 SqlParameter[] sqlparam =
@@ -69,7 +69,7 @@ namespace lanbeTor.DataAccess
                     // The column names here must match RellenarRol one for one; a permission added
                     // to one mapping and not the other will read differently depending on which
                     // method loaded the role.
-                    p.Add(new Rol
+                    res.Add(new Rol
                     {
                         IDRol = AsignaEntero("IDRol"),
                         Descripcion = AsignaCadena("Descripcion"),
@@ -117,7 +117,7 @@ namespace lanbeTor.DataAccess
             {
                 CerrarObjetosDeBaseDatos();
             }
-            return p;
+            return res;
         }
 
         /// <summary>
@@ -125,7 +125,7 @@ namespace lanbeTor.DataAccess
         /// </summary>
         public Rol LeerRolXId(int idRol)
         {
-            Rol p = new Rol();
+            Rol res = new Rol();
             try
             {
                 SqlParameter[] sqlparam =
@@ -135,13 +135,13 @@ namespace lanbeTor.DataAccess
 
                 _cmd = SQLHelper.PrepareCommand(_conexion, null, CommandType.StoredProcedure, storedProc: "RRHH.LeerRolXId", sqlparam);
                 _reader = _cmd.ExecuteReader(CommandBehavior.CloseConnection);
-                RellenarRol(p);
+                RellenarRol(res);
             }
             finally
             {
                 CerrarObjetosDeBaseDatos();
             }
-            return p;
+            return res;
         }
         
         /// <summary>
