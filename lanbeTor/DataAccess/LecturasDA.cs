@@ -93,25 +93,25 @@ namespace lanbeTor.DataAccess
 
         private void MetodoRellenoFechaLayout(object entidad)
         {
-            FechaLayout reporte = entidad as FechaLayout;
-            if (reporte == null) return;
-            reporte.IDFecLy = AsignaEntero("IDFecLy");
-            reporte.FieldName = AsignaCadena("FieldName");
-            reporte.Checked = AsignaBool("Checked");
-            reporte.IdLayout = AsignaEntero("IdLayout");
+            FechaLayout fechaLayout = entidad as FechaLayout;
+            if (fechaLayout == null) return;
+            fechaLayout.IDFecLy = AsignaEntero("IDFecLy");
+            fechaLayout.FieldName = AsignaCadena("FieldName");
+            fechaLayout.Checked = AsignaBool("Checked");
+            fechaLayout.IdLayout = AsignaEntero("IdLayout");
         }
 
         private void MetodoRellenoLayout(object entidad)
         {
-            Layout reporte = entidad as Layout;
-            if (reporte == null) return;
-            reporte.IDLayout = AsignaEntero("IDLayoutAplicacion");
-            reporte.Nombre = AsignaCadena("Nombre");
-            reporte.Datos = AsignaCadena("Layout");
-            reporte.Vista = AsignaCadena("Vista");
-            reporte.Tipo = AsignaCadena("Tipo");
-            reporte.Defecto = AsignaBool("Defecto");
-            reporte.IdUsuario = AsignaEntero("IdUsuario");
+            Layout layout = entidad as Layout;
+            if (layout == null) return;
+            layout.IDLayout = AsignaEntero("IDLayoutAplicacion");
+            layout.Nombre = AsignaCadena("Nombre");
+            layout.Datos = AsignaCadena("Layout");
+            layout.Vista = AsignaCadena("Vista");
+            layout.Tipo = AsignaCadena("Tipo");
+            layout.Defecto = AsignaBool("Defecto");
+            layout.IdUsuario = AsignaEntero("IdUsuario");
             // The saved filter columns go into a dynamic object, so callers read them by member
             // name, with no compile-time check.
             dynamic exObj = new ExpandoObject();
@@ -122,7 +122,7 @@ namespace lanbeTor.DataAccess
             exObj.FecRef = AsignaCadena("FecRef");
             exObj.Unes = AsignaCadena("Unes");
             exObj.IdRangoPred = AsignaEntero("IdRangoPred");
-            reporte.FiltroBBDD = exObj;
+            layout.FiltroBBDD = exObj;
         }
 
         private void MetodoRellenoFiltroLayout(object entidad)
@@ -139,10 +139,10 @@ namespace lanbeTor.DataAccess
 
         private void MetodoRellenoAuxiliar(object entidad)
         {
-            Auxiliar reporte = entidad as Auxiliar;
-            if (reporte == null) return;
-            reporte.Id = AsignaEntero("ID");
-            reporte.Descripcion = AsignaCadena("Descripcion");
+            Auxiliar auxiliar = entidad as Auxiliar;
+            if (auxiliar == null) return;
+            auxiliar.Id = AsignaEntero("ID");
+            auxiliar.Descripcion = AsignaCadena("Descripcion");
         }
 
 
