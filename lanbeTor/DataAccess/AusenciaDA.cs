@@ -71,7 +71,7 @@ namespace lanbeTor.DataAccess
         /// </summary>
         /// <param name="ausencia">Objeto tipo Ausencia a registrar en la BBDD</param>
         /// <returns>Ausencia de la BBDD</returns>
-        public Ausencia CrearAusencia(Ausencia ausencia, int idDia, int dias, out Empleado emple, out TipoAusencia tipo, out DatosEmail enti, out string mensaje, out Cuenta cuenta, out bool EnviarWhatsapp, out string TokenWhatsapp, out string IdTelWhatsapp)
+        public Ausencia CrearAusencia(Ausencia ausencia, int idDia, int dias, out Empleado emple, out TipoAusencia tipo, out DatosEmail datosEmail, out string mensaje, out Cuenta cuenta, out bool EnviarWhatsapp, out string TokenWhatsapp, out string IdTelWhatsapp)
         {
             // Every out value gets a default first. Result sets that come back empty then leave
             // usable empty objects instead of nulls, and the compiler's definite-assignment rule
@@ -79,7 +79,7 @@ namespace lanbeTor.DataAccess
             Ausencia res = new Ausencia();
             emple = new Empleado();
             tipo = new TipoAusencia();
-            enti = new DatosEmail();
+            datosEmail = new DatosEmail();
             mensaje = null;
             cuenta = new Cuenta();
             EnviarWhatsapp = false;
@@ -111,7 +111,7 @@ namespace lanbeTor.DataAccess
                 // discarded.
                 List<Rol> roles = new List<Rol>();
                 List<DepartamentoExterno> departamentoexterno = new List<DepartamentoExterno>();
-                List<DiaEmpleado> dias1 = new List<DiaEmpleado>();
+                List<DiaEmpleado> diasEmpleado = new List<DiaEmpleado>();
 
                 // The procedure's result sets are read strictly in order: absence, roles, external
                 // departments, day balances, employee, absence type, then account and notification
@@ -185,7 +185,7 @@ namespace lanbeTor.DataAccess
                 _reader.NextResult();
                 while (_reader.Read())
                 {
-                    dias1.Add(new DiaEmpleado()
+                    diasEmpleado.Add(new DiaEmpleado()
                     {
                         IDDiaEmpleado = AsignaEntero("IDDiaEmpleado"),
                         IdTipo = AsignaEntero("IdTipo"),
@@ -219,7 +219,7 @@ namespace lanbeTor.DataAccess
                     emple.Imagen = AsignaArrayByte("Imagen");
                     emple.ListaRoles = roles;
                     emple.DepartamentosExternos = departamentoexterno;
-                    emple.DiasEmpleado = dias1;
+                    emple.DiasEmpleado = diasEmpleado;
                     emple.Puesto = AsignaCadena("Puesto");
                     emple.Estado = AsignaCadena("Estado");
                     emple.TipoEmpleo = AsignaCadena("TipoEmpleo");
@@ -308,13 +308,13 @@ namespace lanbeTor.DataAccess
         /// </summary>
         /// <param name="ausencia">Objeto tipo Ausencia a registrar en la BBDD</param>
         /// <returns>Ausencia de la BBDD</returns>
-        public Ausencia CrearAusencia2(Ausencia ausencia, int idDia, int dias, int idDia2, int dias2, out Empleado emple, out TipoAusencia tipo, out DatosEmail enti, out string mensaje, out Cuenta cuenta, out bool EnviarWhatsapp, out string TokenWhatsapp, out string IdTelWhatsapp)
+        public Ausencia CrearAusencia2(Ausencia ausencia, int idDia, int dias, int idDia2, int dias2, out Empleado emple, out TipoAusencia tipo, out DatosEmail datosEmail, out string mensaje, out Cuenta cuenta, out bool EnviarWhatsapp, out string TokenWhatsapp, out string IdTelWhatsapp)
         {
             // Defaults for every out value, so empty result sets leave empty objects, not nulls.
             Ausencia res = new Ausencia();
             emple = new Empleado();
             tipo = new TipoAusencia();
-            enti = new DatosEmail();
+            datosEmail = new DatosEmail();
             mensaje = null;
             cuenta = new Cuenta();
             EnviarWhatsapp = false;
@@ -338,7 +338,7 @@ namespace lanbeTor.DataAccess
                 RellenarAusencia(res);
                 List<Rol> roles = new List<Rol>();
                 List<DepartamentoExterno> departamentoexterno = new List<DepartamentoExterno>();
-                List<DiaEmpleado> dias1 = new List<DiaEmpleado>();
+                List<DiaEmpleado> diasEmpleado = new List<DiaEmpleado>();
                 // Same fixed result-set order as CrearAusencia: absence, roles, external
                 // departments, day balances, employee, type, account and settings.
                 // RRHH.CrearAusencia2 must keep that order.
@@ -407,7 +407,7 @@ namespace lanbeTor.DataAccess
                 _reader.NextResult();
                 while (_reader.Read())
                 {
-                    dias1.Add(new DiaEmpleado()
+                    diasEmpleado.Add(new DiaEmpleado()
                     {
 
                         IDDiaEmpleado = AsignaEntero("IDDiaEmpleado"),
@@ -441,7 +441,7 @@ namespace lanbeTor.DataAccess
                     emple.Imagen = AsignaArrayByte("Imagen");
                     emple.ListaRoles = roles;
                     emple.DepartamentosExternos = departamentoexterno;
-                    emple.DiasEmpleado = dias1;
+                    emple.DiasEmpleado = diasEmpleado;
                     emple.Puesto = AsignaCadena("Puesto");
                     emple.Estado = AsignaCadena("Estado");
                     emple.TipoEmpleo = AsignaCadena("TipoEmpleo");
@@ -526,13 +526,13 @@ namespace lanbeTor.DataAccess
         /// </summary>
         /// <param name="ausencia">Objeto tipo Ausencia a registrar en la BBDD</param>
         /// <returns>Ausencia de la BBDD</returns>
-        public Ausencia CorregirDias(Ausencia ausencia, int idDia, int dias, int? idDia2, int? dias2, int idDiaEdit, int diasEdit, int? idDia2Edit, int? dias2Edit, out Empleado emple, out TipoAusencia tipo, out DatosEmail enti, out string mensaje, out Cuenta cuenta, out bool EnviarWhatsapp, out string TokenWhatsapp, out string IdTelWhatsapp)
+        public Ausencia CorregirDias(Ausencia ausencia, int idDia, int dias, int? idDia2, int? dias2, int idDiaEdit, int diasEdit, int? idDia2Edit, int? dias2Edit, out Empleado emple, out TipoAusencia tipo, out DatosEmail datosEmail, out string mensaje, out Cuenta cuenta, out bool EnviarWhatsapp, out string TokenWhatsapp, out string IdTelWhatsapp)
         {
             // Defaults for all out values, so missing rows give empty objects and a null message.
             Ausencia res = new Ausencia();
             emple = new Empleado();
             tipo = new TipoAusencia();
-            enti = new DatosEmail();
+            datosEmail = new DatosEmail();
             mensaje = null;
             cuenta = new Cuenta();
             EnviarWhatsapp = false;
@@ -566,7 +566,7 @@ namespace lanbeTor.DataAccess
                 RellenarAusencia(res);
                 List<Rol> roles = new List<Rol>();
                 List<DepartamentoExterno> departamentoexterno = new List<DepartamentoExterno>();
-                List<DiaEmpleado> dias1 = new List<DiaEmpleado>();
+                List<DiaEmpleado> diasEmpleado = new List<DiaEmpleado>();
                 // Result sets are consumed in the same fixed order as in the creation methods.
                 // RRHH.CorregirDias has to return them in that order.
                 _reader.NextResult();
@@ -635,7 +635,7 @@ namespace lanbeTor.DataAccess
                 _reader.NextResult();
                 while (_reader.Read())
                 {
-                    dias1.Add(new DiaEmpleado()
+                    diasEmpleado.Add(new DiaEmpleado()
                     {
                         IDDiaEmpleado = AsignaEntero("IDDiaEmpleado"),
                         IdTipo = AsignaEntero("IdTipo"),
@@ -668,7 +668,7 @@ namespace lanbeTor.DataAccess
                     emple.Imagen = AsignaArrayByte("Imagen");
                     emple.ListaRoles = roles;
                     emple.DepartamentosExternos = departamentoexterno;
-                    emple.DiasEmpleado = dias1;
+                    emple.DiasEmpleado = diasEmpleado;
                     emple.Puesto = AsignaCadena("Puesto");
                     emple.Estado = AsignaCadena("Estado");
                     emple.TipoEmpleo = AsignaCadena("TipoEmpleo");
@@ -1285,7 +1285,7 @@ namespace lanbeTor.DataAccess
                 // One block per row of the second set.
                 while (_reader.Read())
                 {
-                    BloqueAusencia tmp = new BloqueAusencia
+                    BloqueAusencia bloque = new BloqueAusencia
                     {
                         IDBloque = AsignaEntero("IDBloque"),
                         IdTipoAusencia = AsignaEntero("IdTipoAusencia"),
@@ -1298,8 +1298,8 @@ namespace lanbeTor.DataAccess
                     // that match no block in the second set appear in no result, and a block with
                     // no matches gets an empty list, not null. The search scans every absence for
                     // every block, so cost grows with absences times blocks.
-                    tmp.Ausencias = ausen.FindAll(f => f.IdBloque == tmp.IDBloque);
-                    res.Add(tmp);
+                    bloque.Ausencias = ausen.FindAll(f => f.IdBloque == bloque.IDBloque);
+                    res.Add(bloque);
                 }
             }
             finally
@@ -1347,7 +1347,7 @@ namespace lanbeTor.DataAccess
                 // One block per row of the second set.
                 while (_reader.Read())
                 {
-                    BloqueAusencia tmp = new BloqueAusencia
+                    BloqueAusencia bloque = new BloqueAusencia
                     {
                         IDBloque = AsignaEntero("IDBloque"),
                         IdTipoAusencia = AsignaEntero("IdTipoAusencia"),
@@ -1358,8 +1358,8 @@ namespace lanbeTor.DataAccess
                     };
                     // Same grouping by IdBloque as LeerBloquesAusencias. Unmatched absences are
                     // dropped, and empty blocks get an empty list.
-                    tmp.Ausencias = ausen.FindAll(f => f.IdBloque == tmp.IDBloque);
-                    res.Add(tmp);
+                    bloque.Ausencias = ausen.FindAll(f => f.IdBloque == bloque.IDBloque);
+                    res.Add(bloque);
                 }
             }
             finally
@@ -1378,7 +1378,7 @@ namespace lanbeTor.DataAccess
         {
             // res.Bloques stays unset unless the page-count row is read.
             PaginaBloques res = new PaginaBloques();
-            List<BloqueAusencia> ausen = new List<BloqueAusencia>();
+            List<BloqueAusencia> bloques = new List<BloqueAusencia>();
 
             try
             {
@@ -1396,7 +1396,7 @@ namespace lanbeTor.DataAccess
                 // One block per row, in the order the procedure pages them.
                 while (_reader.Read())
                 {
-                    BloqueAusencia tmp = new BloqueAusencia
+                    BloqueAusencia bloque = new BloqueAusencia
                     {
                         IDBloque = AsignaEntero("IDBloque"),
                         IdTipoAusencia = AsignaEntero("IdTipoAusencia"),
@@ -1406,8 +1406,8 @@ namespace lanbeTor.DataAccess
                         FechaCreacion = AsignaFecha("FechaCreacion")
                     };
                     // Paged blocks come without their absences: each gets an empty list, not null.
-                    tmp.Ausencias = new List<Ausencia>();
-                    ausen.Add(tmp);
+                    bloque.Ausencias = new List<Ausencia>();
+                    bloques.Add(bloque);
                 }
 
                 _reader.NextResult();
@@ -1417,7 +1417,7 @@ namespace lanbeTor.DataAccess
                 {
                     // Total pages from the second set.
                     res.PaginasTotales = AsignaEntero("PaginasTotales");
-                    res.Bloques = ausen;
+                    res.Bloques = bloques;
                 }
             }
             finally
