@@ -64,25 +64,25 @@ namespace lanbeTor.DataAccess
                 _reader.NextResult();
                 while (_reader.Read())
                 {
-                    DocuSoli temp = new DocuSoli();
-                    RellenarDocuSoli(temp);
-                    docs.Add(temp);
+                    DocuSoli docu = new DocuSoli();
+                    RellenarDocuSoli(docu);
+                    docs.Add(docu);
                 }
 
                 _reader.NextResult();
                 while (_reader.Read())
                 {
-                    ImagenSoli temp = new ImagenSoli();
-                    RellenarImagenSoli(temp);
-                    imgs.Add(temp);
+                    ImagenSoli imagen = new ImagenSoli();
+                    RellenarImagenSoli(imagen);
+                    imgs.Add(imagen);
                 }
 
                 _reader.NextResult();
                 while (_reader.Read())
                 {
-                    LogSolicitud temp = new LogSolicitud();
-                    RellenarLogSoli(temp);
-                    logs.Add(temp);
+                    LogSolicitud log = new LogSolicitud();
+                    RellenarLogSoli(log);
+                    logs.Add(log);
                 }
 
                 // A single request takes every document, image and log row as its own, without
@@ -138,25 +138,25 @@ namespace lanbeTor.DataAccess
                 _reader.NextResult();
                 while (_reader.Read())
                 {
-                    DocuSoli temp = new DocuSoli();
-                    RellenarDocuSoli(temp);
-                    docs.Add(temp);
+                    DocuSoli docu = new DocuSoli();
+                    RellenarDocuSoli(docu);
+                    docs.Add(docu);
                 }
 
                 _reader.NextResult();
                 while (_reader.Read())
                 {
-                    ImagenSoli temp = new ImagenSoli();
-                    RellenarImagenSoli(temp);
-                    imgs.Add(temp);
+                    ImagenSoli imagen = new ImagenSoli();
+                    RellenarImagenSoli(imagen);
+                    imgs.Add(imagen);
                 }
 
                 _reader.NextResult();
                 while (_reader.Read())
                 {
-                    LogSolicitud temp = new LogSolicitud();
-                    RellenarLogSoli(temp);
-                    logs.Add(temp);
+                    LogSolicitud log = new LogSolicitud();
+                    RellenarLogSoli(log);
+                    logs.Add(log);
                 }
 
                 res.Documentos = docs;
@@ -206,25 +206,25 @@ namespace lanbeTor.DataAccess
                 _reader.NextResult();
                 while (_reader.Read())
                 {
-                    DocuSoli temp = new DocuSoli();
-                    RellenarDocuSoli(temp);
-                    docs.Add(temp);
+                    DocuSoli docu = new DocuSoli();
+                    RellenarDocuSoli(docu);
+                    docs.Add(docu);
                 }
 
                 _reader.NextResult();
                 while (_reader.Read())
                 {
-                    ImagenSoli temp = new ImagenSoli();
-                    RellenarImagenSoli(temp);
-                    imgs.Add(temp);
+                    ImagenSoli imagen = new ImagenSoli();
+                    RellenarImagenSoli(imagen);
+                    imgs.Add(imagen);
                 }
 
                 _reader.NextResult();
                 while (_reader.Read())
                 {
-                    LogSolicitud temp = new LogSolicitud();
-                    RellenarLogSoli(temp);
-                    logs.Add(temp);
+                    LogSolicitud log = new LogSolicitud();
+                    RellenarLogSoli(log);
+                    logs.Add(log);
                 }
 
                 res.Documentos = docs;
@@ -275,25 +275,25 @@ namespace lanbeTor.DataAccess
                 _reader.NextResult();
                 while (_reader.Read())
                 {
-                    DocuSoli temp = new DocuSoli();
-                    RellenarDocuSoli(temp);
-                    docs.Add(temp);
+                    DocuSoli docu = new DocuSoli();
+                    RellenarDocuSoli(docu);
+                    docs.Add(docu);
                 }
 
                 _reader.NextResult();
                 while (_reader.Read())
                 {
-                    ImagenSoli temp = new ImagenSoli();
-                    RellenarImagenSoli(temp);
-                    imgs.Add(temp);
+                    ImagenSoli imagen = new ImagenSoli();
+                    RellenarImagenSoli(imagen);
+                    imgs.Add(imagen);
                 }
 
                 _reader.NextResult();
                 while (_reader.Read())
                 {
-                    LogSolicitud temp = new LogSolicitud();
-                    RellenarLogSoli(temp);
-                    logs.Add(temp);
+                    LogSolicitud log = new LogSolicitud();
+                    RellenarLogSoli(log);
+                    logs.Add(log);
                 }
 
                 res.Documentos = docs;
@@ -344,25 +344,25 @@ namespace lanbeTor.DataAccess
                 _reader.NextResult();
                 while (_reader.Read())
                 {
-                    DocuSoli temp = new DocuSoli();
-                    RellenarDocuSoli(temp);
-                    docs.Add(temp);
+                    DocuSoli docu = new DocuSoli();
+                    RellenarDocuSoli(docu);
+                    docs.Add(docu);
                 }
 
                 _reader.NextResult();
                 while (_reader.Read())
                 {
-                    ImagenSoli temp = new ImagenSoli();
-                    RellenarImagenSoli(temp);
-                    imgs.Add(temp);
+                    ImagenSoli imagen = new ImagenSoli();
+                    RellenarImagenSoli(imagen);
+                    imgs.Add(imagen);
                 }
 
                 _reader.NextResult();
                 while (_reader.Read())
                 {
-                    LogSolicitud temp = new LogSolicitud();
-                    RellenarLogSoli(temp);
-                    logs.Add(temp);
+                    LogSolicitud log = new LogSolicitud();
+                    RellenarLogSoli(log);
+                    logs.Add(log);
                 }
 
                 res.Documentos = docs;
@@ -408,50 +408,50 @@ namespace lanbeTor.DataAccess
                 _reader = _cmd.ExecuteReader(CommandBehavior.CloseConnection);
                 while (_reader.Read())
                 {
-                    Solicitud temp = new Solicitud();
-                    RellenarSolicitud(temp);
-                    res.Add(temp);
+                    Solicitud solicitud = new Solicitud();
+                    RellenarSolicitud(solicitud);
+                    res.Add(solicitud);
                 }
 
                 _reader.NextResult();
                 while (_reader.Read())
                 {
-                    DocuSoli temp = new DocuSoli();
-                    RellenarDocuSoli(temp);
-                    docs.Add(temp);
+                    DocuSoli docu = new DocuSoli();
+                    RellenarDocuSoli(docu);
+                    docs.Add(docu);
                 }
 
                 _reader.NextResult();
                 while (_reader.Read())
                 {
-                    ImagenSoli temp = new ImagenSoli();
-                    RellenarImagenSoli(temp);
-                    imgs.Add(temp);
+                    ImagenSoli imagen = new ImagenSoli();
+                    RellenarImagenSoli(imagen);
+                    imgs.Add(imagen);
                 }
 
                 _reader.NextResult();
                 while (_reader.Read())
                 {
-                    LogSolicitud temp = new LogSolicitud();
-                    RellenarLogSoli(temp);
-                    logs.Add(temp);
+                    LogSolicitud log = new LogSolicitud();
+                    RellenarLogSoli(log);
+                    logs.Add(log);
                 }
 
                 // Each request gets only the child rows whose IdSolicitud equals its own. Rows
                 // that match no request are dropped, and a request with no matches gets empty
                 // lists, never null.
-                foreach (var x in res)
+                foreach (var solicitud in res)
                 {
-                    x.Documentos = docs.FindAll(f => f.IdSolicitud == x.IDSolicitud).ToList();
-                    x.Imagenes = imgs.FindAll(f => f.IdSolicitud == x.IDSolicitud).ToList();
-                    x.Logs = logs.FindAll(f => f.IdSolicitud == x.IDSolicitud).ToList();
+                    solicitud.Documentos = docs.FindAll(f => f.IdSolicitud == solicitud.IDSolicitud).ToList();
+                    solicitud.Imagenes = imgs.FindAll(f => f.IdSolicitud == solicitud.IDSolicitud).ToList();
+                    solicitud.Logs = logs.FindAll(f => f.IdSolicitud == solicitud.IDSolicitud).ToList();
 
-                    x.EmpleadosIdLista = new List<int>();
-                    if (!string.IsNullOrEmpty(x.IdVerificados))
+                    solicitud.EmpleadosIdLista = new List<int>();
+                    if (!string.IsNullOrEmpty(solicitud.IdVerificados))
                     {
-                        foreach (var empId in x.IdVerificados.Split(',').ToList())
+                        foreach (var empId in solicitud.IdVerificados.Split(',').ToList())
                         {
-                            x.EmpleadosIdLista.Add(int.Parse(empId));
+                            solicitud.EmpleadosIdLista.Add(int.Parse(empId));
                         }
                     }
                 }
@@ -486,47 +486,47 @@ namespace lanbeTor.DataAccess
                 _reader = _cmd.ExecuteReader(CommandBehavior.CloseConnection);
                 while (_reader.Read())
                 {
-                    Solicitud temp = new Solicitud();
-                    RellenarSolicitud(temp);
-                    res.Add(temp);
+                    Solicitud solicitud = new Solicitud();
+                    RellenarSolicitud(solicitud);
+                    res.Add(solicitud);
                 }
 
                 _reader.NextResult();
                 while (_reader.Read())
                 {
-                    DocuSoli temp = new DocuSoli();
-                    RellenarDocuSoli(temp);
-                    docs.Add(temp);
+                    DocuSoli docu = new DocuSoli();
+                    RellenarDocuSoli(docu);
+                    docs.Add(docu);
                 }
 
                 _reader.NextResult();
                 while (_reader.Read())
                 {
-                    ImagenSoli temp = new ImagenSoli();
-                    RellenarImagenSoli(temp);
-                    imgs.Add(temp);
+                    ImagenSoli imagen = new ImagenSoli();
+                    RellenarImagenSoli(imagen);
+                    imgs.Add(imagen);
                 }
 
                 _reader.NextResult();
                 while (_reader.Read())
                 {
-                    LogSolicitud temp = new LogSolicitud();
-                    RellenarLogSoli(temp);
-                    logs.Add(temp);
+                    LogSolicitud log = new LogSolicitud();
+                    RellenarLogSoli(log);
+                    logs.Add(log);
                 }
 
-                foreach (var x in res)
+                foreach (var solicitud in res)
                 {
-                    x.Documentos = docs.FindAll(f => f.IdSolicitud == x.IDSolicitud).ToList();
-                    x.Imagenes = imgs.FindAll(f => f.IdSolicitud == x.IDSolicitud).ToList();
-                    x.Logs = logs.FindAll(f => f.IdSolicitud == x.IDSolicitud).ToList();
+                    solicitud.Documentos = docs.FindAll(f => f.IdSolicitud == solicitud.IDSolicitud).ToList();
+                    solicitud.Imagenes = imgs.FindAll(f => f.IdSolicitud == solicitud.IDSolicitud).ToList();
+                    solicitud.Logs = logs.FindAll(f => f.IdSolicitud == solicitud.IDSolicitud).ToList();
 
-                    x.EmpleadosIdLista = new List<int>();
-                    if (!string.IsNullOrEmpty(x.IdVerificados))
+                    solicitud.EmpleadosIdLista = new List<int>();
+                    if (!string.IsNullOrEmpty(solicitud.IdVerificados))
                     {
-                        foreach (var empId in x.IdVerificados.Split(',').ToList())
+                        foreach (var empId in solicitud.IdVerificados.Split(',').ToList())
                         {
-                            x.EmpleadosIdLista.Add(int.Parse(empId));
+                            solicitud.EmpleadosIdLista.Add(int.Parse(empId));
                         }
                     }
                 }
@@ -565,25 +565,25 @@ namespace lanbeTor.DataAccess
                 _reader.NextResult();
                 while (_reader.Read())
                 {
-                    DocuSoli temp = new DocuSoli();
-                    RellenarDocuSoli(temp);
-                    docs.Add(temp);
+                    DocuSoli docu = new DocuSoli();
+                    RellenarDocuSoli(docu);
+                    docs.Add(docu);
                 }
 
                 _reader.NextResult();
                 while (_reader.Read())
                 {
-                    ImagenSoli temp = new ImagenSoli();
-                    RellenarImagenSoli(temp);
-                    imgs.Add(temp);
+                    ImagenSoli imagen = new ImagenSoli();
+                    RellenarImagenSoli(imagen);
+                    imgs.Add(imagen);
                 }
 
                 _reader.NextResult();
                 while (_reader.Read())
                 {
-                    LogSolicitud temp = new LogSolicitud();
-                    RellenarLogSoli(temp);
-                    logs.Add(temp);
+                    LogSolicitud log = new LogSolicitud();
+                    RellenarLogSoli(log);
+                    logs.Add(log);
                 }
 
                 res.Documentos = docs;
@@ -629,47 +629,47 @@ namespace lanbeTor.DataAccess
                 _reader = _cmd.ExecuteReader(CommandBehavior.CloseConnection);
                 while (_reader.Read())
                 {
-                    Solicitud temp = new Solicitud();
-                    RellenarSolicitud(temp);
-                    res.Add(temp);
+                    Solicitud solicitud = new Solicitud();
+                    RellenarSolicitud(solicitud);
+                    res.Add(solicitud);
                 }
 
                 _reader.NextResult();
                 while (_reader.Read())
                 {
-                    DocuSoli temp = new DocuSoli();
-                    RellenarDocuSoli(temp);
-                    docs.Add(temp);
+                    DocuSoli docu = new DocuSoli();
+                    RellenarDocuSoli(docu);
+                    docs.Add(docu);
                 }
 
                 _reader.NextResult();
                 while (_reader.Read())
                 {
-                    ImagenSoli temp = new ImagenSoli();
-                    RellenarImagenSoli(temp);
-                    imgs.Add(temp);
+                    ImagenSoli imagen = new ImagenSoli();
+                    RellenarImagenSoli(imagen);
+                    imgs.Add(imagen);
                 }
 
                 _reader.NextResult();
                 while (_reader.Read())
                 {
-                    LogSolicitud temp = new LogSolicitud();
-                    RellenarLogSoli(temp);
-                    logs.Add(temp);
+                    LogSolicitud log = new LogSolicitud();
+                    RellenarLogSoli(log);
+                    logs.Add(log);
                 }
 
-                foreach (var x in res)
+                foreach (var solicitud in res)
                 {
-                    x.Documentos = docs.FindAll(f => f.IdSolicitud == x.IDSolicitud).ToList();
-                    x.Imagenes = imgs.FindAll(f => f.IdSolicitud == x.IDSolicitud).ToList();
-                    x.Logs = logs.FindAll(f => f.IdSolicitud == x.IDSolicitud).ToList();
+                    solicitud.Documentos = docs.FindAll(f => f.IdSolicitud == solicitud.IDSolicitud).ToList();
+                    solicitud.Imagenes = imgs.FindAll(f => f.IdSolicitud == solicitud.IDSolicitud).ToList();
+                    solicitud.Logs = logs.FindAll(f => f.IdSolicitud == solicitud.IDSolicitud).ToList();
 
-                    x.EmpleadosIdLista = new List<int>();
-                    if (!string.IsNullOrEmpty(x.IdVerificados))
+                    solicitud.EmpleadosIdLista = new List<int>();
+                    if (!string.IsNullOrEmpty(solicitud.IdVerificados))
                     {
-                        foreach (var empId in x.IdVerificados.Split(',').ToList())
+                        foreach (var empId in solicitud.IdVerificados.Split(',').ToList())
                         {
-                            x.EmpleadosIdLista.Add(int.Parse(empId));
+                            solicitud.EmpleadosIdLista.Add(int.Parse(empId));
                         }
                     }
                 }
@@ -707,47 +707,47 @@ namespace lanbeTor.DataAccess
                 _reader = _cmd.ExecuteReader(CommandBehavior.CloseConnection);
                 while (_reader.Read())
                 {
-                    Solicitud temp = new Solicitud();
-                    RellenarSolicitud(temp);
-                    res.Add(temp);
+                    Solicitud solicitud = new Solicitud();
+                    RellenarSolicitud(solicitud);
+                    res.Add(solicitud);
                 }
 
                 _reader.NextResult();
                 while (_reader.Read())
                 {
-                    DocuSoli temp = new DocuSoli();
-                    RellenarDocuSoli(temp);
-                    docs.Add(temp);
+                    DocuSoli docu = new DocuSoli();
+                    RellenarDocuSoli(docu);
+                    docs.Add(docu);
                 }
 
                 _reader.NextResult();
                 while (_reader.Read())
                 {
-                    ImagenSoli temp = new ImagenSoli();
-                    RellenarImagenSoli(temp);
-                    imgs.Add(temp);
+                    ImagenSoli imagen = new ImagenSoli();
+                    RellenarImagenSoli(imagen);
+                    imgs.Add(imagen);
                 }
 
                 _reader.NextResult();
                 while (_reader.Read())
                 {
-                    LogSolicitud temp = new LogSolicitud();
-                    RellenarLogSoli(temp);
-                    logs.Add(temp);
+                    LogSolicitud log = new LogSolicitud();
+                    RellenarLogSoli(log);
+                    logs.Add(log);
                 }
 
-                foreach (var x in res)
+                foreach (var solicitud in res)
                 {
-                    x.Documentos = docs.FindAll(f => f.IdSolicitud == x.IDSolicitud).ToList();
-                    x.Imagenes = imgs.FindAll(f => f.IdSolicitud == x.IDSolicitud).ToList();
-                    x.Logs = logs.FindAll(f => f.IdSolicitud == x.IDSolicitud).ToList();
+                    solicitud.Documentos = docs.FindAll(f => f.IdSolicitud == solicitud.IDSolicitud).ToList();
+                    solicitud.Imagenes = imgs.FindAll(f => f.IdSolicitud == solicitud.IDSolicitud).ToList();
+                    solicitud.Logs = logs.FindAll(f => f.IdSolicitud == solicitud.IDSolicitud).ToList();
 
-                    x.EmpleadosIdLista = new List<int>();
-                    if (!string.IsNullOrEmpty(x.IdVerificados))
+                    solicitud.EmpleadosIdLista = new List<int>();
+                    if (!string.IsNullOrEmpty(solicitud.IdVerificados))
                     {
-                        foreach (var empId in x.IdVerificados.Split(',').ToList())
+                        foreach (var empId in solicitud.IdVerificados.Split(',').ToList())
                         {
-                            x.EmpleadosIdLista.Add(int.Parse(empId));
+                            solicitud.EmpleadosIdLista.Add(int.Parse(empId));
                         }
                     }
                 }
@@ -792,33 +792,33 @@ namespace lanbeTor.DataAccess
                 _reader = _cmd.ExecuteReader(CommandBehavior.CloseConnection);
                 while (_reader.Read())
                 {
-                    SolicitudP temp = new SolicitudP();
-                    RellenarSolicitudP(temp);
-                    sols.Add(temp);
+                    SolicitudP solicitud = new SolicitudP();
+                    RellenarSolicitudP(solicitud);
+                    sols.Add(solicitud);
                 }
 
                 _reader.NextResult();
                 while (_reader.Read())
                 {
-                    DocuSoli temp = new DocuSoli();
-                    RellenarDocuSoli(temp);
-                    docs.Add(temp);
+                    DocuSoli docu = new DocuSoli();
+                    RellenarDocuSoli(docu);
+                    docs.Add(docu);
                 }
 
                 _reader.NextResult();
                 while (_reader.Read())
                 {
-                    ImagenSoli temp = new ImagenSoli();
-                    RellenarImagenSoli(temp);
-                    imgs.Add(temp);
+                    ImagenSoli imagen = new ImagenSoli();
+                    RellenarImagenSoli(imagen);
+                    imgs.Add(imagen);
                 }
 
                 _reader.NextResult();
                 while (_reader.Read())
                 {
-                    LogSolicitud temp = new LogSolicitud();
-                    RellenarLogSoli(temp);
-                    logs.Add(temp);
+                    LogSolicitud log = new LogSolicitud();
+                    RellenarLogSoli(log);
+                    logs.Add(log);
                 }
 
                 // The page count is the last set, read after the child sets. The Solicitudes list
@@ -832,22 +832,22 @@ namespace lanbeTor.DataAccess
 
                 // The page is assembled from sols, so the order of the requests is the order the
                 // procedure returned them in.
-                foreach (var x in sols)
+                foreach (var solicitud in sols)
                 {
-                    x.Documentos = docs.FindAll(f => f.IdSolicitud == x.IDSolicitud).ToList();
-                    x.Imagenes = imgs.FindAll(f => f.IdSolicitud == x.IDSolicitud).ToList();
-                    x.Logs = logs.FindAll(f => f.IdSolicitud == x.IDSolicitud).ToList();
+                    solicitud.Documentos = docs.FindAll(f => f.IdSolicitud == solicitud.IDSolicitud).ToList();
+                    solicitud.Imagenes = imgs.FindAll(f => f.IdSolicitud == solicitud.IDSolicitud).ToList();
+                    solicitud.Logs = logs.FindAll(f => f.IdSolicitud == solicitud.IDSolicitud).ToList();
 
-                    x.EmpleadosIdLista = new List<int>();
-                    if (!string.IsNullOrEmpty(x.IdVerificados))
+                    solicitud.EmpleadosIdLista = new List<int>();
+                    if (!string.IsNullOrEmpty(solicitud.IdVerificados))
                     {
-                        foreach (var empId in x.IdVerificados.Split(',').ToList())
+                        foreach (var empId in solicitud.IdVerificados.Split(',').ToList())
                         {
-                            x.EmpleadosIdLista.Add(int.Parse(empId));
+                            solicitud.EmpleadosIdLista.Add(int.Parse(empId));
                         }
                     }
 
-                    res.Solicitudes.Add(x);
+                    res.Solicitudes.Add(solicitud);
                 }
             }
             finally
@@ -890,33 +890,33 @@ namespace lanbeTor.DataAccess
                 _reader = _cmd.ExecuteReader(CommandBehavior.CloseConnection);
                 while (_reader.Read())
                 {
-                    SolicitudP temp = new SolicitudP();
-                    RellenarSolicitudP(temp);
-                    sols.Add(temp);
+                    SolicitudP solicitud = new SolicitudP();
+                    RellenarSolicitudP(solicitud);
+                    sols.Add(solicitud);
                 }
 
                 _reader.NextResult();
                 while (_reader.Read())
                 {
-                    DocuSoli temp = new DocuSoli();
-                    RellenarDocuSoli(temp);
-                    docs.Add(temp);
+                    DocuSoli docu = new DocuSoli();
+                    RellenarDocuSoli(docu);
+                    docs.Add(docu);
                 }
 
                 _reader.NextResult();
                 while (_reader.Read())
                 {
-                    ImagenSoli temp = new ImagenSoli();
-                    RellenarImagenSoli(temp);
-                    imgs.Add(temp);
+                    ImagenSoli imagen = new ImagenSoli();
+                    RellenarImagenSoli(imagen);
+                    imgs.Add(imagen);
                 }
 
                 _reader.NextResult();
                 while (_reader.Read())
                 {
-                    LogSolicitud temp = new LogSolicitud();
-                    RellenarLogSoli(temp);
-                    logs.Add(temp);
+                    LogSolicitud log = new LogSolicitud();
+                    RellenarLogSoli(log);
+                    logs.Add(log);
                 }
 
                 // The fifth set holds the total page count, and Solicitudes is created only when
@@ -928,22 +928,22 @@ namespace lanbeTor.DataAccess
                     res.Solicitudes = new List<SolicitudP>();
                 }
 
-                foreach (var x in sols)
+                foreach (var solicitud in sols)
                 {
-                    x.Documentos = docs.FindAll(f => f.IdSolicitud == x.IDSolicitud).ToList();
-                    x.Imagenes = imgs.FindAll(f => f.IdSolicitud == x.IDSolicitud).ToList();
-                    x.Logs = logs.FindAll(f => f.IdSolicitud == x.IDSolicitud).ToList();
+                    solicitud.Documentos = docs.FindAll(f => f.IdSolicitud == solicitud.IDSolicitud).ToList();
+                    solicitud.Imagenes = imgs.FindAll(f => f.IdSolicitud == solicitud.IDSolicitud).ToList();
+                    solicitud.Logs = logs.FindAll(f => f.IdSolicitud == solicitud.IDSolicitud).ToList();
 
-                    x.EmpleadosIdLista = new List<int>();
-                    if (!string.IsNullOrEmpty(x.IdVerificados))
+                    solicitud.EmpleadosIdLista = new List<int>();
+                    if (!string.IsNullOrEmpty(solicitud.IdVerificados))
                     {
-                        foreach (var empId in x.IdVerificados.Split(',').ToList())
+                        foreach (var empId in solicitud.IdVerificados.Split(',').ToList())
                         {
-                            x.EmpleadosIdLista.Add(int.Parse(empId));
+                            solicitud.EmpleadosIdLista.Add(int.Parse(empId));
                         }
                     }
 
-                    res.Solicitudes.Add(x);
+                    res.Solicitudes.Add(solicitud);
                 }
             }
             finally
@@ -978,47 +978,47 @@ namespace lanbeTor.DataAccess
                 _reader = _cmd.ExecuteReader(CommandBehavior.CloseConnection);
                 while (_reader.Read())
                 {
-                    Solicitud temp = new Solicitud();
-                    RellenarSolicitud(temp);
-                    res.Add(temp);
+                    Solicitud solicitud = new Solicitud();
+                    RellenarSolicitud(solicitud);
+                    res.Add(solicitud);
                 }
 
                 _reader.NextResult();
                 while (_reader.Read())
                 {
-                    DocuSoli temp = new DocuSoli();
-                    RellenarDocuSoli(temp);
-                    docs.Add(temp);
+                    DocuSoli docu = new DocuSoli();
+                    RellenarDocuSoli(docu);
+                    docs.Add(docu);
                 }
 
                 _reader.NextResult();
                 while (_reader.Read())
                 {
-                    ImagenSoli temp = new ImagenSoli();
-                    RellenarImagenSoli(temp);
-                    imgs.Add(temp);
+                    ImagenSoli imagen = new ImagenSoli();
+                    RellenarImagenSoli(imagen);
+                    imgs.Add(imagen);
                 }
 
                 _reader.NextResult();
                 while (_reader.Read())
                 {
-                    LogSolicitud temp = new LogSolicitud();
-                    RellenarLogSoli(temp);
-                    logs.Add(temp);
+                    LogSolicitud log = new LogSolicitud();
+                    RellenarLogSoli(log);
+                    logs.Add(log);
                 }
 
-                foreach (var x in res)
+                foreach (var solicitud in res)
                 {
-                    x.Documentos = docs.FindAll(f => f.IdSolicitud == x.IDSolicitud).ToList();
-                    x.Imagenes = imgs.FindAll(f => f.IdSolicitud == x.IDSolicitud).ToList();
-                    x.Logs = logs.FindAll(f => f.IdSolicitud == x.IDSolicitud).ToList();
+                    solicitud.Documentos = docs.FindAll(f => f.IdSolicitud == solicitud.IDSolicitud).ToList();
+                    solicitud.Imagenes = imgs.FindAll(f => f.IdSolicitud == solicitud.IDSolicitud).ToList();
+                    solicitud.Logs = logs.FindAll(f => f.IdSolicitud == solicitud.IDSolicitud).ToList();
 
-                    x.EmpleadosIdLista = new List<int>();
-                    if (!string.IsNullOrEmpty(x.IdVerificados))
+                    solicitud.EmpleadosIdLista = new List<int>();
+                    if (!string.IsNullOrEmpty(solicitud.IdVerificados))
                     {
-                        foreach (var empId in x.IdVerificados.Split(',').ToList())
+                        foreach (var empId in solicitud.IdVerificados.Split(',').ToList())
                         {
-                            x.EmpleadosIdLista.Add(int.Parse(empId));
+                            solicitud.EmpleadosIdLista.Add(int.Parse(empId));
                         }
                     }
                 }
@@ -1052,47 +1052,47 @@ namespace lanbeTor.DataAccess
                 _reader = _cmd.ExecuteReader(CommandBehavior.CloseConnection);
                 while (_reader.Read())
                 {
-                    Solicitud temp = new Solicitud();
-                    RellenarSolicitud(temp);
-                    res.Add(temp);
+                    Solicitud solicitud = new Solicitud();
+                    RellenarSolicitud(solicitud);
+                    res.Add(solicitud);
                 }
 
                 _reader.NextResult();
                 while (_reader.Read())
                 {
-                    DocuSoli temp = new DocuSoli();
-                    RellenarDocuSoli(temp);
-                    docs.Add(temp);
+                    DocuSoli docu = new DocuSoli();
+                    RellenarDocuSoli(docu);
+                    docs.Add(docu);
                 }
 
                 _reader.NextResult();
                 while (_reader.Read())
                 {
-                    ImagenSoli temp = new ImagenSoli();
-                    RellenarImagenSoli(temp);
-                    imgs.Add(temp);
+                    ImagenSoli imagen = new ImagenSoli();
+                    RellenarImagenSoli(imagen);
+                    imgs.Add(imagen);
                 }
 
                 _reader.NextResult();
                 while (_reader.Read())
                 {
-                    LogSolicitud temp = new LogSolicitud();
-                    RellenarLogSoli(temp);
-                    logs.Add(temp);
+                    LogSolicitud log = new LogSolicitud();
+                    RellenarLogSoli(log);
+                    logs.Add(log);
                 }
 
-                foreach (var x in res)
+                foreach (var solicitud in res)
                 {
-                    x.Documentos = docs.FindAll(f => f.IdSolicitud == x.IDSolicitud).ToList();
-                    x.Imagenes = imgs.FindAll(f => f.IdSolicitud == x.IDSolicitud).ToList();
-                    x.Logs = logs.FindAll(f => f.IdSolicitud == x.IDSolicitud).ToList();
+                    solicitud.Documentos = docs.FindAll(f => f.IdSolicitud == solicitud.IDSolicitud).ToList();
+                    solicitud.Imagenes = imgs.FindAll(f => f.IdSolicitud == solicitud.IDSolicitud).ToList();
+                    solicitud.Logs = logs.FindAll(f => f.IdSolicitud == solicitud.IDSolicitud).ToList();
 
-                    x.EmpleadosIdLista = new List<int>();
-                    if (!string.IsNullOrEmpty(x.IdVerificados))
+                    solicitud.EmpleadosIdLista = new List<int>();
+                    if (!string.IsNullOrEmpty(solicitud.IdVerificados))
                     {
-                        foreach (var empId in x.IdVerificados.Split(',').ToList())
+                        foreach (var empId in solicitud.IdVerificados.Split(',').ToList())
                         {
-                            x.EmpleadosIdLista.Add(int.Parse(empId));
+                            solicitud.EmpleadosIdLista.Add(int.Parse(empId));
                         }
                     }
                 }
