@@ -1145,11 +1145,10 @@ namespace lanbeTor.DataAccess
         /// </summary>
         public List<DocuSoli> ProcesarDocumentosExternosEspecificos(List<DocuSoli> docus)
         {
-            var res = docus;
             // RutaTmp is read once, and each document path is checked against it before anything
             // is moved.
             var rutaTmp = _configuration.GetSection("Configuracion")["RutaTmp"];
-            foreach (var docuSoli in res)
+            foreach (var docuSoli in docus)
             {
                 var mime = GetContentType(docuSoli.FullPath);
                 docuSoli.EsImagen = mime != null && mime.IndexOf("image") > -1;
@@ -1166,7 +1165,7 @@ namespace lanbeTor.DataAccess
                 }
             }
 
-            return res;
+            return docus;
         }
 
         /// <summary>
