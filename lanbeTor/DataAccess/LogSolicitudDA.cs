@@ -28,11 +28,11 @@ namespace lanbeTor.DataAccess
 
             try
             {
-                SqlParameter[] p = {
+                SqlParameter[] parametros = {
                     new SqlParameter("LogSolicitudXML", Ayudas.SerializarACadenaXML(log))
                 };
 
-                _cmd = SQLHelper.PrepareCommand(_conexion, null, System.Data.CommandType.StoredProcedure, "RRHH.LogSolicitud_Procesar", p);
+                _cmd = SQLHelper.PrepareCommand(_conexion, null, System.Data.CommandType.StoredProcedure, "RRHH.LogSolicitud_Procesar", parametros);
                 _reader = _cmd.ExecuteReader(System.Data.CommandBehavior.CloseConnection);
                 RellenarLogSolicitud(res);
             }
@@ -52,11 +52,11 @@ namespace lanbeTor.DataAccess
 
             try
             {
-                SqlParameter[] p = {
+                SqlParameter[] parametros = {
                      new SqlParameter("@idLog",idLog)
                 };
 
-                _cmd = SQLHelper.PrepareCommand(_conexion, null, System.Data.CommandType.StoredProcedure, "RRHH.LeerLogSolicitudXId", p);
+                _cmd = SQLHelper.PrepareCommand(_conexion, null, System.Data.CommandType.StoredProcedure, "RRHH.LeerLogSolicitudXId", parametros);
                 _reader = _cmd.ExecuteReader(System.Data.CommandBehavior.CloseConnection);
                 RellenarLogSolicitud(res);
             }
@@ -76,20 +76,20 @@ namespace lanbeTor.DataAccess
 
             try
             {
-                SqlParameter[] p = {
+                SqlParameter[] parametros = {
                      new SqlParameter("@idSolicitud",idSolicitud)
                 };
 
-                _cmd = SQLHelper.PrepareCommand(_conexion, null, System.Data.CommandType.StoredProcedure, "RRHH.LeerLogsSolicitudXIdSolicitud", p);
+                _cmd = SQLHelper.PrepareCommand(_conexion, null, System.Data.CommandType.StoredProcedure, "RRHH.LeerLogsSolicitudXIdSolicitud", parametros);
                 _reader = _cmd.ExecuteReader(System.Data.CommandBehavior.CloseConnection);
                 while (_reader.Read())
                 {
-                    LogSolicitud o = new LogSolicitud();
-                    o.IDLog = AsignaEntero("IDLog");
-                    o.IdSolicitud = AsignaEntero("IdSolicitud");
-                    o.Texto = AsignaCadena("Texto");
-                    o.FechaCreacion = AsignaFecha("FechaCreacion");
-                    res.Add(o);
+                    LogSolicitud log = new LogSolicitud();
+                    log.IDLog = AsignaEntero("IDLog");
+                    log.IdSolicitud = AsignaEntero("IdSolicitud");
+                    log.Texto = AsignaCadena("Texto");
+                    log.FechaCreacion = AsignaFecha("FechaCreacion");
+                    res.Add(log);
                 }                
             }
             finally
