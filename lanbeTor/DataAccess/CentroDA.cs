@@ -50,7 +50,7 @@ namespace lanbeTor.DataAccess
 				_reader = _cmd.ExecuteReader(CommandBehavior.CloseConnection);
 				while (_reader.Read())
 				{
-					Centro temp = new Centro()
+					listaRes.Add(new Centro()
 					{
 						IDCentro = AsignaEntero("IDCentro"),
 						Nombre = AsignaCadena("Nombre"),
@@ -58,8 +58,7 @@ namespace lanbeTor.DataAccess
 						Municipio = AsignaCadena("Municipio"),
 						Provincia = AsignaCadena("Provincia"),
 						IdCalendarioFestivo = AsignaEnteroNull("IdCalendarioFestivo")
-                    };
-					listaRes.Add(temp);
+                    });
 				}
 			}
 			finally

@@ -67,14 +67,13 @@ namespace lanbeTor.DataAccess
                 //Rellenamos todos los periodos
                 while (_reader.Read())
                 {
-                    Periodo p = new Periodo()
+                    res.Add(new Periodo()
                     {
                         IDPeriodo = AsignaEntero("IDPeriodo"),
                         FechaIni = AsignaFecha("FechaIni"),
                         FechaFin = AsignaFecha("FechaFin"),
                         Activo = AsignaBool("Activo"),
-                    };
-                    res.Add(p);
+                    });
                 }
 
             }
