@@ -22,12 +22,12 @@ namespace lanbeTor.DataAccess
         /// is not an integer, including an empty entry from "3,,7", makes the whole call return
         /// null rather than a partial list. A null input also ends in null.
         /// </summary>
-        public static List<int> ArrayDeEnterosDesdeString(string v)
+        public static List<int> ArrayDeEnterosDesdeString(string listaEnteros)
         {
             try
             {
                 List<int> resultado = new List<int>();
-                foreach (string s in v.Split(','))
+                foreach (string s in listaEnteros.Split(','))
                 {
                     resultado.Add(Convert.ToInt32(s));
                 }
@@ -51,26 +51,26 @@ namespace lanbeTor.DataAccess
             pdfName = null;
             // A new GUID per call keeps each generated PDF name unique.
             pdfName = Guid.NewGuid().ToString();
-            object obj = null;
+            object datos = null;
             string nombreInforme = null;
             // Any other impreso code returns null before a report is created.
             if (_impreso == "TE") // Informe de Tiempos de empleado
             {
                 // The TE layout is filled with an empty GrupoTiempo list here, so it prints with
                 // no rows.
-                obj = new List<GrupoTiempo>();
+                datos = new List<GrupoTiempo>();
                 nombreInforme = string.Format("{0}.repx", "TiemposEmpleado");
             }
             else
             {
                 return null;
             }
-            string cadena = _impresion.CrearInforme(obj, nombreInforme, pdfName);
+            string rutaPdf = _impresion.CrearInforme(datos, nombreInforme, pdfName);
             if (pdfName == null)
             {
                 return null;
             }
-            return cadena;
+            return rutaPdf;
         }
 
         /// <summary>
@@ -80,14 +80,14 @@ namespace lanbeTor.DataAccess
         public string ImprimirConsultaTiemposEmpleado(List<DatosCalendarioJornada> Tiempos, out string pdfName)
         {
             pdfName = null;
-            object obj = null;
+            object datos = null;
             string nombreInforme = null;
-            obj = Tiempos;
+            datos = Tiempos;
             nombreInforme = string.Format("{0}.repx", "TiemposEmpleado");
 
             pdfName = Guid.NewGuid().ToString();
-            string cadena = _impresion.CrearInforme(obj, nombreInforme, pdfName);
-            return pdfName == null ? null : cadena;
+            string rutaPdf = _impresion.CrearInforme(datos, nombreInforme, pdfName);
+            return pdfName == null ? null : rutaPdf;
         }
     }
 }
