@@ -27,8 +27,8 @@ namespace lanbeTor.DataAccess.Impresion
                 Directory.CreateDirectory(_destino);
             }
 
-            var array = Directory.EnumerateFiles(_destino);
-            foreach (var file in array)
+            var ficheros = Directory.EnumerateFiles(_destino);
+            foreach (var file in ficheros)
             {
                 if (file.EndsWith("pdf"))
                     File.Delete(file);
@@ -42,19 +42,19 @@ namespace lanbeTor.DataAccess.Impresion
             DevExpress.XtraReports.Configuration.Settings.Default.StorageOptions.SavingFormat = 
                 DevExpress.XtraReports.UI.SerializationFormat.Xml; 
             DevExpress.XtraReports.Configuration.Settings.Default.StorageOptions.ShouldKeepLoadingFormat = false;
-            using var informeUno = new XtraReport1();
+            using var informe = new XtraReport1();
             // The template path is plain concatenation, so origenInformes must end with a
             // directory separator.
-            informeUno.LoadLayout(_origen + nombrePlantilla);
+            informe.LoadLayout(_origen + nombrePlantilla);
 
-            informeUno.PerformLayout();
-            informeUno.AsignarEventos();
-            informeUno.PrintingSystem.StartPrint += new PrintDocumentEventHandler(PrintingSystem_StartPrint);
+            informe.PerformLayout();
+            informe.AsignarEventos();
+            informe.PrintingSystem.StartPrint += new PrintDocumentEventHandler(PrintingSystem_StartPrint);
             // The single object is wrapped in a one-item list, so the report renders one record.
-            informeUno.DataSource = new ArrayList() { dataSource };
+            informe.DataSource = new ArrayList() { dataSource };
 
 
-            var d = informeUno.RootReport.DataSource;
+            var d = informe.RootReport.DataSource;
 
             Guid g = Guid.NewGuid();
             // Concatenated the same way, so destinoInformes also needs a trailing separator; the
@@ -63,7 +63,7 @@ namespace lanbeTor.DataAccess.Impresion
 
             if (File.Exists(pdfPath))
                 File.Delete(pdfPath);
-            informeUno.ExportToPdf(pdfPath);
+            informe.ExportToPdf(pdfPath);
 
             return pdfPath;
         }
