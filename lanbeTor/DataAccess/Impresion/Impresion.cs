@@ -54,9 +54,6 @@ namespace lanbeTor.DataAccess.Impresion
             informe.DataSource = new ArrayList() { dataSource };
 
 
-            var d = informe.RootReport.DataSource;
-
-            Guid g = Guid.NewGuid();
             // Concatenated the same way, so destinoInformes also needs a trailing separator; the
             // same nombrePDF overwrites the earlier file.
             var pdfPath = _destino + nombrePDF + ".pdf";
