@@ -27,11 +27,6 @@ namespace DevExpress.XtraReports.UI
 
         public object DataSource { get; set; }
 
-        public XtraReport RootReport
-        {
-            get { return this; }
-        }
-
         public void LoadLayout(string path)
         {
             string linea = File.ReadAllLines(path).Select(l => l.Trim()).FirstOrDefault(l => l.Length > 0);
