@@ -24,14 +24,14 @@ namespace lanbeTor.DataAccess
 
         public dsCore.Tipos.Cuenta LeerEmpleadosEnviarEmailSolicitud(int idSolicitud,
             out List<lanbeTor.Entidades.Empleado> empleados, out lanbeTor.Entidades.Empleado emple,
-            out dsCore.Tipos.DatosEmail enti, out string cuerpo, out lanbeTor.Entidades.TipoSolicitud tipo,
+            out dsCore.Tipos.DatosEmail datosEmail, out string cuerpo, out lanbeTor.Entidades.TipoSolicitud tipo,
             out bool EnviarWhatsapp,out string TokenWhatsapp, out string IdTelWhatsapp)
         {
             cuerpo = null;
             Cuenta cu = null;
             empleados = new List<Empleado>();
             emple = new lanbeTor.Entidades.Empleado();
-            enti = new dsCore.Tipos.DatosEmail();
+            datosEmail = new dsCore.Tipos.DatosEmail();
             tipo = new lanbeTor.Entidades.TipoSolicitud();
             EnviarWhatsapp = false;
             TokenWhatsapp = "";
@@ -268,14 +268,14 @@ namespace lanbeTor.DataAccess
 
         public dsCore.Tipos.Cuenta LeerEmpleadosEnviarEmailSolicitudCancelada(int idSolicitud,
             out List<lanbeTor.Entidades.Empleado> empleados, out lanbeTor.Entidades.Empleado emple,
-            out dsCore.Tipos.DatosEmail enti, out string cuerpo, out lanbeTor.Entidades.TipoSolicitud tipo,out bool EnviarWhatsapp,
+            out dsCore.Tipos.DatosEmail datosEmail, out string cuerpo, out lanbeTor.Entidades.TipoSolicitud tipo,out bool EnviarWhatsapp,
             out string TokenWhatsapp, out string IdTelWhatsapp)
         {
             cuerpo = null;
             Cuenta cu = null;
             empleados = new List<Empleado>();
             emple = new lanbeTor.Entidades.Empleado();
-            enti = new dsCore.Tipos.DatosEmail();
+            datosEmail = new dsCore.Tipos.DatosEmail();
             tipo = new lanbeTor.Entidades.TipoSolicitud();
             EnviarWhatsapp = false;
             TokenWhatsapp = "";
@@ -511,14 +511,14 @@ namespace lanbeTor.DataAccess
         }
 
         public dsCore.Tipos.Cuenta LeerEmpleEnviarEmailSolicitud(int idSolicitud,
-            out lanbeTor.Entidades.Empleado emple, out dsCore.Tipos.DatosEmail enti,
+            out lanbeTor.Entidades.Empleado emple, out dsCore.Tipos.DatosEmail datosEmail,
             out string cuerpo,out lanbeTor.Entidades.TipoSolicitud tipo,out bool EnviarWhatsapp,
             out string TokenWhatsapp, out string IdTelWhatsapp)
         {
             cuerpo = null;
             Cuenta cu = null; 
             emple = new lanbeTor.Entidades.Empleado();
-            enti = new dsCore.Tipos.DatosEmail(); 
+            datosEmail = new dsCore.Tipos.DatosEmail(); 
             tipo = new lanbeTor.Entidades.TipoSolicitud();
             EnviarWhatsapp = false;
             TokenWhatsapp = "";
@@ -720,11 +720,11 @@ namespace lanbeTor.DataAccess
         }
 
         public dsCore.Tipos.Cuenta LeerEnviarEmailCredenciales(string idUsu,
-            out dsCore.Tipos.DatosEmail enti, out string cuerpo, out string nombre,out string contra, out string PIN)
+            out dsCore.Tipos.DatosEmail datosEmail, out string cuerpo, out string nombre,out string contra, out string PIN)
         {
             cuerpo = null;
             Cuenta cu = null; 
-            enti = new dsCore.Tipos.DatosEmail();
+            datosEmail = new dsCore.Tipos.DatosEmail();
             nombre = null;
             contra = null;
             PIN = null;
@@ -777,11 +777,11 @@ namespace lanbeTor.DataAccess
             return cu;
         }
 
-        public dsCore.Tipos.Cuenta LeerEnviarEmailGenerico(out dsCore.Tipos.DatosEmail enti, out string cuerpo)
+        public dsCore.Tipos.Cuenta LeerEnviarEmailGenerico(out dsCore.Tipos.DatosEmail datosEmail, out string cuerpo)
         {
             cuerpo = null;
             Cuenta cu = null;
-            enti = new dsCore.Tipos.DatosEmail();
+            datosEmail = new dsCore.Tipos.DatosEmail();
 
             using (var conexion = new SqlConnection(_cadenaConexion))
             {
@@ -819,11 +819,11 @@ namespace lanbeTor.DataAccess
         }
 
         public dsCore.Tipos.Cuenta LeerEnviarEmailCredencialesList(List<lanbeTor.Entidades.Empleado> empleados,
-            out dsCore.Tipos.DatosEmail enti, out string cuerpo, out List<lanbeTor.Entidades.UsuarioEmail> usus)
+            out dsCore.Tipos.DatosEmail datosEmail, out string cuerpo, out List<lanbeTor.Entidades.UsuarioEmail> usus)
         {
             cuerpo = null;
             Cuenta cu = null;
-            enti = new dsCore.Tipos.DatosEmail();
+            datosEmail = new dsCore.Tipos.DatosEmail();
             usus = new List<UsuarioEmail>();
 
             using (var conexion = new SqlConnection(_cadenaConexion))
