@@ -818,9 +818,9 @@ namespace lanbeTor.Controllers
                 };
             }
         }
-        private async Task<string> EnviarTemplateAusencia(string nombre, string accion, string ausencia, string fecha, string numtel, string AccessToken, string idtelwat)
+        private async Task<string> EnviarTemplateAusencia(string nombre, string accion, string ausencia, string fecha, string numtel, string tokenWhatsapp, string idTelWhatsapp)
         {
-            var url = (_configuration["WhatsApp:Url"] ?? "https://graph.facebook.com/v22.0/")+idtelwat+"/messages";
+            var url = (_configuration["WhatsApp:Url"] ?? "https://graph.facebook.com/v22.0/")+idTelWhatsapp+"/messages";
             var numtelefono = "";
             if (numtel.Contains("+"))
             {
@@ -857,7 +857,7 @@ namespace lanbeTor.Controllers
                 }
             });
             var content = new StringContent(templateRequest, Encoding.UTF8, "application/json");
-            _httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", AccessToken);            
+            _httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", tokenWhatsapp);            
             var response = await _httpClient.PostAsync(url, content);
             if (response.IsSuccessStatusCode) {
                 string responseContent = await response.Content.ReadAsStringAsync();

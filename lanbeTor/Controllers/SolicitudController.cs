@@ -313,10 +313,10 @@ namespace lanbeTor.Controllers
                         TipoSolicitud tipoSol;
                         bool activo;
 
-                        string AccessToken;
-                        string idtelwat;
+                        string tokenWhatsapp;
+                        string idTelWhatsapp;
 
-                        Cuenta cuentaMail = genDa.LeerEmpleadosEnviarEmailSolicitud(res.IDSolicitud, out empsDestinatarios, out empSol, out DatosEmail datosEmail, out textoMail, out tipoSol, out activo, out AccessToken, out idtelwat);
+                        Cuenta cuentaMail = genDa.LeerEmpleadosEnviarEmailSolicitud(res.IDSolicitud, out empsDestinatarios, out empSol, out DatosEmail datosEmail, out textoMail, out tipoSol, out activo, out tokenWhatsapp, out idTelWhatsapp);
                         template = textoMail;
                         empsDestinatarios = empsDestinatarios.FindAll(f => f.Roles.Split(",").ToList().Exists(e => e == res.IdRol.ToString()) || f.IDEmpleado == res.IdSupervisor).ToList();
                         if (empSol == null || empSol.IDEmpleado == 0)
@@ -339,7 +339,7 @@ namespace lanbeTor.Controllers
                             {
                                 if (!string.IsNullOrEmpty(emp.Telefono))
                                 {
-                                    string iden = await EnviarTemplateSolicitud(emp.Nombre, nombreEmp, tipo, fecha, emp.Telefono, string.Format("{0}/{1}", res.IDSolicitud, emp.IdUsuario), AccessToken, idtelwat);
+                                    string iden = await EnviarTemplateSolicitud(emp.Nombre, nombreEmp, tipo, fecha, emp.Telefono, string.Format("{0}/{1}", res.IDSolicitud, emp.IdUsuario), tokenWhatsapp, idTelWhatsapp);
                                 }
                             }
 
@@ -416,16 +416,16 @@ namespace lanbeTor.Controllers
 
                         Entidades.Empleado emp;
                         TipoSolicitud tipo;
-                        bool EnvNoti;
-                        string AccessTokenW;
-                        string idtelwatsapp;
-                        Cuenta cuentaMail = genDa.LeerEmpleEnviarEmailSolicitud(res.IDSolicitud, out emp, out DatosEmail datosEmail, out textoMail, out tipo, out EnvNoti, out AccessTokenW, out idtelwatsapp);
+                        bool enviarWhatsapp;
+                        string tokenWhatsapp;
+                        string idTelWhatsapp;
+                        Cuenta cuentaMail = genDa.LeerEmpleEnviarEmailSolicitud(res.IDSolicitud, out emp, out DatosEmail datosEmail, out textoMail, out tipo, out enviarWhatsapp, out tokenWhatsapp, out idTelWhatsapp);
                         if (emp == null || emp.IDEmpleado == 0)
                         {
                             mand = false;
                             mandWhatsapp = false;
                         }
-                        if (!EnvNoti)
+                        if (!enviarWhatsapp)
                         {
                             mandWhatsapp = false;
                         }
@@ -434,7 +434,7 @@ namespace lanbeTor.Controllers
                             if (!string.IsNullOrEmpty(emp.Telefono))
                             {
                                 string fecha = res.FechaInicio.ToShortDateString() + " a " + res.FechaFin.ToShortDateString();
-                                string tipo1 = tipo.Descripcion;
+                                string descripcionTipo = tipo.Descripcion;
                                 string estado = "";
                                 string nombreEmp = emp.Nombre + " " + emp.Apellido1 + " " + emp.Apellido2;
                                 if (res.Estado == "F")
@@ -446,7 +446,7 @@ namespace lanbeTor.Controllers
                                 {
                                     estado = "rechazada por la razon: " + res.RazonDenegado;
                                 }
-                                string identificador1 = await EnviarTemplateRespuesta(nombreEmp, tipo1, fecha, estado, emp.Telefono, AccessTokenW, idtelwatsapp);
+                                string identificador = await EnviarTemplateRespuesta(nombreEmp, descripcionTipo, fecha, estado, emp.Telefono, tokenWhatsapp, idTelWhatsapp);
                             }
                         }
                         if (cuentaMail == null)
@@ -512,16 +512,16 @@ namespace lanbeTor.Controllers
 
                         Entidades.Empleado emp = new Entidades.Empleado();
                         TipoSolicitud tipo;
-                        bool EnvNoti;
-                        string AccessTokenW;
-                        string idtelwatsapp;
-                        Cuenta cuentaMail = genDa.LeerEmpleEnviarEmailSolicitud(res.IDSolicitud, out Entidades.Empleado empSol, out DatosEmail datosEmail, out textoMail, out tipo, out EnvNoti, out AccessTokenW, out idtelwatsapp);
+                        bool enviarWhatsapp;
+                        string tokenWhatsapp;
+                        string idTelWhatsapp;
+                        Cuenta cuentaMail = genDa.LeerEmpleEnviarEmailSolicitud(res.IDSolicitud, out Entidades.Empleado empSol, out DatosEmail datosEmail, out textoMail, out tipo, out enviarWhatsapp, out tokenWhatsapp, out idTelWhatsapp);
                         if (empSol == null || empSol.IDEmpleado == 0)
                         {
                             mand = false;
                             mandWhatsapp = false;
                         }
-                        if (!EnvNoti)
+                        if (!enviarWhatsapp)
                         {
                             mandWhatsapp = false;
                         }
@@ -530,7 +530,7 @@ namespace lanbeTor.Controllers
                             if (!string.IsNullOrEmpty(empSol.Telefono))
                             {
                                 string fecha = res.FechaInicio.ToShortDateString() + " a " + res.FechaFin.ToShortDateString();
-                                string tipo1 = tipo.Descripcion;
+                                string descripcionTipo = tipo.Descripcion;
                                 string estado = "";
                                 string nombreEmp = empSol.Nombre + " " + empSol.Apellido1 + " " + empSol.Apellido2;
                                 if (emp.IDEmpleado == 0)
@@ -540,7 +540,7 @@ namespace lanbeTor.Controllers
                                 }
                                 string nombreAsignado = emp.Nombre + " " + emp.Apellido1 + " " + emp.Apellido2;
                                 estado = "confirmada como vista por : " + nombreAsignado;
-                                string identificador1 = await EnviarTemplateRespuesta(nombreEmp, tipo1, fecha, estado, empSol.Telefono, AccessTokenW, idtelwatsapp);
+                                string identificador = await EnviarTemplateRespuesta(nombreEmp, descripcionTipo, fecha, estado, empSol.Telefono, tokenWhatsapp, idTelWhatsapp);
                             }
                         }
                         if (cuentaMail == null)
@@ -611,10 +611,10 @@ namespace lanbeTor.Controllers
                     TipoSolicitud tipoSol;
                     bool activo;
 
-                    string AccessToken;
-                    string idtelwat;
+                    string tokenWhatsapp;
+                    string idTelWhatsapp;
 
-                    Cuenta cuentaMail = genDa.LeerEmpleadosEnviarEmailSolicitudCancelada(soli.IDSolicitud, out empsDestinatarios, out empSol, out DatosEmail datosEmail, out textoMail, out tipoSol, out activo, out AccessToken, out idtelwat);
+                    Cuenta cuentaMail = genDa.LeerEmpleadosEnviarEmailSolicitudCancelada(soli.IDSolicitud, out empsDestinatarios, out empSol, out DatosEmail datosEmail, out textoMail, out tipoSol, out activo, out tokenWhatsapp, out idTelWhatsapp);
                     string template2 = textoMail;
                     empsDestinatarios = empsDestinatarios.FindAll(f => f.Roles.Split(",").ToList().Exists(e => e == soli.IdRol.ToString()) || f.IDEmpleado == soli.IdSupervisor).ToList();
                     if (empSol == null || empSol.IDEmpleado == 0)
@@ -636,7 +636,7 @@ namespace lanbeTor.Controllers
                         string nombreEmp = empSol.Nombre + " " + empSol.Apellido1 + " " + empSol.Apellido2;
                         if (!string.IsNullOrEmpty(empSol.Telefono))
                         {
-                           string iden = await EnviarTemplateEliminarSoli(nombreEmp, tipo, fecha, empSol.Telefono, AccessToken, idtelwat);
+                           string iden = await EnviarTemplateEliminarSoli(nombreEmp, tipo, fecha, empSol.Telefono, tokenWhatsapp, idTelWhatsapp);
                         }
 
                     }
@@ -753,9 +753,9 @@ namespace lanbeTor.Controllers
             }
         }
 
-        async Task<String> EnviarTemplateSolicitud(string nombre, string nombreemp,string solicitud, string fecha, string numtel, string enlace, string AccessToken, string idtelwat)
+        async Task<String> EnviarTemplateSolicitud(string nombre, string nombreemp,string solicitud, string fecha, string numtel, string enlace, string tokenWhatsapp, string idTelWhatsapp)
         {
-            string URL = (_configuration["WhatsApp:Url"] ?? "https://graph.facebook.com/v22.0/") + idtelwat + "/messages";
+            string URL = (_configuration["WhatsApp:Url"] ?? "https://graph.facebook.com/v22.0/") + idTelWhatsapp + "/messages";
             string numtelf = "";
             if (numtel.Contains("+"))
             {
@@ -773,7 +773,7 @@ namespace lanbeTor.Controllers
                 "{\"type\":\"text\", \"text\":\"" + HttpUtility.JavaScriptStringEncode(enlace) + "\"}" +
                 "]}]}}";
             var httpContent = new StringContent(json, Encoding.UTF8, "application/json");
-            _httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", AccessToken);
+            _httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", tokenWhatsapp);
             var response = await _httpClient.PostAsync(URL, httpContent);
             if (response.IsSuccessStatusCode)
             {
@@ -783,9 +783,9 @@ namespace lanbeTor.Controllers
             }
             return null;
         }
-        async Task<String> EnviarTemplateRespuesta(string nombre, string solicitud, string fecha, string estado, string numtel, string AccessToken, string idtelwat)
+        async Task<String> EnviarTemplateRespuesta(string nombre, string solicitud, string fecha, string estado, string numtel, string tokenWhatsapp, string idTelWhatsapp)
         {
-            string URL = (_configuration["WhatsApp:Url"] ?? "https://graph.facebook.com/v22.0/") + idtelwat + "/messages";
+            string URL = (_configuration["WhatsApp:Url"] ?? "https://graph.facebook.com/v22.0/") + idTelWhatsapp + "/messages";
             string numtelf = "";
             if (numtel.Contains("+"))
             {
@@ -802,7 +802,7 @@ namespace lanbeTor.Controllers
                 ",{\"type\":\"text\",\"text\":\"" + HttpUtility.JavaScriptStringEncode(estado) + "\"}" +
                 "]}]}}";
             var httpContent = new StringContent(json, Encoding.UTF8, "application/json");
-            _httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", AccessToken);
+            _httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", tokenWhatsapp);
             var response = await _httpClient.PostAsync(URL, httpContent);
             if (response.IsSuccessStatusCode)
             {
@@ -813,9 +813,9 @@ namespace lanbeTor.Controllers
             return null;
         }
 
-        async Task<String> EnviarTemplateEliminarSoli(string nombre, string solicitud, string fecha, string numtel, string AccessToken, string idtelwat)
+        async Task<String> EnviarTemplateEliminarSoli(string nombre, string solicitud, string fecha, string numtel, string tokenWhatsapp, string idTelWhatsapp)
         {
-            string URL = (_configuration["WhatsApp:Url"] ?? "https://graph.facebook.com/v22.0/") + idtelwat + "/messages";
+            string URL = (_configuration["WhatsApp:Url"] ?? "https://graph.facebook.com/v22.0/") + idTelWhatsapp + "/messages";
             string numtelf = "";
             if (numtel.Contains("+"))
             {
@@ -831,7 +831,7 @@ namespace lanbeTor.Controllers
                 ",{\"type\":\"text\",\"text\":\"" + HttpUtility.JavaScriptStringEncode(fecha) + "\"}" +
                 "]}]}}";
             var httpContent = new StringContent(json, Encoding.UTF8, "application/json");
-            _httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", AccessToken);
+            _httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", tokenWhatsapp);
             var response = await _httpClient.PostAsync(URL, httpContent);
             if (response.IsSuccessStatusCode)
             {
