@@ -87,8 +87,8 @@ namespace lanbeTor.Controllers
                     await stream.CopyToAsync(memory);
 
                 memory.Position = 0;
-                var stream2 = new FileStream(path, FileMode.Open);
-                return File(stream2, "application/pdf");
+                var fichero = new FileStream(path, FileMode.Open);
+                return File(fichero, "application/pdf");
             }
             catch (System.Exception error)
             {

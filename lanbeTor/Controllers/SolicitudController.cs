@@ -615,7 +615,7 @@ namespace lanbeTor.Controllers
                     string idTelWhatsapp;
 
                     Cuenta cuentaMail = genDa.LeerEmpleadosEnviarEmailSolicitudCancelada(soli.IDSolicitud, out empsDestinatarios, out empSol, out DatosEmail datosEmail, out textoMail, out tipoSol, out activo, out tokenWhatsapp, out idTelWhatsapp);
-                    string template2 = textoMail;
+                    string template = textoMail;
                     empsDestinatarios = empsDestinatarios.FindAll(f => f.Roles.Split(",").ToList().Exists(e => e == soli.IdRol.ToString()) || f.IDEmpleado == soli.IdSupervisor).ToList();
                     if (empSol == null || empSol.IDEmpleado == 0)
                     {
@@ -652,7 +652,7 @@ namespace lanbeTor.Controllers
                     {
                         foreach (Entidades.Empleado emp in empsDestinatarios)
                         {
-                            textoMail = template2;
+                            textoMail = template;
 
                             textoMail = textoMail.Replace("#%Empleado%#", emp.Nombre);
                             textoMail = textoMail.Replace("#%Empleado2%#", empSol.Nombre + " " + empSol.Apellido1 + " " + empSol.Apellido2);
